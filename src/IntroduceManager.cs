@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class IntroduceManager : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
