@@ -1,4 +1,3 @@
-using CS_IndicatorView;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

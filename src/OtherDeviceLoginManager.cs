@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-using Definition;
 
 public class OtherDeviceLoginManager : MonoBehaviour
 {

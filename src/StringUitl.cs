@@ -1,5 +1,8 @@
+global using StringUitl = MileFen.ReadBirthday.StringUitl;
 using System.Reflection;  
 using System.Text.RegularExpressions;
+
+namespace MileFen.ReadBirthday;
 
 public class StringUitl
 {

@@ -5,7 +5,6 @@ using Pomelo.DotNetClient;
 using System;
 using SimpleJson;
 using UnityEngine.UI;
-using MiniJSON;
 using LitJson;
 using UnityEngine.Events;
 using UnityEngine.Video;

@@ -18,7 +18,8 @@ public enum UITYPE
     MOVEDOWN,
     MOVELEFT,
     MOVERIGHT,
-    MOVETOCENTERFROMLEFT
+    MOVETOCENTERFROMLEFT,
+    NOTICE
 }
 public enum UIAnimType
 {

@@ -1,0 +1,113 @@
+// A stand-in of the Unity engine: the frame loop and the settings. Not part of Unity's API: the
+// player (the host's part) and the tests call it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine.StandIn
+{
+    public static class Host
+    {
+        /// <summary>Seconds of game time per frame; a run is repeatable.</summary>
+        public const float FrameStep = 0.05f;
+        public static int FrameCount { get; private set; }
+        /// <summary>Scene name -> scene file text (the player's scene list).</summary>
+        public static readonly Dictionary<string, string> Scenes = new Dictionary<string, string>();
+        /// <summary>The folder Resources.Load reads.</summary>
+        public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static bool QuitRequested { get; internal set; }
+        /// <summary>Called for each Debug.Log line; prints to standard output by default.</summary>
+        public static Action<string> Log = Console.WriteLine;
+
+        /// <summary>Settings, read only by the stand-ins.</summary>
+        public static string Redirect { get { return Environment.GetEnvironmentVariable("GAME_REDIRECT"); } }
+        public static string DataFolder
+        {
+            get
+            {
+                string d = Environment.GetEnvironmentVariable("GAME_DATA");
+                d = string.IsNullOrEmpty(d) ? Path.Combine(Directory.GetCurrentDirectory(), "data") : Path.GetFullPath(d);
+                Directory.CreateDirectory(d);
+                return d;
+            }
+        }
+        public static bool Offline { get { return Environment.GetEnvironmentVariable("GAME_OFFLINE") == "1"; } }
+        public static string CameraImage { get { return Environment.GetEnvironmentVariable("GAME_CAMERA"); } }
+
+        /// <summary>Starts afresh: no objects, time 0, the first scene loaded.</summary>
+        public static void Boot(string firstScene)
+        {
+            Objects.Clear();
+            Coroutines.Clear();
+            Invokes.Clear();
+            Lifecycle.startQueue.Clear();
+            PlayerPrefs.Reload();
+            Time.Reset();
+            FrameCount = 0;
+            QuitRequested = false;
+            Input.Clear();
+            SceneManagement.SceneManager.LoadNow(firstScene);
+        }
+
+        /// <summary>One frame in Unity's order. Network downloads in flight are waited for first,
+        /// so what a frame sees does not depend on the machine's speed.</summary>
+        public static void Frame()
+        {
+            WWW.WaitForPending();
+            FrameCount++;
+            Time.Advance(FrameStep);
+            Lifecycle.RunStarts();
+            Lifecycle.RunUpdates("Update");
+            Invokes.Run();
+            Coroutines.Run(false);
+            Lifecycle.RunUpdates("LateUpdate");
+            Coroutines.Run(true);
+            Objects.FlushDestroyed();
+            SceneManagement.SceneManager.RunPending();
+            Input.Clear();
+        }
+
+        public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Frame(); }
+
+        public static void Wait(float seconds)
+        {
+            float until = Time.time + seconds;
+            while (Time.time < until - 1e-4f && !QuitRequested) Frame();
+        }
+
+        /// <summary>Runs frames until the condition holds or the game time runs out.</summary>
+        public static bool RunUntil(Func<bool> condition, float seconds = 30f)
+        {
+            float until = Time.time + seconds;
+            while (!condition())
+            {
+                if (Time.time >= until || QuitRequested) return false;
+                Frame();
+                if (Pending > 0) System.Threading.Thread.Sleep(1);
+            }
+            return true;
+        }
+
+        /// <summary>Pomelo and other background work counts here while it waits on the network.</summary>
+        public static int Pending;
+
+        /// <summary>Finds an object by path (any depth, inactive ones too): "LoginPanel/loginBtn".</summary>
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Split('/');
+            foreach (GameObject g in Objects.Live())
+            {
+                if (g.name != parts[0]) continue;
+                Transform t = parts.Length == 1 ? g.transform : g.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        public static IEnumerable<GameObject> Roots() { return Objects.Roots(); }
+
+        /// <summary>Sends an application message (OnApplicationFocus, OnApplicationPause...) to every
+        /// active script, as the phone's system does.</summary>
+        public static void Broadcast(string message, object arg) { Lifecycle.Broadcast(message, arg); }
+    }
+}

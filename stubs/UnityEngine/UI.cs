@@ -1,0 +1,104 @@
+// A stand-in of the Unity engine: Canvas and the UnityEngine.UI components. They keep their
+// state (text, images, values) and raise their events; nothing is drawn.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public int sortingOrder;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class RawImage : Graphic
+    {
+        public Texture texture;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable = true;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    public class InputField : Selectable
+    {
+        public string text = "";
+    }
+
+    public class Toggle : Selectable
+    {
+        public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        bool on = true;
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public float value;
+    }
+
+    public class Slider : Selectable
+    {
+        public float value;
+    }
+
+    public class ScrollRect : Behaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        public RectTransform content;
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        public virtual void OnDrag(PointerEventData eventData) { }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
+    }
+
+    public class CanvasScaler : Behaviour
+    {
+        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+        public Vector2 referenceResolution = new Vector2(800, 600);
+        public ScreenMatchMode screenMatchMode;
+    }
+}
+
+namespace UnityEngine.Networking
+{
+    /// <summary>Unity's networking namespace; src imports it and uses WWW from UnityEngine.</summary>
+    internal static class NetworkingNamespace { }
+}
