@@ -49,14 +49,14 @@ namespace UnityEngine
         public GameObject(string name)
         {
             this.name = name;
-            components.Add(new Transform { gameObjectValue = this });
+            components.Add(new RectTransform { gameObjectValue = this });
             Objects.Register(this);
         }
         internal GameObject(string name, bool asset)
         {
             this.name = name;
             isAsset = asset;
-            components.Add(new Transform { gameObjectValue = this });
+            components.Add(new RectTransform { gameObjectValue = this });
             if (!asset) Objects.Register(this);
         }
 

@@ -25,6 +25,7 @@ namespace UnityEngine.StandIn
             if (types == null)
             {
                 types = new Dictionary<string, Type>();
+                try { Assembly.Load("Game"); } catch (System.IO.FileNotFoundException) { }  // the scripts' assembly, as Unity's Assembly-CSharp
                 foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                 {
                     Type[] all;
@@ -83,7 +84,7 @@ namespace UnityEngine.StandIn
                         if ((f = Serialized.Field(c.GetType(), field)) != null) { target = c; break; }
                     if (f == null) throw new InvalidDataException("No field " + field + " on " + current.name);
                     GameObject owner = current;
-                    if (value.StartsWith("#")) refs.Add(() => f.SetValue(target, Reference(value.Substring(1), f.FieldType, roots)));
+                    if (value.StartsWith("#")) refs.Add(() => f.SetValue(target, Reference(value.Substring(1), f.FieldType, roots, rootName != null)));
                     else if (f.FieldType.IsArray || IsList(f.FieldType)) arrays[Serialized.Key(target, f)] = int.Parse(value);
                     else f.SetValue(target, Parse(value, f.FieldType));
                 }
@@ -122,11 +123,11 @@ namespace UnityEngine.StandIn
 
         static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }
 
-        static object Reference(string path, Type type, List<GameObject> roots)
+        static object Reference(string path, Type type, List<GameObject> roots, bool prefab)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
+            string[] parts = prefab ? new[] { roots[0].name, path } : path.Split(new[] { '/' }, 2);
             GameObject root = roots.FirstOrDefault(r => r.name == parts[0]);
-            Transform t = root == null ? null : parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+            Transform t = root == null ? null : parts.Length == 1 || parts[1] == "" ? root.transform : root.transform.Find(parts[1]);
             if (t == null) throw new InvalidDataException("No object " + path);
             return type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.GetComponent(type);
         }
@@ -229,6 +230,7 @@ namespace UnityEngine.StandIn
                 built.Add(child);
                 if (type == typeof(GameObject)) { child.activeSelfValue = false; return child; }
                 if (typeof(Transform).IsAssignableFrom(type)) return child.transform;
+                if (type == typeof(UI.Button)) Objects.NewComponent(typeof(UI.Image), child);  // a button shows an image
                 return Objects.NewComponent(type, child);
             }
             if (typeof(Component).IsAssignableFrom(type))

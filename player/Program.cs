@@ -1,0 +1,131 @@
+// The player: does the host's part for the app's scripts. It loads the scene list, boots the
+// first scene and reads typed commands (one a line, from standard input or the file named by
+// the first argument) that stand for what a person or the phone's native code does.
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+public static class Player
+{
+    public const string FirstScene = "Bootstrap";
+
+    /// <summary>Puts the scenes of player/Scenes in the engine's scene list.</summary>
+    public static void LoadScenes()
+    {
+        foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Scenes"), "*.scene"))
+            Host.Scenes[Path.GetFileNameWithoutExtension(file)] = File.ReadAllText(file);
+    }
+
+    public static void Main(string[] args)
+    {
+        LoadScenes();
+        Host.Boot(FirstScene);
+        TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+        string line;
+        while (!Host.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            if (args.Length > 0 || Console.IsInputRedirected) Console.WriteLine("> " + line);
+            try { Run(line); }
+            catch (Exception e) { Console.WriteLine("! " + e.Message); }
+        }
+    }
+
+    /// <summary>Runs one command.</summary>
+    public static void Run(string line)
+    {
+        string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        string rest = line.Length > words[0].Length ? line.Substring(words[0].Length + 1) : "";
+        switch (words[0])
+        {
+            case "frames": Host.Frames(int.Parse(words[1])); break;
+            case "wait": Host.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+            case "click": Click(words[1]); Host.Frame(); break;
+            case "type": Shown(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : ""; break;
+            case "toggle": Shown(words[1]).GetComponent<Toggle>().isOn = words[2] == "on"; Host.Frame(); break;
+            case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); Host.Frame(); break;
+            case "tap":
+                Physics.Target = Shown(words[1]);
+                Input.AddTouch(new Touch { position = new Vector2(Screen.width / 2, Screen.height / 2), phase = TouchPhase.Began });
+                Host.Frame();
+                Physics.Target = null;
+                break;
+            case "swipe": Swipe(words[1] == "left" ? -1 : 1); break;
+            case "send":
+                Find(words[1]).SendMessage(words[2].Split(' ')[0], words[2].Contains(' ') ? words[2].Substring(words[2].IndexOf(' ') + 1) : null);
+                Host.Frame();
+                break;
+            case "show": Show(); break;
+            case "quit": Application.Quit(); break;
+            default: throw new ArgumentException("unknown command " + words[0]);
+        }
+    }
+
+    static GameObject Find(string path)
+    {
+        return Host.Find(path) ?? throw new ArgumentException("no object " + path);
+    }
+
+    static GameObject Shown(string path)
+    {
+        GameObject go = Find(path);
+        if (!go.activeInHierarchy) throw new ArgumentException(path + " is not shown");
+        return go;
+    }
+
+    /// <summary>A Button's onClick, else the public method that the scene's inspector wires:
+    /// OBJECT.Method.</summary>
+    static void Click(string target)
+    {
+        int slash = target.LastIndexOf('/'), dot = target.LastIndexOf('.');
+        if (dot > slash)
+        {
+            GameObject go = Shown(target.Substring(0, dot));
+            string method = target.Substring(dot + 1);
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+            {
+                var m = mb.GetType().GetMethod(method, Type.EmptyTypes);
+                if (m != null) { m.Invoke(mb, null); return; }
+            }
+            throw new ArgumentException("no method " + method + " on " + go.name);
+        }
+        Button button = Shown(target).GetComponent<Button>();
+        if (button == null) throw new ArgumentException(target + " is not a button");
+        if (!button.interactable || !button.enabled) { Console.WriteLine(target + " does not respond"); return; }
+        button.onClick.Invoke();
+    }
+
+    /// <summary>A finger moving across the screen: touches for the scripts that read them.</summary>
+    static void Swipe(int direction)
+    {
+        Input.AddTouch(new Touch { position = new Vector2(Screen.width / 2, Screen.height / 2), phase = TouchPhase.Began });
+        Host.Frame();
+        for (int i = 0; i < 5; i++)
+        {
+            Input.AddTouch(new Touch { position = new Vector2(Screen.width / 2 + direction * 60 * (i + 1), Screen.height / 2), deltaPosition = new Vector2(direction * 60, 0), phase = TouchPhase.Moved });
+            Host.Frame();
+        }
+        Input.AddTouch(new Touch { position = new Vector2(Screen.width / 2 + direction * 300, Screen.height / 2), phase = TouchPhase.Ended });
+        Host.Frame();
+    }
+
+    /// <summary>Prints the open panels (under UIRoot) with their texts, then the other shown
+    /// objects that a script switches on and off (plain objects: tips, masks, faces).</summary>
+    public static void Show()
+    {
+        Console.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", t=" + Time.time.ToString("F2"));
+        GameObject root = GameObject.Find("UIRoot");
+        for (int i = 0; root != null && i < root.transform.childCount; i++)
+        {
+            Transform panel = root.transform.GetChild(i);
+            if (!panel.gameObject.activeInHierarchy) continue;
+            var texts = panel.GetComponentsInChildren<Text>().Where(t => t.text != "").Select(t => t.name + "=\"" + t.text + "\"")
+                .Concat(panel.GetComponentsInChildren<InputField>().Select(f => f.name + "=[" + f.text + "]"));
+            Console.WriteLine("  " + panel.name + (texts.Any() ? ": " + string.Join(", ", texts) : ""));
+        }
+        var shown = Host.Roots().Where(g => g.name != "UIRoot").SelectMany(g => g.GetComponentsInChildren<Transform>())
+            .Where(t => t.gameObject.GetComponents<Component>().Length == 1 && t.childCount == 0).Select(t => t.name);
+        Console.WriteLine("  shown: " + string.Join(", ", shown));
+    }
+}
