@@ -1,0 +1,80 @@
+using System.Reflection;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The app as the tests drive it: the server stand-in in-process, the player's scenes, the engine
+/// loop, and a fresh phone (data folder) unless a test restarts the same one.
+/// </summary>
+public sealed class App : IDisposable
+{
+    public readonly StandIn.Servers Servers;
+    public readonly List<string> Log = new List<string>();
+    public string Data { get; private set; }
+
+    public App()
+    {
+        // The TV gateway listens on the port the code names; another run holding it leaves this
+        // one without a gateway (only the TV jobs need it).
+        try { Servers = StandIn.Servers.Start(0, 2014, 0); }
+        catch (System.Net.Sockets.SocketException) { Servers = StandIn.Servers.Start(0, 0, 0); }
+        Environment.SetEnvironmentVariable("GAME_REDIRECT", "127.0.0.1:" + Servers.HttpPort);
+        Host.Log = line => { lock (Log) Log.Add(line); };
+        Player.LoadScenes();
+    }
+
+    /// <summary>Starts the app as a new process would: script statics at their initial values.</summary>
+    public void Start(bool samePhone = false, bool offline = false)
+    {
+        if (!samePhone || Data == null)
+        {
+            Data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA", Data);
+        }
+        Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
+        ResetStatics();
+        lock (Log) Log.Clear();
+        Host.Boot(Player.FirstScene);
+    }
+
+    static Dictionary<FieldInfo, object> initial;
+
+    /// <summary>The scripts' static fields back at the values a new process gives them (an empty
+    /// collection is made anew).</summary>
+    static void ResetStatics()
+    {
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        if (initial == null)
+        {
+            initial = new Dictionary<FieldInfo, object>();
+            foreach (Type t in typeof(AppManager).Assembly.GetTypes())
+                if (!t.ContainsGenericParameters)
+                    foreach (FieldInfo f in t.GetFields(flags))
+                        if (!f.IsLiteral && !f.IsInitOnly) initial[f] = f.GetValue(null);
+        }
+        foreach (var pair in initial)
+            pair.Key.SetValue(null, pair.Value is System.Collections.ICollection c && c.Count == 0 ? Activator.CreateInstance(c.GetType()) : pair.Value);
+    }
+
+    public void Run(params string[] commands) { foreach (string c in commands) Player.Run(c); }
+
+    public bool Until(Func<bool> condition, float seconds = 30f) { return Host.RunUntil(condition, seconds); }
+
+    public bool Logged(string text) { lock (Log) return Log.Any(l => l.Contains(text)); }
+
+    public UnityEngine.GameObject Find(string path) { return Host.Find(path); }
+
+    public T Panel<T>() where T : UnityEngine.Component { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+        Servers.Dispose();
+        if (Environment.GetEnvironmentVariable("GAME_TEST_LOG") is string f) File.WriteAllLines(f, Log);
+    }
+}
+
+[CollectionDefinition("app")]
+public class AppCollection : ICollectionFixture<App> { }
