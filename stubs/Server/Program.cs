@@ -9,7 +9,7 @@ public static class Program
     {
         static int Env(string name, int def) => int.TryParse(Environment.GetEnvironmentVariable(name), out var v) ? v : def;
         var version = Environment.GetEnvironmentVariable("GAME_LATEST_VERSION");
-        using var servers = Servers.Start(Env("GAME_SERVER_PORT", 8080), 2014, Env("GAME_CONNECTOR_PORT", 3014),
+        using var servers = Servers.Start(Env("GAME_SERVER_PORT", 8080), Env("GAME_GATE_PORT", 2014), Env("GAME_CONNECTOR_PORT", 3014),
             string.IsNullOrEmpty(version) ? "V1.0" : version);
         Console.WriteLine($"StandInServer: http 127.0.0.1:{servers.HttpPort}, gate {servers.GatePort}, connector {servers.ConnectorPort}, latest version {servers.LatestVersion}");
         var done = new ManualResetEventSlim();
