@@ -41,7 +41,7 @@ public static class Player
         {
             case "frames": Host.Frames(int.Parse(words[1])); break;
             case "wait": Host.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "click": Click(words[1]); Host.Frame(); break;
+            case "click": Host.Frame(); Click(words[1]); Host.Frame(); break;
             case "type": Shown(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : ""; break;
             case "toggle": Shown(words[1]).GetComponent<Toggle>().isOn = words[2] == "on"; Host.Frame(); break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); Host.Frame(); break;

@@ -34,6 +34,7 @@ public sealed class App : IDisposable
             Environment.SetEnvironmentVariable("GAME_DATA", Data);
         }
         Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
+        Host.Shutdown();
         ResetStatics();
         lock (Log) Log.Clear();
         Host.Boot(Player.FirstScene);
