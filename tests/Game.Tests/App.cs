@@ -13,6 +13,7 @@ public sealed class App : IDisposable
     public readonly StandIn.Servers Servers;
     public readonly List<string> Log = new List<string>();
     public string Data { get; private set; }
+    readonly List<string> folders = new List<string>();
 
     public App()
     {
@@ -31,6 +32,7 @@ public sealed class App : IDisposable
         if (!samePhone || Data == null)
         {
             Data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            folders.Add(Data);
             Environment.SetEnvironmentVariable("GAME_DATA", Data);
         }
         Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
@@ -73,6 +75,7 @@ public sealed class App : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
         Servers.Dispose();
+        foreach (string f in folders) if (Directory.Exists(f)) Directory.Delete(f, true);
         if (Environment.GetEnvironmentVariable("GAME_TEST_LOG") is string f) File.WriteAllLines(f, Log);
     }
 }
