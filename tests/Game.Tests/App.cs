@@ -75,7 +75,7 @@ public sealed class App : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
         Servers.Dispose();
-        foreach (string f in folders) if (Directory.Exists(f)) Directory.Delete(f, true);
+        foreach (string folder in folders) if (Directory.Exists(folder)) Directory.Delete(folder, true);
         if (Environment.GetEnvironmentVariable("GAME_TEST_LOG") is string f) File.WriteAllLines(f, Log);
     }
 }
