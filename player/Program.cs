@@ -86,14 +86,22 @@ public static class Player
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
                 var m = mb.GetType().GetMethod(method, Type.EmptyTypes);
-                if (m != null) { m.Invoke(mb, null); return; }
+                if (m != null) { Handle(() => m.Invoke(mb, null)); return; }
             }
             throw new ArgumentException("no method " + method + " on " + go.name);
         }
         Button button = Shown(target).GetComponent<Button>();
         if (button == null) throw new ArgumentException(target + " is not a button");
         if (!button.interactable || !button.enabled) { Console.WriteLine(target + " does not respond"); return; }
-        button.onClick.Invoke();
+        Handle(button.onClick.Invoke);
+    }
+
+    /// <summary>Runs a script's handler as the engine does: an exception is logged, not thrown.</summary>
+    static void Handle(Action handler)
+    {
+        try { handler(); }
+        catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     /// <summary>A finger moving across the screen: touches for the scripts that read them.</summary>

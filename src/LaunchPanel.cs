@@ -205,6 +205,7 @@ public class LaunchPanel : MonoBehaviour
 
             // Starts a one-hour (3600 s) life timer after each successful login.
             AppManager.Instance.StartLifeTimer(3600f);
+            AppManager.Instance.CheckLoginStatus();
 
             MainScnenDataManager._instace.mainScnenUIManager.QueryUserBing("connect/getBundTVInfo");
         }

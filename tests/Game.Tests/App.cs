@@ -61,6 +61,33 @@ public sealed class App : IDisposable
             pair.Key.SetValue(null, pair.Value is System.Collections.ICollection c && c.Count == 0 ? Activator.CreateInstance(c.GetType()) : pair.Value);
     }
 
+    /// <summary>A call to the servers from outside the app (another phone, the web).</summary>
+    public string Post(string path, string json)
+    {
+        using var http = new System.Net.Http.HttpClient();
+        var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, "http://127.0.0.1:" + Servers.HttpPort + "/common-admin/" + path)
+        { Content = new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json") };
+        request.Headers.Host = "api.service.example:6300";
+        return http.Send(request).Content.ReadAsStringAsync().Result;
+    }
+
+    /// <summary>An account registered from another phone.</summary>
+    public void Register(string phone)
+    {
+        Post("customer/sendSms", "{\"type\":1,\"phone\":\"" + phone + "\",\"product\":\"x\"}");
+        Post("customer/register", "{\"phone\":\"" + phone + "\",\"password\":\"abc12345\",\"verifyCode\":\"" + Servers.LastSmsCode(phone) + "\",\"mac\":\"other-phone\",\"carrier\":\"x\"}");
+    }
+
+    /// <summary>Logs in on the login screen with the phone and the SMS code the server sends.</summary>
+    public void LoginByPhone(string phone)
+    {
+        Until(() => Host.Find("UIRoot/MainPanel") is UnityEngine.GameObject main && main.activeInHierarchy);
+        UIManager.Instance.OpenUIOnTop("UI/LoginPanel");
+        Run("type LoginPanel/mobileInputField " + phone, "click LoginPanel.OnClickGetVerifyCodeBtn");
+        Run("type LoginPanel/passwordInputField " + Servers.LastSmsCode(phone), "click LoginPanel/loginBtn");
+        Until(() => MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess);
+    }
+
     public void Run(params string[] commands) { foreach (string c in commands) Player.Run(c); }
 
     public bool Until(Func<bool> condition, float seconds = 30f) { return Host.RunUntil(condition, seconds); }

@@ -67,4 +67,44 @@ public class StartTests
         Assert.False(Open("AppUpdatePanel"));
         Assert.False(AppManager.Instance.HasAppUpdate);
     }
+
+    [Fact]
+    public void StoredPhoneLoginLogsInAgainAtTheNextStart()
+    {
+        app.Register("13600000001");
+        app.Start();
+        app.LoginByPhone("13600000001");
+        Assert.True(MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess);
+
+        app.Start(samePhone: true);
+        Assert.True(app.Until(() => MainScnenDataManager._instace != null && MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess));
+        Assert.True(Open("MainPanel"));
+        Assert.True(app.Logged("登录成功！"));
+    }
+
+    [Fact]
+    public void OfflineStartLogsInOnceTheNetworkIsBack()
+    {
+        app.Register("13600000002");
+        app.Start();
+        app.LoginByPhone("13600000002");
+        app.Start(samePhone: true, offline: true);
+        Assert.True(app.Until(() => AppManager.Instance != null && AppManager.Instance.notNetTip.activeSelf));
+        Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+        Assert.True(app.Until(() => MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess, 10));
+    }
+
+    [Fact]
+    public void LoginOnAnotherPhoneLogsThisOneOut()
+    {
+        app.Register("13600000003");
+        app.Start();
+        app.LoginByPhone("13600000003");
+        app.Post("customer/sendSms", "{\"type\":3,\"phone\":\"13600000003\",\"product\":\"x\"}");
+        app.Post("customer/loginNew", "{\"phone\":\"13600000003\",\"code\":\"" + app.Servers.LastSmsCode("13600000003") + "\",\"forceLogin\":\"true\",\"mac\":\"other-phone\",\"loginType\":\"phone\"}");
+        Assert.True(app.Until(() => Open("OtherLoginTip"), 15));
+        app.Run("click OtherLoginTip.ConfirmButton");
+        Assert.True(app.Until(() => !MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess && AccountManager.Instance.IsNullAccount));
+        Assert.True(Open("MainPanel"));
+    }
 }

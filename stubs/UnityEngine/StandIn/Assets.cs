@@ -2,7 +2,8 @@
 // what Unity's deserialisation would (blank placeholders for serialised references left empty).
 //
 // The text form, one statement a line ('#' starts a comment):
-//   object PATH [inactive] [tag=TAG]   a new object (a prefab's lines before any 'object' are its root)
+//   object PATH [inactive] [tag=TAG]   a new object (a prefab's lines before any 'object' are its
+//                                      root; in a prefab, a PATH starting with its name is below it)
 //   + TYPE                             a component on the current object
 //   FIELD = VALUE                      a field of the last component that has it: a number, a word
 //                                      of an enum, true/false, text, an array's length,
@@ -100,7 +101,7 @@ namespace UnityEngine.StandIn
         {
             string[] parts = path.Split('/');
             GameObject go = prefab ? roots[0] : roots.FirstOrDefault(r => r.name == parts[0]);
-            int start = prefab ? 0 : 1;
+            int start = prefab && parts[0] != roots[0].name ? 0 : 1;
             if (go == null)
             {
                 go = new GameObject(parts[0], asset);
