@@ -56,6 +56,7 @@ public static class Player
                 Find(words[1]).SendMessage(words[2].Split(' ')[0], words[2].Contains(' ') ? words[2].Substring(words[2].IndexOf(' ') + 1) : null);
                 Host.Frame();
                 break;
+            case "network": Environment.SetEnvironmentVariable("GAME_OFFLINE", words[1] == "off" ? "1" : null); break;
             case "show": Show(); break;
             case "quit": Application.Quit(); break;
             default: throw new ArgumentException("unknown command " + words[0]);

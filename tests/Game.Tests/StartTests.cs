@@ -90,7 +90,8 @@ public class StartTests
         app.LoginByPhone("13600000002");
         app.Start(samePhone: true, offline: true);
         Assert.True(app.Until(() => AppManager.Instance != null && AppManager.Instance.notNetTip.activeSelf));
-        Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+        Assert.False(MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess);
+        app.Run("network on");
         Assert.True(app.Until(() => MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess, 10));
     }
 
