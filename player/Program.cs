@@ -41,13 +41,15 @@ public static class Player
         {
             case "frames": Host.Frames(int.Parse(words[1])); break;
             case "wait": Host.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "click": Host.Frame(); Click(words[1]); Host.Frame(); break;
+            case "click": Host.Frame(); Click(words[1], words.Length > 2 ? words[2] : null); Host.Frame(); break;
             case "type": Shown(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : ""; break;
             case "toggle": Shown(words[1]).GetComponent<Toggle>().isOn = words[2] == "on"; Host.Frame(); break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); Host.Frame(); break;
             case "tap":
                 Physics.Target = Shown(words[1]);
                 Input.AddTouch(new Touch { position = new Vector2(Screen.width / 2, Screen.height / 2), phase = TouchPhase.Began });
+                Host.Frame();
+                Input.AddTouch(new Touch { position = new Vector2(Screen.width / 2, Screen.height / 2), phase = TouchPhase.Ended });
                 Host.Frame();
                 Physics.Target = null;
                 break;
@@ -75,8 +77,8 @@ public static class Player
     }
 
     /// <summary>A Button's onClick, else the public method that the scene's inspector wires:
-    /// OBJECT.Method.</summary>
-    static void Click(string target)
+    /// OBJECT.Method, with the inspector's text argument if one is given.</summary>
+    static void Click(string target, string arg)
     {
         int slash = target.LastIndexOf('/'), dot = target.LastIndexOf('.');
         if (dot > slash)
@@ -85,8 +87,8 @@ public static class Player
             string method = target.Substring(dot + 1);
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
-                var m = mb.GetType().GetMethod(method, Type.EmptyTypes);
-                if (m != null) { m.Invoke(mb, null); return; }
+                var m = mb.GetType().GetMethod(method, arg == null ? Type.EmptyTypes : new[] { typeof(string) });
+                if (m != null) { m.Invoke(mb, arg == null ? null : new object[] { arg }); return; }
             }
             throw new ArgumentException("no method " + method + " on " + go.name);
         }

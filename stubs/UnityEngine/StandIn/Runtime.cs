@@ -23,7 +23,8 @@ namespace UnityEngine.StandIn
             if (name.Contains("/"))
             {
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in Roots())
+                // As Unity: a leading '/' asks for a root; otherwise the path may start at any depth.
+                foreach (GameObject root in name.StartsWith("/") ? Roots() : Live())
                     if (root.name == parts[0] && root.activeInHierarchy)
                     {
                         Transform t = root.transform.Find(parts[1]);
