@@ -43,6 +43,7 @@ public static class Player
             case "wait": Host.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
             case "click": Host.Frame(); Click(words[1], words.Length > 2 ? words[2] : null); Host.Frame(); break;
             case "type": Shown(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : ""; break;
+            case "slide": Shown(words[1]).GetComponent<Slider>().value = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture); Host.Frame(); break;
             case "toggle": Shown(words[1]).GetComponent<Toggle>().isOn = words[2] == "on"; Host.Frame(); break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); Host.Frame(); break;
             case "tap":
@@ -87,8 +88,8 @@ public static class Player
             string method = target.Substring(dot + 1);
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
-                var m = mb.GetType().GetMethod(method, arg == null ? Type.EmptyTypes : new[] { typeof(string) });
-                if (m != null) { m.Invoke(mb, arg == null ? null : new object[] { arg }); return; }
+                var m = mb.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                if (m != null) { m.Invoke(mb, arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) }); return; }
             }
             throw new ArgumentException("no method " + method + " on " + go.name);
         }

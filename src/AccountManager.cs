@@ -154,7 +154,9 @@ public class AccountManager : ResourcesRecovery
 
                 if (requestCall != null)
                 {
-                    this.requestCall.Invoke("0");
+                    // Called once: the download's completion must not call it again.
+                    this.requestCall = null;
+                    call.Invoke("0");
                 }
             }
             else

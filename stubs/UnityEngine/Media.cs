@@ -173,7 +173,7 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        float startedAt, pausedAt = -1;
+        float startedAt, pausedAt = -1, cue;   // cue: the position set before Play, as Unity keeps it
         bool playing;
         public AudioClip clip;
         public bool loop;
@@ -190,15 +190,15 @@ namespace UnityEngine
                 float t = (pausedAt >= 0 ? pausedAt : Time.time) - startedAt;
                 return loop && clip.length > 0 ? t % clip.length : Math.Min(t, clip.length);
             }
-            set { startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value; }
+            set { startedAt = (pausedAt >= 0 ? pausedAt : Time.time) - value; cue = playing ? 0 : value; }
         }
         public void Play()
         {
             if (pausedAt >= 0 && playing) { startedAt += Time.time - pausedAt; pausedAt = -1; return; }
-            playing = true; pausedAt = -1; startedAt = Time.time;
+            playing = true; pausedAt = -1; startedAt = Time.time - cue; cue = 0;
         }
         public void Pause() { if (playing && pausedAt < 0) pausedAt = Time.time; }
-        public void Stop() { playing = false; pausedAt = -1; }
+        public void Stop() { playing = false; pausedAt = -1; cue = 0; }
     }
 
     public sealed class AnimationClip : Object

@@ -23,6 +23,8 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float time { get { return scaledTime; } }
         public static float deltaTime { get; private set; }
+        /// <summary>The clock that runs on while timeScale is 0 (waits in real seconds).</summary>
+        internal static float unscaledTime { get { return unscaled; } }
         internal static void Advance(float step)
         {
             unscaled += step;

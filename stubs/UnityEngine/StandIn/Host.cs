@@ -77,17 +77,17 @@ namespace UnityEngine.StandIn
 
         public static void Wait(float seconds)
         {
-            float until = Time.time + seconds;
-            while (Time.time < until - 1e-4f && !QuitRequested) Frame();
+            float until = Time.unscaledTime + seconds;
+            while (Time.unscaledTime < until - 1e-4f && !QuitRequested) Frame();
         }
 
         /// <summary>Runs frames until the condition holds or the game time runs out.</summary>
         public static bool RunUntil(Func<bool> condition, float seconds = 30f)
         {
-            float until = Time.time + seconds;
+            float until = Time.unscaledTime + seconds;
             while (!condition())
             {
-                if (Time.time >= until || QuitRequested) return false;
+                if (Time.unscaledTime >= until || QuitRequested) return false;
                 Frame();
                 if (Pending > 0) System.Threading.Thread.Sleep(1);
             }
