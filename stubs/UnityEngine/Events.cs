@@ -13,7 +13,8 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
+        /// <summary>As Unity: every listener equal to the call (same target and method) goes.</summary>
+        public void RemoveListener(UnityAction call) { calls.RemoveAll(c => c == call); }
         public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
     }
@@ -22,7 +23,7 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+        public void RemoveListener(UnityAction<T0> call) { calls.RemoveAll(c => c == call); }
         public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
     }

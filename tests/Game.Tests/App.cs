@@ -34,6 +34,7 @@ public sealed class App : IDisposable
             Environment.SetEnvironmentVariable("GAME_DATA", Data);
         }
         Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
+        Host.Shutdown();        // the last run's objects go before the statics are set back (AppManager.OnDestroy clears its own)
         ResetStatics();
         lock (Log) Log.Clear();
         Host.Boot(Player.FirstScene);

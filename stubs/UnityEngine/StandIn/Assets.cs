@@ -5,7 +5,7 @@
 //   object PATH [inactive] [tag=TAG]   a new object (a prefab's lines before any 'object' are its root)
 //   + TYPE                             a component on the current object
 //   FIELD = VALUE                      a field of the last component that has it: a number, a word
-//                                      of an enum, true/false, text, an array's length,
+//                                      of an enum, true/false, text, a vector (x,y[,z]), an array's length,
 //                                      @Resources/path (a prefab or asset) or #object/path
 using System;
 using System.Collections;
@@ -138,6 +138,11 @@ namespace UnityEngine.StandIn
             if (type.IsEnum) return Enum.Parse(type, value);
             if (type == typeof(string)) return value.Trim('"');
             if (type == typeof(bool)) return bool.Parse(value);
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                float[] v = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                return type == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0);
+            }
             return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

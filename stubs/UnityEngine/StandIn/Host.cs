@@ -37,16 +37,23 @@ namespace UnityEngine.StandIn
         /// <summary>Starts afresh: no objects, time 0, the first scene loaded.</summary>
         public static void Boot(string firstScene)
         {
-            Objects.Clear();
-            Coroutines.Clear();
-            Invokes.Clear();
-            Lifecycle.startQueue.Clear();
+            Shutdown();
             PlayerPrefs.Reload();
             Time.Reset();
             FrameCount = 0;
             QuitRequested = false;
             Input.Clear();
             SceneManagement.SceneManager.LoadNow(firstScene);
+        }
+
+        /// <summary>Ends the running app: every object is destroyed (OnDisable, OnDestroy), as when
+        /// its process ends. A test calls it before it sets the scripts' statics back for a new run.</summary>
+        public static void Shutdown()
+        {
+            Objects.Clear();
+            Coroutines.Clear();
+            Invokes.Clear();
+            Lifecycle.startQueue.Clear();
         }
 
         /// <summary>One frame in Unity's order. Network downloads in flight are waited for first,
