@@ -146,15 +146,17 @@ public class AccountManager : ResourcesRecovery
         {
             if (System.IO.File.Exists(localHeadImgPath))
             {
-                this.requestCall = call;
+                // The saved picture answers the caller at once; the download only refreshes it,
+                // so it does not answer the caller a second time.
+                this.requestCall = null;
                 LoadRequestManager.Instance.RequestLoadGet("http://api.kids-app.example:6300/" + CurAccountInfo.userInfo.iconSrc,
-                      REQUESTTYPE.GET, null, call, LoadHeadImagCompleted);
+                      REQUESTTYPE.GET, null, null, LoadHeadImagCompleted);
                 CurAccountInfo.HeadIcon = ImageUitl.LoadImageByIO(localHeadImgPath, 200, 200);
                 MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("updateUserinfo#");
 
-                if (requestCall != null)
+                if (call != null)
                 {
-                    this.requestCall.Invoke("0");
+                    call.Invoke("0");
                 }
             }
             else

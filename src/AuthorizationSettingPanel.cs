@@ -125,8 +125,8 @@ public class AuthorizationSettingPanel : UIBasePanel
         }
 
         // Unbinding and password change require the already bound number; binding accepts any
-        // valid number.
-        if (mType != AUTHORIZATION_TYPE.BINDPHONE && !mobileInputField.text.Equals(AccountManager.Instance.CurAccountInfo.userInfo.phone))
+        // valid number. A password reset from the login panel has no account yet to compare with.
+        if (mType != AUTHORIZATION_TYPE.BINDPHONE && !AccountManager.Instance.IsNullAccount && !mobileInputField.text.Equals(AccountManager.Instance.CurAccountInfo.userInfo.phone))
         {
             UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");
             UIManager.Instance.GetUIPanel<MessageDialogPanel>("UI/MessageDialogPanel").SetDialog("非绑定该账号的手机号");

@@ -8,7 +8,10 @@ public class SettingDialogPanel : UIBasePanel
     public Button cancelBtn;
     public Text title;
 
-    private void Start()
+    // Awake, not Start: the caller's SetDialog comes right after the panel opens, before Start,
+    // and its RemoveAllListeners must find the default listener there, or that one would close the
+    // panel the caller's action opens on top.
+    private void Awake()
     {
         cancelBtn.onClick.AddListener(OnClickCancelBtn);
         ensureBtn.onClick.AddListener(OnClickEnsureBtn);
