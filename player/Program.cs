@@ -41,7 +41,7 @@ public static class Player
         {
             case "frames": Host.Frames(int.Parse(words[1])); break;
             case "wait": Host.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
-            case "click": Click(words[1]); Host.Frame(); break;
+            case "click": Click(words[1], words.Length > 2 ? words[2] : null); Host.Frame(); break;
             case "type": Shown(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : ""; break;
             case "toggle": Shown(words[1]).GetComponent<Toggle>().isOn = words[2] == "on"; Host.Frame(); break;
             case "key": Input.PressKey(Enum.Parse<KeyCode>(words[1])); Host.Frame(); break;
@@ -52,6 +52,10 @@ public static class Player
                 Physics.Target = null;
                 break;
             case "swipe": Swipe(words[1] == "left" ? -1 : 1); break;
+            case "drag":
+                string[] d = words[2].Split(' ');
+                Drag(words[1], float.Parse(d[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture));
+                break;
             case "send":
                 Find(words[1]).SendMessage(words[2].Split(' ')[0], words[2].Contains(' ') ? words[2].Substring(words[2].IndexOf(' ') + 1) : null);
                 Host.Frame();
@@ -75,25 +79,55 @@ public static class Player
     }
 
     /// <summary>A Button's onClick, else the public method that the scene's inspector wires:
-    /// OBJECT.Method.</summary>
-    static void Click(string target)
+    /// OBJECT.Method, with the one argument the inspector gives it: OBJECT.Method ARG (a number,
+    /// true/false or text; a GameObject's own SetActive too).</summary>
+    static void Click(string target, string arg = null)
     {
         int slash = target.LastIndexOf('/'), dot = target.LastIndexOf('.');
         if (dot > slash)
         {
-            GameObject go = Shown(target.Substring(0, dot));
             string method = target.Substring(dot + 1);
-            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            {
-                var m = mb.GetType().GetMethod(method, Type.EmptyTypes);
-                if (m != null) { m.Invoke(mb, null); return; }
-            }
+            // SetActive may show an object that is hidden; the one it hangs under must be shown.
+            GameObject go = method == "SetActive" ? Find(target.Substring(0, dot)) : Shown(target.Substring(0, dot));
+            if (go.transform.parent != null && !go.transform.parent.gameObject.activeInHierarchy) throw new ArgumentException(target + " is not shown");
+            foreach (object o in go.GetComponents<MonoBehaviour>().Prepend<object>(go))
+                foreach (var m in o.GetType().GetMethods().Where(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1)))
+                {
+                    var p = m.GetParameters();
+                    try { m.Invoke(o, p.Length == 0 ? null : new[] { Convert.ChangeType(arg, p[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) }); }
+                    catch (System.Reflection.TargetInvocationException e) { throw e.InnerException; }
+                    return;
+                }
             throw new ArgumentException("no method " + method + " on " + go.name);
         }
         Button button = Shown(target).GetComponent<Button>();
         if (button == null) throw new ArgumentException(target + " is not a button");
         if (!button.interactable || !button.enabled) { Console.WriteLine(target + " does not respond"); return; }
         button.onClick.Invoke();
+    }
+
+    /// <summary>A finger dragging OBJECT by (DX, DY) screen points (y up), a frame per step of at
+    /// most 30 points: begin, drag and end events to the first object, from OBJECT up, that takes
+    /// drags (as Unity's event system sends them).</summary>
+    static void Drag(string path, float dx, float dy)
+    {
+        Transform t = Shown(path).transform;
+        while (t != null && t.GetComponent<UnityEngine.EventSystems.IDragHandler>() == null) t = t.parent;
+        if (t == null) throw new ArgumentException(path + " takes no drags");
+        GameObject go = t.gameObject;
+        Vector2 start = new Vector2(Screen.width / 2, Screen.height / 2);
+        int steps = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(dx), Math.Abs(dy)) / 30f));
+        foreach (var h in go.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(new UnityEngine.EventSystems.PointerEventData { position = start });
+        Host.Frame();
+        Vector2 at = start;
+        for (int i = 1; i <= steps; i++)
+        {
+            at = new Vector2(start.x + dx * i / steps, start.y + dy * i / steps);
+            foreach (var h in go.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(new UnityEngine.EventSystems.PointerEventData { position = at });
+            Host.Frame();
+        }
+        foreach (var h in go.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(new UnityEngine.EventSystems.PointerEventData { position = at });
+        Host.Frame();
     }
 
     /// <summary>A finger moving across the screen: touches for the scripts that read them.</summary>
@@ -121,11 +155,18 @@ public static class Player
             Transform panel = root.transform.GetChild(i);
             if (!panel.gameObject.activeInHierarchy) continue;
             var texts = panel.GetComponentsInChildren<Text>().Where(t => t.text != "").Select(t => t.name + "=\"" + t.text + "\"")
-                .Concat(panel.GetComponentsInChildren<InputField>().Select(f => f.name + "=[" + f.text + "]"));
+                .Concat(panel.GetComponentsInChildren<InputField>().Select(f => f.name + "=[" + f.text + "]"))
+                .Concat(panel.GetComponentsInChildren<Toggle>().Select(t => t.name + "=" + (t.isOn ? "on" : "off")));
             Console.WriteLine("  " + panel.name + (texts.Any() ? ": " + string.Join(", ", texts) : ""));
         }
-        var shown = Host.Roots().Where(g => g.name != "UIRoot").SelectMany(g => g.GetComponentsInChildren<Transform>())
-            .Where(t => t.gameObject.GetComponents<Component>().Length == 1 && t.childCount == 0).Select(t => t.name);
+        var shown = Host.Roots().SelectMany(g => g.GetComponentsInChildren<Transform>())
+            .Where(t => t.gameObject.GetComponents<Component>().Length == 1 && t.childCount == 0 && !Under(t, root)).Select(t => t.name);
         Console.WriteLine("  shown: " + string.Join(", ", shown));
+    }
+
+    static bool Under(Transform t, GameObject root)
+    {
+        for (; t != null; t = t.parent) if (root != null && t.gameObject == root) return true;
+        return false;
     }
 }
