@@ -1,0 +1,402 @@
+using System.Net.Http;
+using System.Text;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// B1-B15 and A9: the account screens, driven with the player's commands as a person and the
+// phone's native code would give them. Each test uses its own phone number.
+[Collection("app")]
+public class AccountTests
+{
+    readonly App app;
+    public AccountTests(App app) { this.app = app; }
+
+    // ---- what a person does to get somewhere ----
+
+    /// <summary>A new phone at the main panel, the first-launch guide closed.</summary>
+    void Boot()
+    {
+        app.Start();
+        Assert.True(app.Until(() => SceneManager.GetActiveScene().name == "MainScene" && Shown("MainPanel") && Shown("MainScnenUIManager")));
+        app.Run("frames 5", "click MainScnenUIManager.CloseSpeechGuide");
+    }
+
+    /// <summary>A JSON post to the account API, as another phone would send it.</summary>
+    string Api(string path, string json)
+    {
+        using var http = new HttpClient();
+        var req = new HttpRequestMessage(HttpMethod.Post, $"http://127.0.0.1:{app.Servers.HttpPort}/common-admin/{path}") { Content = new StringContent(json, Encoding.UTF8, "application/json") };
+        req.Headers.Host = "api.service.example";
+        return http.Send(req).Content.ReadAsStringAsync().Result;
+    }
+
+    /// <summary>Registers the phone on the server as another phone would have done.</summary>
+    void Register(string phone, string password = "abcd1234")
+    {
+        Api("customer/sendSms", $"{{\"type\":1,\"phone\":\"{phone}\",\"product\":\"x\"}}");
+        Assert.Contains("注册成功", Api("customer/register", $"{{\"phone\":\"{phone}\",\"password\":\"{password}\",\"verifyCode\":\"{Code(phone)}\",\"mac\":\"another-phone\",\"carrier\":\"x\"}}"));
+    }
+
+    /// <summary>User centre, settings while logged out: the login face, then its login button.</summary>
+    void OpenLogin()
+    {
+        app.Run("click MainPanel/centerBtn", "click UserInfoPanel/settingBtn", "click MainScnenUIManager/loginFace/loginBtn");
+        Assert.True(Shown("LoginPanel"));
+    }
+
+    void LoginByPhone(string phone)
+    {
+        OpenLogin();
+        app.Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField " + phone, "click LoginPanel.OnClickGetVerifyCodeBtn", "frames 2");
+        app.Run("type LoginPanel/verficationLoginFace/passwordInputField " + app.Servers.LastSmsCode(phone), "click LoginPanel/verficationLoginFace/loginBtn");
+        Assert.True(app.Until(() => Main.isLoginSuccess && !Shown("LoginPanel")));
+    }
+
+    /// <summary>User centre, settings, the parent gate answered with the numerals it shows.</summary>
+    void OpenSettings()
+    {
+        app.Run("click MainPanel/centerBtn", "click UserInfoPanel/settingBtn");
+        const string numerals = "零壹贰叁肆伍陆柒捌玖";
+        foreach (Text q in app.Panel<ParentsVerificationPanel>().questions.ToArray())
+            app.Run("click ParentsVerificationPanel.OnClickAnswer " + numerals.IndexOf(q.text));
+        Assert.True(app.Until(() => Shown("SettingPanel"), 2));
+    }
+
+    static MainScnenUIManager Main => MainScnenDataManager._instace.mainScnenUIManager;
+    bool Shown(string path) => app.Find(path) is UnityEngine.GameObject g && g.activeInHierarchy;
+    string Dialog => Shown("MessageDialogPanel") ? app.Panel<MessageDialogPanel>().content.text : null;
+    string Notice => app.Panel<MessageNoticePanel>().notice.text;
+    UserInfo Info => AccountManager.Instance.CurAccountInfo.userInfo;
+    void Ok() => app.Run("click MessageDialogPanel/ensureBtn");
+    string Code(string phone) => app.Servers.LastSmsCode(phone);
+
+    // ---- the jobs ----
+
+    [Fact]
+    public void B1_PhoneLoginWithSmsCode()
+    {
+        Register("13811110001");
+        Boot();
+        OpenLogin();
+        app.Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField 1381111", "click LoginPanel.OnClickGetVerifyCodeBtn");
+        Assert.Equal("亲，请输入正确的手机号码", Dialog);
+        Ok();
+        app.Run("type LoginPanel/verficationLoginFace/mobileInputField 13811110001", "click LoginPanel/verficationLoginFace/loginBtn");
+        Assert.Equal("亲,验证码不能为空", Dialog);
+        Ok();
+        app.Run("click LoginPanel.OnClickGetVerifyCodeBtn", "wait 2");
+        Assert.Equal("118s", app.Panel<LoginPanel>().getVerificationText.text);
+        Assert.False(app.Panel<LoginPanel>().getVerificationButton.enabled);
+        app.Run("type LoginPanel/verficationLoginFace/passwordInputField 000000", "click LoginPanel/verficationLoginFace/loginBtn", "frames 2");
+        Assert.Equal("登录失败，验证码错误", Dialog);
+        Ok();
+        app.Run("type LoginPanel/verficationLoginFace/passwordInputField " + Code("13811110001"), "click LoginPanel/verficationLoginFace/loginBtn");
+        Assert.True(app.Until(() => Main.isLoginSuccess && !Shown("LoginPanel") && !Shown("LoadWaitPanel_new") && !Main.loginFace.activeSelf));
+        Assert.Equal("13811110001", Info.phone);
+        Assert.True(File.Exists(Path.Combine(app.Data, "headPic.jpg")));
+        Assert.Contains("\"loginType\":\"phone\"", File.ReadAllText(Path.Combine(app.Data, "AppInfo")));
+    }
+
+    [Fact]
+    public void B2_WechatLoginAndItsFailures()
+    {
+        Boot();
+        OpenLogin();
+        app.Run("click LoginPanel/chooseLoginFace/wechatBtn");
+        Assert.True(app.Logged("currentActivity.SendWXAuthRequest(\"wx0a1b2c3d4e5f6a7b\", \"LoginPanel\", \"WechatAuthSuccess\", \"WechatAuthFailure\")"));
+        app.Run("send MainScnenUIManager AndroidBackInfo NoWX");
+        Assert.Equal("亲，检查是否安装微信", Dialog);
+        Ok();
+        app.Run("send LoginPanel WechatAuthFailure 用户拒绝授权");
+        Assert.Equal("用户拒绝授权", Notice);
+        Ok();
+        app.Run("send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("熊果爸爸"));
+        Assert.True(app.Until(() => Main.isLoginSuccess && !Shown("LoginPanel")));
+        Assert.Equal("熊果爸爸", Info.nickname);
+        Assert.False(string.IsNullOrEmpty(Info.userid));
+        Assert.Contains("\"loginType\":\"wx\"", File.ReadAllText(Path.Combine(app.Data, "AppInfo")));
+    }
+
+    [Fact]
+    public void B3_RegisterThenLoggedOut()
+    {
+        Boot();
+        OpenLogin();
+        app.Run("click LoginPanel.ViewVerficaitonLoginFace", "click LoginPanel/verficationLoginFace/registerBtn", "type RegisterAccountPanel/mobileInputField 13811110003", "click RegisterAccountPanel/getVerificationCodeBtn", "frames 2");
+        Assert.False(app.Panel<RegisterAccountPanel>().getVerificationCodeBtn.interactable);
+        app.Run("toggle RegisterAccountPanel/agreementToggle off", "click RegisterAccountPanel/registerBtn");
+        Assert.Equal("亲，未同意用户协议，无法注册", Dialog);
+        Ok();
+        app.Run("toggle RegisterAccountPanel/agreementToggle on", "type RegisterAccountPanel/passwordInputField abc", "click RegisterAccountPanel/registerBtn");
+        Assert.Equal("亲，密码设置错误，请重新输入", Dialog);
+        Ok();
+        app.Run("type RegisterAccountPanel/passwordInputField abcd1234", "type RegisterAccountPanel/verifyCodeInputField " + Code("13811110003"), "click RegisterAccountPanel/registerBtn", "frames 2");
+        Assert.Equal("注册成功", Notice);
+        Assert.True(app.Until(() => app.Logged("退出成功") && Main.loginFace.activeSelf && !Shown("RegisterAccountPanel"), 10));
+        Assert.False(Main.isLoginSuccess);
+    }
+
+    [Fact]
+    public void B4_BindAndUnbindPhone()
+    {
+        Boot();
+        OpenLogin();
+        app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("绑定手机的人"));
+        Assert.True(app.Until(() => Main.isLoginSuccess));
+        OpenSettings();
+        app.Run("click SettingPanel/accountBtn", "click AccountPanel/mobileSettingBtn");
+        Assert.Equal("绑定手机", app.Panel<AuthorizationSettingPanel>().title.text);
+        app.Run("type AuthorizationSettingPanel/mobileInputField 13811110004", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2",
+            "type AuthorizationSettingPanel/verifyCodeInputField 1", "click AuthorizationSettingPanel/ensureBtn", "frames 2");
+        Assert.Equal("亲，验证码错误", Dialog);
+        Ok();
+        app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110004"), "click AuthorizationSettingPanel/ensureBtn", "frames 2");
+        Assert.Equal("13811110004", app.Panel<AccountPanel>().mobileMsg.text);
+        Assert.Equal("绑定成功", Notice);
+        app.Run("click AccountPanel/mobileSettingBtn", "type AuthorizationSettingPanel/mobileInputField 13811110004", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2");
+        app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110004"), "click AuthorizationSettingPanel/ensureBtn", "frames 2");
+        Assert.Equal("绑定手机", app.Panel<AccountPanel>().mobileTip.text);
+        Assert.Null(Info.phone);
+        Assert.Equal("解绑成功", Notice);
+    }
+
+    [Fact]
+    public void B5_ChangePasswordAndResetItFromLogin()
+    {
+        Register("13811110005");
+        Boot();
+        LoginByPhone("13811110005");
+        OpenSettings();
+        app.Run("click SettingPanel/accountBtn", "click AccountPanel/passwordSettingBtn", "type AuthorizationSettingPanel/mobileInputField 13811110099", "click AuthorizationSettingPanel/getVerifyCodeBtn");
+        Assert.Equal("非绑定该账号的手机号", Dialog);
+        Ok();
+        app.Run("type AuthorizationSettingPanel/mobileInputField 13811110005", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2");
+        app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110005"), "click AuthorizationSettingPanel/ensureBtn", "frames 2",
+            "type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass02", "click SetPasswordPanel/ensureBtn");
+        Assert.Equal("亲，密码不一致，请重新输入", Dialog);
+        Ok();
+        app.Run("type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass01", "click SetPasswordPanel/ensureBtn", "frames 2");
+        Assert.Equal("修改成功", Notice);
+        Assert.True(Shown("AccountPanel") && !Shown("SetPasswordPanel"));
+
+        // Forgotten password, from the login panel of a phone that is logged out.
+        app.Run("click AccountPanel/backBtn", "click SettingPanel/logoutBtn");
+        Assert.True(app.Until(() => !Main.isLoginSuccess && Main.loginFace.activeSelf));
+        app.Run("click MainScnenUIManager/loginFace/loginBtn", "click LoginPanel.ViewVerficaitonLoginFace", "click LoginPanel/verficationLoginFace/forgetPasswordBtn", "type AuthorizationSettingPanel/mobileInputField 13811110005",
+            "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2");
+        app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110005"),
+            "click AuthorizationSettingPanel/ensureBtn", "frames 2", "type SetPasswordPanel/newPasswordInputField newpass03",
+            "type SetPasswordPanel/ensurePasswordInputField newpass03", "click SetPasswordPanel/ensureBtn", "frames 2");
+        Assert.Equal("修改成功", Notice);
+        Assert.True(Shown("LoginPanel"));
+        Assert.Contains("登录成功", Api("customer/loginNew", "{\"phone\":\"13811110005\",\"password\":\"newpass03\",\"mac\":\"another-phone\"}"));
+    }
+
+    [Fact]
+    public void B6_BindAndUnbindWechat()
+    {
+        Register("13811110006");
+        Boot();
+        LoginByPhone("13811110006");
+        OpenSettings();
+        app.Run("click SettingPanel/accountBtn", "click AccountPanel/wechatSettingBtn");
+        Assert.Equal("绑定微信", app.Panel<SettingDialogPanel>().title.text);
+        app.Run("click SettingDialogPanel/ensureBtn", "wait 4.5");
+        Assert.Equal("亲，检查是否安装微信", Dialog);
+        Ok();
+        app.Run("click SettingDialogPanel/ensureBtn", "send AccountPanel WechatAuthSuccess " + app.Servers.NewWechatCode("熊果妈妈"), "frames 3");
+        Assert.Equal("已绑定", app.Panel<AccountPanel>().wechatMsg.text);
+        Assert.Equal("绑定成功", Notice);
+        Assert.False(Shown("SettingDialogPanel"));
+        app.Run("click AccountPanel/wechatSettingBtn", "click SettingDialogPanel/ensureBtn", "frames 3");
+        Assert.Equal("未绑定", app.Panel<AccountPanel>().wechatMsg.text);
+        Assert.True(Shown("AccountPanel") && !Shown("SettingDialogPanel"));
+        Assert.True(Main.isLoginSuccess);
+    }
+
+    [Fact]
+    public void B7_ChildProfileWithBirthdayWheels()
+    {
+        Register("13811110007");
+        Boot();
+        LoginByPhone("13811110007");
+        OpenSettings();
+        app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/nickSettingBtn", "click SetNickPanel/ensureBtn");
+        Assert.Equal("亲，昵称不能为空", Dialog);
+        Ok();
+        app.Run("type SetNickPanel/nickInputField 小熊宝宝", "click SetNickPanel/ensureBtn", "toggle BabyInfoPanel/girlToggle on",
+            "click BabyInfoPanel/birthdaySettingBtn", "frames 15");
+        // Three months later, one year earlier, eight days later (the day wheel starts on its second day).
+        app.Run("drag SetBirthdayPanel/monthScroll 0 360", "drag SetBirthdayPanel/yearScroll 0 -120", "drag SetBirthdayPanel/dayScroll 0 960", "click SetBirthdayPanel/ensureBtn", "frames 2");
+        Assert.Equal("2014-04-10", app.Panel<BabyInfoPanel>().birthdayLabel.text);
+        app.Run("click BabyInfoPanel/ensureBtn");
+        Assert.True(app.Until(() => !Shown("BabyInfoPanel"), 5));
+        Assert.True(app.Logged("上传成功"));
+        Assert.Equal(("小熊宝宝", "小公主", "2014-04-10"), (Info.nickname, Info.sex, Info.birthday));
+        Assert.Equal("小熊宝宝", app.Panel<SettingPanel>().nickName.text);
+    }
+
+    [Fact]
+    public void B8_HeadPictureFromTheCamera()
+    {
+        Register("13811110008");
+        Boot();
+        LoginByPhone("13811110008");
+        OpenSettings();
+        string icon = Info.iconSrc;
+        app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/headSettingBtn", "click SetHeadPanel/cameraView.SetActive true", "frames 3");
+        Assert.IsType<UnityEngine.WebCamTexture>(app.Find("SetHeadPanel/cameraView").GetComponent<RawImage>().texture);
+        app.Run("swipe left", "click SetHeadPanel/cameraView.ConfrimButtton", "frames 3");
+        Assert.False(Shown("SetHeadPanel/cameraView"));
+        Assert.Equal(500, app.Panel<SetHeadPanel>().photo.texture.width);
+        Assert.True(app.Until(() => Info.iconSrc != icon, 5));
+        var saved = ImageUitl.LoadImageByIO(Path.Combine(app.Data, "headPic.jpg"), 1, 1);
+        Assert.Equal((500, 500), (saved.width, saved.height));
+        app.Run("click SetHeadPanel/backBtn", "frames 3");
+        Assert.True(Shown("SettingPanel") && !Shown("SetHeadPanel"));
+    }
+
+    [Fact]
+    public void B9_DailyUseTime()
+    {
+        Register("13811110009");
+        Boot();
+        LoginByPhone("13811110009");
+        OpenSettings();
+        app.Run("click SettingPanel/useTimeBtn");
+        Assert.True(app.Panel<SetUseTimePanel>().useTimeToggle2.isOn);
+        app.Run("toggle SetUseTimePanel/useTimeToggle1 on", "click SetUseTimePanel/ensureBtn", "frames 2");
+        Assert.Equal(30, UnityEngine.PlayerPrefs.GetInt("setTime", 0));
+        Assert.Equal(30f, AppManager.Instance.SetAppRunTime);
+        Assert.False(Shown("SetUseTimePanel"));
+        // The next profile update carries it to the server.
+        app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/ensureBtn");
+        Assert.True(app.Until(() => !Shown("BabyInfoPanel"), 5));
+        Assert.Contains("\"useTime\":30", Api("personCenter/getPersonCenter", $"{{\"id\":\"{AccountManager.Instance.CurAccountInfo.id}\"}}"));
+    }
+
+    [Fact]
+    public void B10_FeedbackWithAPicture()
+    {
+        Register("13811110010");
+        Boot();
+        LoginByPhone("13811110010");
+        OpenSettings();
+        app.Run("click SettingPanel/opintionBtn", "click SuggestionsPanel/ensureBtn");
+        Assert.Equal("亲，请输入问题描述", Dialog);
+        Ok();
+        string picture = Path.Combine(app.Data, "album.png");
+        var tex = new UnityEngine.Texture2D(40, 30);
+        File.WriteAllBytes(picture, tex.EncodeToPNG());
+        app.Run("click SuggestionsPanel.OnClickPicBtn");
+        Assert.True(app.Logged("currentActivity.OpenGallery(\"SuggestionsPanel\", \"GetImagePath\")"));
+        app.Run("send SuggestionsPanel GetImagePath " + picture);
+        Assert.True(Shown("SuggestionsPanel/rawImageButton") && !Shown("SuggestionsPanel/picBtn"));
+        app.Run("type SuggestionsPanel/suggestionsInputField 故事听到一半停了", "click SuggestionsPanel/ensureBtn", "frames 2");
+        Assert.Equal("提交成功", Notice);
+        Assert.Equal(40, app.Find("SuggestionsPanel/rawImageButton").GetComponent<RawImage>().texture.width);
+    }
+
+    [Fact]
+    public void B11_LogOut()
+    {
+        Register("13811110011");
+        Boot();
+        LoginByPhone("13811110011");
+        OpenSettings();
+        app.Run("click SettingPanel/logoutBtn");
+        Assert.True(app.Until(() => !Main.isLoginSuccess && Main.loginFace.activeSelf && !Shown("SettingPanel"), 5));
+        Assert.True(AccountManager.Instance.IsNullAccount);
+        Assert.Contains("\"loginType\":\"\"", File.ReadAllText(Path.Combine(app.Data, "AppInfo")));
+        app.Run("wait 6");
+        Assert.False(Shown("RestPanelone"));
+    }
+
+    [Fact]
+    public void B12_ParentGate()
+    {
+        Register("13811110012");
+        Boot();
+        LoginByPhone("13811110012");
+        app.Run("click MainPanel/centerBtn", "click UserInfoPanel/settingBtn");
+        var gate = app.Panel<ParentsVerificationPanel>();
+        string first = gate.questions[0].text;
+        const string numerals = "零壹贰叁肆伍陆柒捌玖";
+        app.Run("click ParentsVerificationPanel.OnClickAnswer " + (numerals.IndexOf(first) + 1) % 10);
+        Assert.True(Shown("ParentsVerificationPanel") && !Shown("SettingPanel"));
+        foreach (Text q in gate.questions.ToArray())
+            app.Run("click ParentsVerificationPanel.OnClickAnswer " + numerals.IndexOf(q.text));
+        Assert.True(app.Until(() => Shown("SettingPanel") && !Shown("ParentsVerificationPanel"), 2));
+    }
+
+    [Fact]
+    public void B13_UserInfo()
+    {
+        Boot();
+        OpenLogin();
+        app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("看信息的人"));
+        Assert.True(app.Until(() => Main.isLoginSuccess));
+        app.Run("click MainPanel/centerBtn");
+        var info = app.Panel<UserInfoPanel>();
+        Assert.Equal("看信息的人", info.nickLabel.text);
+        Assert.EndsWith("岁", info.ageLabel.text);
+        Assert.Contains(info.gender.text, new[] { "小王子", "小公主" });
+        Info.nickname = "改过的名字";
+        Main.CallActionEventFun("updateUserinfo#");
+        Assert.Equal("改过的名字", info.nickLabel.text);
+        app.Run("click UserInfoPanel/closeBtn");
+        Assert.False(Shown("UserInfoPanel"));
+    }
+
+    [Fact]
+    public void B14_AboutAndHelp()
+    {
+        Register("13811110014");
+        Boot();
+        LoginByPhone("13811110014");
+        OpenSettings();
+        app.Run("click SettingPanel/aboutBtn");
+        Assert.Equal("V" + UnityEngine.Application.version, app.Panel<AboutUsPanel>().version.text);
+        Assert.True(Shown("AboutUsPanel/phone_view") && !Shown("AboutUsPanel/pad_view"));
+        app.Run("click AboutUsPanel/backBtn", "click SettingPanel/helpBtn");
+        Assert.True(Shown("HelpPanel/phone_view"));
+        app.Run("click HelpPanel/backBtn");
+        Assert.True(Shown("SettingPanel") && !Shown("HelpPanel"));
+    }
+
+    [Fact]
+    public void B15_DialogNoticeAndWaitPanels()
+    {
+        Boot();
+        OpenLogin();
+        app.Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField 13811110015", "click LoginPanel.OnClickGetVerifyCodeBtn");
+        Assert.True(app.Logged("UI/LoadWaitPanel::2"));  // opened while sendSms is answered, then closed
+        Assert.False(Shown("LoadWaitPanel"));
+        Assert.Equal("亲，该号码未注册", Dialog);        // the dialog stays until it is confirmed
+        app.Run("wait 3");
+        Assert.Equal("亲，该号码未注册", Dialog);
+        Ok();
+        Assert.False(Shown("MessageDialogPanel"));
+        Assert.True(Shown("LoginPanel"));
+        app.Run("send LoginPanel WechatAuthFailure 授权失败");
+        Assert.Equal("授权失败", Notice);               // the notice empties itself after its time
+        app.Run("wait 2.1");
+        Assert.Equal("", Notice);
+    }
+
+    [Fact]
+    public void A9_LoginBackLoadsTheMainSceneAsync()
+    {
+        Boot();
+        OpenLogin();
+        app.Run("click LoginPanel/backBtn", "frames 1");
+        Assert.Equal("AsyncLoadScene", SceneManager.GetActiveScene().name);
+        Assert.True(Shown("AsyncLoadPanel"));
+        app.Run("frames 50");
+        Assert.InRange(app.Panel<AsyncLoadPanel>().progress.fillAmount, 0.3f, 0.7f);
+        Assert.True(app.Until(() => SceneManager.GetActiveScene().name == "MainScene" && MainScnenDataManager._instace != null, 10));
+        app.Run("frames 2");
+        Assert.True(Shown("MainPanel") && !Shown("AsyncLoadPanel") && !Shown("LoginPanel"));
+    }
+}
