@@ -72,20 +72,30 @@ public sealed class App : IDisposable
     }
 
     /// <summary>An account registered from another phone.</summary>
-    public void Register(string phone)
+    public void Register(string phone, string password = "abcd1234")
     {
-        Post("customer/sendSms", "{\"type\":1,\"phone\":\"" + phone + "\",\"product\":\"x\"}");
-        Post("customer/register", "{\"phone\":\"" + phone + "\",\"password\":\"abc12345\",\"verifyCode\":\"" + Servers.LastSmsCode(phone) + "\",\"mac\":\"other-phone\",\"carrier\":\"x\"}");
+        Post("customer/sendSms", $"{{\"type\":1,\"phone\":\"{phone}\",\"product\":\"x\"}}");
+        Assert.Contains("注册成功", Post("customer/register", $"{{\"phone\":\"{phone}\",\"password\":\"{password}\",\"verifyCode\":\"{Servers.LastSmsCode(phone)}\",\"mac\":\"another-phone\",\"carrier\":\"x\"}}"));
+    }
+
+    public bool Shown(string path) => Find(path) is UnityEngine.GameObject g && g.activeInHierarchy;
+
+    /// <summary>User centre, settings while logged out: the login face, then its login button.</summary>
+    public void OpenLogin()
+    {
+        Until(() => Shown("MainPanel"));
+        if (MainScnenDataManager._instace.mainScnenUIManager.isEnterGuide) Run("frames 5", "click MainScnenUIManager.CloseSpeechGuide");
+        Run("click MainPanel/centerBtn", "click UserInfoPanel/settingBtn", "click MainScnenUIManager/loginFace/loginBtn");
+        Assert.True(Shown("LoginPanel"));
     }
 
     /// <summary>Logs in on the login screen with the phone and the SMS code the server sends.</summary>
     public void LoginByPhone(string phone)
     {
-        Until(() => Host.Find("UIRoot/MainPanel") is UnityEngine.GameObject main && main.activeInHierarchy);
-        UIManager.Instance.OpenUIOnTop("UI/LoginPanel");
-        Run("type LoginPanel/mobileInputField " + phone, "click LoginPanel.OnClickGetVerifyCodeBtn");
-        Run("type LoginPanel/passwordInputField " + Servers.LastSmsCode(phone), "click LoginPanel/loginBtn");
-        Until(() => MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess);
+        OpenLogin();
+        Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField " + phone, "click LoginPanel.OnClickGetVerifyCodeBtn", "frames 2");
+        Run("type LoginPanel/verficationLoginFace/passwordInputField " + Servers.LastSmsCode(phone), "click LoginPanel/verficationLoginFace/loginBtn");
+        Assert.True(Until(() => MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess && !Shown("LoginPanel")));
     }
 
     public void Run(params string[] commands) { foreach (string c in commands) Player.Run(c); }

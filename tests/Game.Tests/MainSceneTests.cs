@@ -36,19 +36,10 @@ public class MainSceneTests
         return sw.ToString();
     }
 
-    /// <summary>Registers the phone and logs in through the login face's phone login (SMS code).</summary>
     void Login(string phone)
     {
-        app.Run("tap MainScnenUIManager/TVMeshRenderer", "click MainScnenUIManager/loginFace/registerBtn",
-            "type RegisterAccountPanel/mobileInputField " + phone, "type RegisterAccountPanel/passwordInputField abcdefgh1",
-            "click RegisterAccountPanel/getVerificationCodeBtn");
-        app.Run("type RegisterAccountPanel/verifyCodeInputField " + app.Servers.LastSmsCode(phone), "click RegisterAccountPanel/registerBtn");
-        Assert.True(app.Until(() => app.Logged("退出成功"), 10));           // registering ends with a log out
-        app.Run("frames 2");
-        app.Run("click MainScnenUIManager/loginFace.ViewVerficaitonLoginFace", "type MainScnenUIManager/loginFace/mobileInputField " + phone,
-            "click MainScnenUIManager/loginFace.OnClickGetVerifyCodeBtn");
-        app.Run("type MainScnenUIManager/loginFace/passwordInputField " + app.Servers.LastSmsCode(phone), "click MainScnenUIManager/loginFace/loginBtn");
-        Assert.True(app.Until(() => Ui.isLoginSuccess && UIManager.Instance.currTopLayer == 0, 15));
+        app.Register(phone);
+        app.LoginByPhone(phone);
     }
 
     [Fact]
@@ -191,7 +182,7 @@ public class MainSceneTests
         app.Run("tap XiongGuo/XiongGuoActionControl/xiongGuoBody");        // the login face is over the bear
         Assert.Equal(taps + 1, app.Log.Count(l => l.Contains("点击到熊果的身体")));
         Assert.Equal(InterfaceState.XiongGuo_Interface, Ui.interfaceState);
-        app.Run("key Escape", "wait 2.5", "tap MainScnenUIManager/clothesMeshRenderer");
+        app.Run("click MainScnenUIManager/loginFace/closeBtn", "wait 2.5", "tap MainScnenUIManager/clothesMeshRenderer");
         Assert.Equal(InterfaceState.Clothes_Interface, Ui.interfaceState);
         Assert.Equal(42, ClipIndex);
     }
