@@ -34,9 +34,7 @@ public sealed class App : IDisposable
             Environment.SetEnvironmentVariable("GAME_DATA", Data);
         }
         Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
-        ResetStatics();
-        lock (Log) Log.Clear();
-        Host.Boot(Player.FirstScene);
+        Host.Boot(Player.FirstScene, () => { ResetStatics(); lock (Log) Log.Clear(); });
     }
 
     static Dictionary<FieldInfo, object> initial;

@@ -35,9 +35,10 @@ namespace UnityEngine.StandIn
         public static string CameraImage { get { return Environment.GetEnvironmentVariable("GAME_CAMERA"); } }
 
         /// <summary>Starts afresh: no objects, time 0, the first scene loaded.</summary>
-        public static void Boot(string firstScene)
+        public static void Boot(string firstScene, Action afterClear = null)
         {
             Objects.Clear();
+            if (afterClear != null) afterClear();   // a new process: statics as they start, after the old objects are gone
             Coroutines.Clear();
             Invokes.Clear();
             Lifecycle.startQueue.Clear();
