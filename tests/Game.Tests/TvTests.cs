@@ -142,4 +142,16 @@ public class TvTests
         Assert.True(app.Until(() => app.Servers.TvLog.Contains("TV TV-D14: unbound from account " + AccountManager.Instance.CurAccountInfo.id)));
         Assert.Null(app.Find("TVConnectTip_HaveBing(Clone)"));
     }
+
+    [Fact]
+    public void D8_TheVoiceGuideSlidesFollowSwipesAndKeys()
+    {
+        LogIn("13900000008");
+        app.Run("send MainScnenUIManager AndroidBackInfo openTV", "wait 2");    // first time on the TV screen: the guide
+        Assert.True(Tv.speechGuideFace.activeSelf);
+        app.Run("click TVInterface(Clone).ViewGuideSecond", "swipe left");
+        Assert.True(app.Logged("手指左滑"));
+        // the placeholder guide sounds last no time, so each slide's sound ends at once and the guide runs on to the last slide
+        Assert.True(app.Until(() => Tv.moveIndex == 3 && Tv.yellowdots[3].activeSelf && !Tv.yellowdots[0].activeSelf));
+    }
 }
