@@ -80,19 +80,22 @@ public sealed class App : IDisposable
 
     public bool Shown(string path) => Find(path) is UnityEngine.GameObject g && g.activeInHierarchy;
 
-    /// <summary>User centre, settings while logged out: the login face, then its login button.</summary>
-    public void OpenLogin()
+    /// <summary>User centre, settings while logged out (or, when asked, the TV: "openTV"): the login
+    /// face, then its login button.</summary>
+    public void OpenLogin(bool askForTv = false)
     {
         Until(() => Shown("MainPanel"));
         if (MainScnenDataManager._instace.mainScnenUIManager.isEnterGuide) Run("frames 5", "click MainScnenUIManager.CloseSpeechGuide");
-        Run("click MainPanel/centerBtn", "click UserInfoPanel/settingBtn", "click MainScnenUIManager/loginFace/loginBtn");
+        if (askForTv) Run("send MainScnenUIManager AndroidBackInfo openTV");
+        else Run("click MainPanel/centerBtn", "click UserInfoPanel/settingBtn");
+        Run("click MainScnenUIManager/loginFace/loginBtn");
         Assert.True(Shown("LoginPanel"));
     }
 
     /// <summary>Logs in on the login screen with the phone and the SMS code the server sends.</summary>
-    public void LoginByPhone(string phone)
+    public void LoginByPhone(string phone, bool askForTv = false)
     {
-        OpenLogin();
+        OpenLogin(askForTv);
         Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField " + phone, "click LoginPanel.OnClickGetVerifyCodeBtn", "frames 2");
         Run("type LoginPanel/verficationLoginFace/passwordInputField " + Servers.LastSmsCode(phone), "click LoginPanel/verficationLoginFace/loginBtn");
         Assert.True(Until(() => MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess && !Shown("LoginPanel")));
