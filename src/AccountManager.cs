@@ -146,17 +146,17 @@ public class AccountManager : ResourcesRecovery
         {
             if (System.IO.File.Exists(localHeadImgPath))
             {
-                // The saved picture answers the caller at once; the download only refreshes it,
-                // so it does not answer the caller a second time.
-                this.requestCall = null;
+                this.requestCall = call;
                 LoadRequestManager.Instance.RequestLoadGet("http://api.kids-app.example:6300/" + CurAccountInfo.userInfo.iconSrc,
-                      REQUESTTYPE.GET, null, null, LoadHeadImagCompleted);
+                      REQUESTTYPE.GET, null, call, LoadHeadImagCompleted);
                 CurAccountInfo.HeadIcon = ImageUitl.LoadImageByIO(localHeadImgPath, 200, 200);
                 MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("updateUserinfo#");
 
-                if (call != null)
+                if (requestCall != null)
                 {
-                    call.Invoke("0");
+                    this.requestCall.Invoke("0");
+                    // Answered once: the download's completion must not answer again.
+                    this.requestCall = null;
                 }
             }
             else

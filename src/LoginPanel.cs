@@ -276,28 +276,18 @@ public class LoginPanel : UIBasePanel
     private void LoginSuccess()
     {
 
+        // "Login#" makes LaunchPanel run its stored-login flow again, which opens MainPanel.
         AccountManager.Instance.UpdateUserInfo(null);
 
         // The login is saved only after success so a later launch can relogin; WeChat stores the
-        // unionid, phone stores the mobile and code. It is saved before "Login#", so that the
-        // stored-login flow that event starts logs in with this login.
+        // unionid, phone stores the mobile and code.
         if (loginType == "wx")
         {
             if (Application.isMobilePlatform)
             {
                 AppLocalInfoManager.Instance.SetAppLocalLoginInfo(WechatManager.Instance.wechatUserInfo.unionid, loginType);
             }
-        }
-        else if (loginType == "phone")
-        {
-            AppLocalInfoManager.Instance.SetAppLocalLoginInfo(mobileInputField.text, passwordInputField.text, loginType);
-        }
 
-        // Closes the wait panel opened for the login, then this panel.
-        UIManager.Instance.CloseTopUI();
-        UIManager.Instance.CloseTopUI();
-        if (loginType == "wx")
-        {
             if (AccountManager.Instance.CurAccountInfo.loginCount == 1)
             {
                 UIManager.Instance.OpenUIOnTop("UI/MainPanel");
@@ -307,8 +297,15 @@ public class LoginPanel : UIBasePanel
                 UIManager.Instance.OpenUIOnTop("UI/MainPanel");
             }
         }
+        else if (loginType == "phone")
+        {
+            AppLocalInfoManager.Instance.SetAppLocalLoginInfo(mobileInputField.text, passwordInputField.text, loginType);
+        }
 
-        // "Login#" makes LaunchPanel run its stored-login flow again, which opens MainPanel.
+        // Saved first: the stored-login flow that "Login#" starts logs in with this login. The wait
+        // panel opened for the login, then this panel, are closed.
+        UIManager.Instance.CloseTopUI();
+        UIManager.Instance.CloseTopUI();
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("Login#");
         MainScnenDataManager._instace.mainScnenUIManager.tvButton.SetActive(true);
     }
