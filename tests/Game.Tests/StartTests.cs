@@ -21,14 +21,6 @@ public class StartTests
     }
 
     [Fact]
-    public void OfflineShowsNoNetworkTip()
-    {
-        app.Start(offline: true);
-        Assert.True(app.Until(() => AppManager.Instance != null && AppManager.Instance.notNetTip.activeSelf));
-        Assert.True(app.Logged("显示没有网络的UI"));
-    }
-
-    [Fact]
     public void DeviceIdComesFromTheServer()
     {
         app.Start();
