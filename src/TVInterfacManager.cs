@@ -500,6 +500,7 @@ public class TVInterfacManager : MonoBehaviour
 
     void OnDestroy()
     {
+        MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionFun;
         CloseSpeechGuideFace();
         MainScnenDataManager._instace.mainScnenUIManager.canEnterOtherInterface = true;
         MainScnenDataManager._instace.mainScnenUIManager.EnterStoryScenen_IOS(false);

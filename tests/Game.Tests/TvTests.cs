@@ -135,4 +135,69 @@ public class TvTests
         // the placeholder guide sounds last no time, so each slide's sound ends at once and the guide runs on to the last slide
         Assert.True(app.Until(() => Tv.moveIndex == 3 && Tv.yellowdots[3].activeSelf && !Tv.yellowdots[0].activeSelf));
     }
+
+    const string Second = "TVInterface(Clone)/interfacePos/";
+    int Offline() { lock (app.Log) return app.Log.Count(l => l == "对方不在线"); }
+    static T[] All<T>() => UnityEngine.StandIn.Host.Roots().SelectMany(g => g.GetComponentsInChildren<T>()).ToArray();
+
+    [Fact]
+    public void D5_RecentlyWatchedListsWhatTheTvPlayedAndOpensItsDetail()
+    {
+        Bind("13900000005", "TV-D05");                                       // the TV screen was made anew after the scan
+        app.Run("click TVInterface(Clone).BornInterfaca RecentlyLook", "wait 2");
+        Assert.True(app.Panel<RecentlyLookManager>().noRecodeText.activeSelf);   // nothing watched yet
+        app.Run("click " + Second + "RecentlyLook(Clone).Back", "send MainScnenUIManager AndroidBackInfo TVSceneRC#西游记01");
+        Assert.True(app.Until(() => app.Servers.TvLog.Contains("TV TV-D05 plays 西游记")));
+        app.Run("click TVInterface(Clone).BornInterfaca RecentlyLook", "wait 2");
+        var tiles = All<RecentlyPictureManager>();
+        Assert.Equal(12, tiles.Length);                                     // one entry, padded
+        Assert.False(app.Panel<RecentlyLookManager>().noRecodeText.activeSelf);
+        Assert.Equal(("S1001", "西游记", 64), (tiles[0].code, tiles[0].pictureName.text, tiles[0].pictureRawImage.texture.width));   // its image from the CDN
+        app.Run("click " + Second + "RecentlyLook(Clone)/picturePos/RecentlyPicture(Clone).LoadTVSeries x", "wait 2");
+        Assert.Single(All<RecentlyLookManagerSingle>());   // one detail screen, from the live TV screen only
+        Assert.Equal("西游记", app.Panel<RecentlyLookManagerSingle>().TVName.text);
+    }
+
+    [Fact]
+    public void D6_FavouritesListAndDeleteMode()
+    {
+        Bind("13900000006", "TV-D6");
+        app.Run("click TVInterface(Clone).BornInterfaca Collectionfolder", "wait 2");
+        Assert.True(app.Panel<CollectionFolderManager>().noContent.activeSelf);   // nothing collected yet
+        app.Servers.AddFavorite("TV-D6", "S1002");                             // "collect" on the TV
+        app.Servers.AddFavorite("TV-D6", "S1006");
+        app.Run("click " + Second + "Collectionfolder(Clone).Back", "click TVInterface(Clone).BornInterfaca Collectionfolder", "wait 2");
+        var folder = app.Panel<CollectionFolderManager>();
+        Assert.Equal(new[] { "恐龙乐园", "学跳舞" }, All<PictureCollectManager>().Take(2).Select(p => p.pictureName.text));
+        string tile = Second + "Collectionfolder(Clone)/picturePos/Picture(Clone)";
+        app.Run("click " + Second + "Collectionfolder(Clone).ClickDeleteImage", "click " + tile + ".ViewDeleteButton x");
+        Assert.Same(folder.delteSprites[1], folder.delteImage.sprite);          // delete mode: a tap marks the tile
+        Assert.True(app.Find(tile + "/deleteImage").activeSelf);
+        Assert.Null(app.Panel<RecentlyLookManagerSingle>());
+        app.Run("click " + Second + "Collectionfolder(Clone).ClickDeleteImage", "frames 2");   // "deleMyself#"
+        Assert.Equal(new[] { "学跳舞", "" }, All<PictureCollectManager>().Take(2).Select(p => p.pictureName.text));
+        Assert.False(MainScnenDataManager._instace.mainScnenUIManager.canDeletePicture);
+    }
+
+    [Fact]
+    public void D7_SeriesDetailShowsTheSeriesAndPlaysItOnTheTv()
+    {
+        Bind("13900000007", "TV-D7");
+        app.Servers.AddFavorite("TV-D7", "S1003");
+        app.Run("click TVInterface(Clone).BornInterfaca Collectionfolder", "wait 2",
+            "click " + Second + "Collectionfolder(Clone)/picturePos/Picture(Clone).ViewDeleteButton x", "wait 2");
+        var detail = app.Panel<RecentlyLookManagerSingle>();
+        Assert.Equal(("三个和尚", "类型：寓言/传统", "8.1", 64), (detail.TVName.text, detail.type.text, detail.socre.text, detail.picture.texture.width));
+        Assert.Same(detail.happyFaceSprites[4], detail.happyFaceImages[4].sprite);
+        Assert.Equal(6, All<RecentlyPictureManager>().Count(p => p.code != ""));   // the recommendations
+        app.Run("click " + Second + "RecentlyLookSingle(Clone).LookTV");
+        Assert.True(app.Until(() => app.Servers.TvLog.Contains("TV TV-D7 plays 三个和尚")));
+        int offline = Offline();
+        app.Servers.SetTvPower("TV-D7", false);                                // a TV that is off plays nothing
+        app.Run("wait 5", "click " + Second + "RecentlyLookSingle(Clone).LookTV", "wait 2");
+        Assert.Equal(offline + 1, Offline());
+        Assert.Single(app.Servers.TvLog, l => l.StartsWith("TV TV-D7 plays"));
+        app.Run("click " + Second + "RecentlyLookSingle(Clone).Back", "wait 2");   // back to the list it came from
+        Assert.NotNull(app.Panel<CollectionFolderManager>());
+    }
 }
