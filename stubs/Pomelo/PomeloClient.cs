@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using SimpleJson;
+using UnityEngine.StandIn;
 
 namespace Pomelo.DotNetClient
 {
@@ -20,7 +21,9 @@ namespace Pomelo.DotNetClient
 	/// <summary>
 	/// A Pomelo client over TCP. Callbacks and NetWorkStateChangedEvent come on the socket's thread
 	/// (or on the caller's, when a handshake is already done). If GAME_REDIRECT ("host:port") is set,
-	/// every connection goes to its host, on the port asked for.
+	/// every connection goes to its host, on the port asked for. A connection being made and each
+	/// answer awaited count in the engine stand-in's Host.Pending until their callbacks have run, so
+	/// that a frame waits for the network as it does for WWW.
 	/// </summary>
 	public class PomeloClient
 	{
@@ -144,6 +147,7 @@ namespace Pomelo.DotNetClient
 
 			public void Start(string host, int port, Action callback)
 			{
+				Interlocked.Increment(ref Host.Pending);
 				var thread = new Thread(() => Run(TargetHost(host), port, callback));
 				thread.IsBackground = true;
 				thread.Name = "PomeloClient " + host + ":" + port;
@@ -165,15 +169,17 @@ namespace Pomelo.DotNetClient
 						Console.Error.WriteLine("PomeloClient: cannot connect to " + host + ":" + port + ": " + e.Message);
 						client.Fire(e is OperationCanceledException ? NetWorkState.TIMEOUT : NetWorkState.ERROR);
 					}
+					Interlocked.Decrement(ref Host.Pending);
 					return;
 				}
 				lock (sync)
 				{
-					if (closed) return;
-					stream = tcp.GetStream();
+					if (!closed) stream = tcp.GetStream();
 				}
+				if (stream == null) { Interlocked.Decrement(ref Host.Pending); return; }
 				client.Fire(NetWorkState.CONNECTED);
 				if (callback != null) Safe(callback);
+				Interlocked.Decrement(ref Host.Pending);
 				lock (sync)
 				{
 					if (!handshakeSent && handshakeUser != null) SendHandshake(); // connect() came first
@@ -189,7 +195,7 @@ namespace Pomelo.DotNetClient
 				{
 					if (closed) return false;
 					reply = handshakeReply;
-					if (reply == null && callback != null) handshakeCallbacks.Add(callback);
+					if (reply == null && callback != null) { handshakeCallbacks.Add(callback); Interlocked.Increment(ref Host.Pending); }
 					if (handshakeUser == null) handshakeUser = user ?? new JsonObject();
 					if (stream != null && !handshakeSent) SendHandshake();
 				}
@@ -215,7 +221,7 @@ namespace Pomelo.DotNetClient
 				lock (sync)
 				{
 					if (closed) return;
-					if (action != null) requests[id] = action;
+					if (action != null) { requests[id] = action; Interlocked.Increment(ref Host.Pending); }
 					if (handshakeReply == null) waitingForHandshake.Add(body);
 					else Send(PackageType.PKG_DATA, body);
 				}
@@ -288,6 +294,7 @@ namespace Pomelo.DotNetClient
 								requests.Remove(msg.id);
 							}
 							Safe(() => cb(msg.data));
+							Interlocked.Decrement(ref Host.Pending);
 						}
 						else if (msg.type == MessageType.MSG_PUSH)
 						{
@@ -326,7 +333,7 @@ namespace Pomelo.DotNetClient
 					callbacks = handshakeCallbacks.ToArray();
 					handshakeCallbacks.Clear();
 				}
-				foreach (var cb in callbacks) Safe(() => cb(reply));
+				foreach (var cb in callbacks) { Safe(() => cb(reply)); Interlocked.Decrement(ref Host.Pending); }
 				return true;
 			}
 
@@ -363,6 +370,7 @@ namespace Pomelo.DotNetClient
 					closed = true;
 					timer = heartbeatTimer;
 					heartbeatTimer = null;
+					Interlocked.Add(ref Host.Pending, -(requests.Count + handshakeCallbacks.Count));
 					requests.Clear();
 					handshakeCallbacks.Clear();
 					waitingForHandshake.Clear();

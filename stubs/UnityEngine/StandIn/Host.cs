@@ -50,6 +50,9 @@ namespace UnityEngine.StandIn
         public static void Shutdown()
         {
             Objects.Clear();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (Pending > 0 && clock.ElapsedMilliseconds < 1000) System.Threading.Thread.Sleep(1);
+            Pending = 0;
             Coroutines.Clear();
             Invokes.Clear();
             Lifecycle.startQueue.Clear();
@@ -60,6 +63,8 @@ namespace UnityEngine.StandIn
         public static void Frame()
         {
             WWW.WaitForPending();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (Pending > 0 && clock.ElapsedMilliseconds < 5000) System.Threading.Thread.Sleep(1);
             FrameCount++;
             Time.Advance(FrameStep);
             Lifecycle.RunStarts();
@@ -94,7 +99,8 @@ namespace UnityEngine.StandIn
             return true;
         }
 
-        /// <summary>Pomelo and other background work counts here while it waits on the network.</summary>
+        /// <summary>Network work on other threads (the Pomelo client) counts here while it waits for an
+        /// answer; a frame waits for it (5 s at most), as for WWW downloads.</summary>
         public static int Pending;
 
         /// <summary>Finds an object by path (any depth, inactive ones too): "LoginPanel/loginBtn".</summary>
