@@ -170,7 +170,8 @@ public static class Player
             Console.WriteLine("  " + panel.name + (texts.Any() ? ": " + string.Join(", ", texts) : ""));
         }
         var shown = Host.Roots().SelectMany(g => g.GetComponentsInChildren<Transform>())
-            .Where(t => t.gameObject.GetComponents<Component>().Length == 1 && t.childCount == 0 && !Under(t, root)).Select(t => t.name);
+            .Where(t => t.childCount == 0 && t.parent != null && !Under(t, root) && t.gameObject.GetComponents<Component>().All(c => c is Transform || c.GetType().Assembly != typeof(Transform).Assembly))
+            .Select(t => t.name);
         Console.WriteLine("  shown: " + string.Join(", ", shown));
     }
 

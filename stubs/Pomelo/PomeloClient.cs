@@ -20,8 +20,8 @@ namespace Pomelo.DotNetClient
 
 	/// <summary>
 	/// A Pomelo client over TCP. Callbacks and NetWorkStateChangedEvent come on the socket's thread
-	/// (or on the caller's, when a handshake is already done). If GAME_REDIRECT ("host:port") is set,
-	/// every connection goes to its host, on the port asked for. A connection being made and each
+	/// (or on the caller's, when a handshake is already done). Every connection goes to the host of
+	/// the engine stand-in's redirect address (GAME_REDIRECT, "host:port"), on the port asked for. A connection being made and each
 	/// answer awaited count in the engine stand-in's Host.Pending until their callbacks have run, so
 	/// that a frame waits for the network as it does for WWW.
 	/// </summary>
@@ -115,9 +115,7 @@ namespace Pomelo.DotNetClient
 
 		static string TargetHost(string host)
 		{
-			string r = Environment.GetEnvironmentVariable("GAME_REDIRECT");
-			if (string.IsNullOrWhiteSpace(r)) return host;
-			r = r.Trim();
+			string r = Host.Redirect.Trim();
 			int scheme = r.IndexOf("://", StringComparison.Ordinal);
 			if (scheme >= 0) r = r.Substring(scheme + 3);
 			r = r.TrimEnd('/');

@@ -102,11 +102,8 @@ namespace UnityEngine
             }
             var uri = new Uri(url);
             var request = new HttpRequestMessage(method, uri);
-            if (!string.IsNullOrEmpty(Host.Redirect))
-            {
-                request.RequestUri = new Uri("http://" + Host.Redirect + uri.PathAndQuery);
-                request.Headers.Host = uri.IsDefaultPort ? uri.Host : uri.Authority;
-            }
+            request.RequestUri = new Uri("http://" + Host.Redirect + uri.PathAndQuery);
+            request.Headers.Host = uri.IsDefaultPort ? uri.Host : uri.Authority;
             if (headers != null)
                 foreach (var h in headers)
                 {

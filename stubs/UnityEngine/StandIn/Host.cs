@@ -20,7 +20,16 @@ namespace UnityEngine.StandIn
         public static Action<string> Log = Console.WriteLine;
 
         /// <summary>Settings, read only by the stand-ins.</summary>
-        public static string Redirect { get { return Environment.GetEnvironmentVariable("GAME_REDIRECT"); } }
+        /// <summary>Where all traffic goes (host:port): GAME_REDIRECT, else the stand-in servers'
+        /// default address on this machine, so no address that the code names is ever contacted.</summary>
+        public static string Redirect
+        {
+            get
+            {
+                string r = Environment.GetEnvironmentVariable("GAME_REDIRECT");
+                return string.IsNullOrWhiteSpace(r) ? "127.0.0.1:8080" : r;
+            }
+        }
         public static string DataFolder
         {
             get
