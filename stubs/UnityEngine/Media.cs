@@ -72,7 +72,6 @@ namespace UnityEngine
             return ms.ToArray();
         }
 
-        public Color[] GetPixels() { return pixels.Select(p => (Color)p).ToArray(); }
         public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
         public void SetPixels(Color[] colors)
         {

@@ -152,6 +152,5 @@ namespace UnityEngine
                 if (gameObject.activeInHierarchy && this is MonoBehaviour mb) Lifecycle.EnableChanged(mb, value);
             }
         }
-        public bool isActiveAndEnabled { get { return enabledValue && gameObject.activeInHierarchy; } }
     }
 }
