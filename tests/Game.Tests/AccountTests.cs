@@ -14,14 +14,6 @@ public class AccountTests
 
     // ---- what a person does to get somewhere ----
 
-    /// <summary>A new phone at the main panel, the first-launch guide closed.</summary>
-    void Boot()
-    {
-        app.Start();
-        Assert.True(app.Until(() => SceneManager.GetActiveScene().name == "MainScene" && Shown("MainPanel") && Shown("MainScnenUIManager")));
-        app.Run("frames 5", "click MainScnenUIManager.CloseSpeechGuide");
-    }
-
     /// <summary>User centre, settings, the parent gate answered with the numerals it shows.</summary>
     void OpenSettings()
     {
@@ -46,7 +38,7 @@ public class AccountTests
     public void B1_PhoneLoginWithSmsCode()
     {
         app.Register("13811110001");
-        Boot();
+        app.Boot();
         app.OpenLogin();
         app.Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField 1381111", "click LoginPanel.OnClickGetVerifyCodeBtn");
         Assert.Equal("亲，请输入正确的手机号码", Dialog);
@@ -70,7 +62,7 @@ public class AccountTests
     [Fact]
     public void B2_WechatLoginAndItsFailures()
     {
-        Boot();
+        app.Boot();
         app.OpenLogin();
         app.Run("click LoginPanel/chooseLoginFace/wechatBtn");
         Assert.True(app.Logged("currentActivity.SendWXAuthRequest(\"wx0a1b2c3d4e5f6a7b\", \"LoginPanel\", \"WechatAuthSuccess\", \"WechatAuthFailure\")"));
@@ -90,7 +82,7 @@ public class AccountTests
     [Fact]
     public void B3_RegisterThenLoggedOut()
     {
-        Boot();
+        app.Boot();
         app.OpenLogin();
         app.Run("click LoginPanel.ViewVerficaitonLoginFace", "click LoginPanel/verficationLoginFace/registerBtn", "type RegisterAccountPanel/mobileInputField 13811110003", "click RegisterAccountPanel/getVerificationCodeBtn", "frames 2");
         Assert.False(app.Panel<RegisterAccountPanel>().getVerificationCodeBtn.interactable);
@@ -109,7 +101,7 @@ public class AccountTests
     [Fact]
     public void B4_BindAndUnbindPhone()
     {
-        Boot();
+        app.Boot();
         app.OpenLogin();
         app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("绑定手机的人"));
         Assert.True(app.Until(() => Main.isLoginSuccess));
@@ -134,7 +126,7 @@ public class AccountTests
     public void B5_ChangePasswordAndResetItFromLogin()
     {
         app.Register("13811110005");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110005");
         OpenSettings();
         app.Run("click SettingPanel/accountBtn", "click AccountPanel/passwordSettingBtn", "type AuthorizationSettingPanel/mobileInputField 13811110099", "click AuthorizationSettingPanel/getVerifyCodeBtn");
@@ -166,7 +158,7 @@ public class AccountTests
     public void B6_BindAndUnbindWechat()
     {
         app.Register("13811110006");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110006");
         OpenSettings();
         app.Run("click SettingPanel/accountBtn", "click AccountPanel/wechatSettingBtn");
@@ -188,7 +180,7 @@ public class AccountTests
     public void B7_ChildProfileWithBirthdayWheels()
     {
         app.Register("13811110007");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110007");
         OpenSettings();
         app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/nickSettingBtn", "click SetNickPanel/ensureBtn");
@@ -210,7 +202,7 @@ public class AccountTests
     public void B8_HeadPictureFromTheCamera()
     {
         app.Register("13811110008");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110008");
         OpenSettings();
         string icon = Info.iconSrc;
@@ -230,7 +222,7 @@ public class AccountTests
     public void B9_DailyUseTime()
     {
         app.Register("13811110009");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110009");
         OpenSettings();
         app.Run("click SettingPanel/useTimeBtn");
@@ -249,7 +241,7 @@ public class AccountTests
     public void B10_FeedbackWithAPicture()
     {
         app.Register("13811110010");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110010");
         OpenSettings();
         app.Run("click SettingPanel/opintionBtn", "click SuggestionsPanel/ensureBtn");
@@ -271,7 +263,7 @@ public class AccountTests
     public void B11_LogOut()
     {
         app.Register("13811110011");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110011");
         OpenSettings();
         app.Run("click SettingPanel/logoutBtn");
@@ -286,7 +278,7 @@ public class AccountTests
     public void B12_ParentGate()
     {
         app.Register("13811110012");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110012");
         app.Run("click MainPanel/centerBtn", "click UserInfoPanel/settingBtn");
         var gate = app.Panel<ParentsVerificationPanel>();
@@ -302,7 +294,7 @@ public class AccountTests
     [Fact]
     public void B13_UserInfo()
     {
-        Boot();
+        app.Boot();
         app.OpenLogin();
         app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("看信息的人"));
         Assert.True(app.Until(() => Main.isLoginSuccess));
@@ -322,7 +314,7 @@ public class AccountTests
     public void B14_AboutAndHelp()
     {
         app.Register("13811110014");
-        Boot();
+        app.Boot();
         app.LoginByPhone("13811110014");
         OpenSettings();
         app.Run("click SettingPanel/aboutBtn");
@@ -337,7 +329,7 @@ public class AccountTests
     [Fact]
     public void B15_DialogNoticeAndWaitPanels()
     {
-        Boot();
+        app.Boot();
         app.OpenLogin();
         app.Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField 13811110015", "click LoginPanel.OnClickGetVerifyCodeBtn");
         Assert.True(app.Logged("UI/LoadWaitPanel::2"));  // opened while sendSms is answered, then closed
@@ -357,7 +349,7 @@ public class AccountTests
     [Fact]
     public void A9_LoginBackLoadsTheMainSceneAsync()
     {
-        Boot();
+        app.Boot();
         app.OpenLogin();
         app.Run("click LoginPanel/backBtn", "frames 1");
         Assert.Equal("AsyncLoadScene", SceneManager.GetActiveScene().name);

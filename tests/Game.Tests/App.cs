@@ -80,6 +80,15 @@ public sealed class App : IDisposable
 
     public bool Shown(string path) => Find(path) is UnityEngine.GameObject g && g.activeInHierarchy;
 
+    /// <summary>Starts the app up to the main panel with its device id; the first-launch tutorial is
+    /// closed with its own button unless asked for.</summary>
+    public void Boot(bool samePhone = false, bool tutorial = false)
+    {
+        Start(samePhone);
+        Assert.True(Until(() => Shown("MainPanel") && MainScnenDataManager._instace.launchPanel.deviceID != ""));
+        if (MainScnenDataManager._instace.mainScnenUIManager.isEnterGuide && !tutorial) Run("frames 5", "click MainScnenUIManager.CloseSpeechGuide");
+    }
+
     /// <summary>User centre, settings while logged out (or, when asked, the TV: "openTV"): the login
     /// face, then its login button.</summary>
     public void OpenLogin(bool askForTv = false)

@@ -17,15 +17,6 @@ public class MainSceneTests
     static string Clip { get { return Object.FindObjectOfType<XiongGuoActionControl>().xiongguoAnimation.playing; } }
     static int ClipIndex { get { return int.Parse(Clip.Substring("xiongguoAnimationClips".Length)); } }
 
-    /// <summary>Boots to the main scene with its device id; the first-launch tutorial is skipped
-    /// with its own button unless asked for.</summary>
-    void Boot(bool samePhone = false, bool tutorial = false)
-    {
-        app.Start(samePhone);
-        Assert.True(app.Until(() => MainScnenDataManager._instace != null && MainScnenDataManager._instace.launchPanel.deviceID != ""));
-        if (Ui.isEnterGuide && !tutorial) app.Run("click MainScnenUIManager.CloseSpeechGuide");
-    }
-
     /// <summary>What the stand-in servers print (they report what they received on the console).</summary>
     static string Served(Action run)
     {
@@ -45,7 +36,7 @@ public class MainSceneTests
     [Fact]
     public void C1_StoryDownloadsPlaysAndAsksForTheNext()
     {
-        Boot();
+        app.Boot();
         app.Run(Send + "StoryNext#{}");                                   // no story yet: ignored
         Assert.False(app.Logged("即将为您播放的故事是"));
         app.Run(Send + "story#三个和尚#http://story.example/a.mp3?appid=1");
@@ -63,7 +54,7 @@ public class MainSceneTests
     [Fact]
     public void C2_MusicPlaysDancesAndTheScreenControlsIt()
     {
-        Boot();
+        app.Boot();
         app.Run(Send + "musicX#蜗牛和黄鹂鸟");
         Assert.True(app.Until(() => Sound.audioSource.isPlaying, 10));
         var music = app.Find("MusicInterface(Clone)").GetComponent<MusicInterfaceManager>();
@@ -93,7 +84,7 @@ public class MainSceneTests
     [Fact]
     public void C3_SpeechStatesMoveTheBearPerScreen()
     {
-        Boot();
+        app.Boot();
         app.Run(Send + "thinking");
         Assert.Equal(8, ClipIndex);
         app.Run(Send + "speech");
@@ -112,20 +103,20 @@ public class MainSceneTests
     [Fact]
     public void C4_NameIsKeptAndGreetsNextLaunch()
     {
-        Boot();
+        app.Boot();
         Assert.True(app.Logged("SoundHC(\"小朋友，"));
         app.Run(Send + "askName");
         Assert.True(app.Logged("你还没有设置你的名字"));
         app.Run(Send + "name#小明", Send + "askName");
         Assert.True(app.Logged("SoundHC(\"当然知道，你的名字是小明\")"));
-        Boot(samePhone: true);
+        app.Boot(samePhone: true);
         Assert.True(app.Logged("SoundHC(\"小明，"));
     }
 
     [Fact]
     public void C5_ChatbotAnswersAreSpoken()
     {
-        Boot();
+        app.Boot();
         app.Run(Send + "openQA#1加2等于几", "frames 3");
         Assert.True(app.Logged("SoundHC(\"1加2等于3\")"));
         app.Run(Send + "NotAnswer#你好", "frames 3");
@@ -138,7 +129,7 @@ public class MainSceneTests
     [Fact]
     public void C6_OtherCommands()
     {
-        Boot();
+        app.Boot();
         string served = Served(() =>
         {
             app.Run(Send + "speechCount", Send + "speechCount", Send + "closeSpeech");
@@ -157,7 +148,7 @@ public class MainSceneTests
     [Fact]
     public void C7_EscapeTwiceWithinTwoSecondsQuits()
     {
-        Boot();
+        app.Boot();
         app.Run("key Escape");
         Assert.True(Ui.quitAppTip.activeSelf);
         app.Run("wait 2.5", "key Escape");                                  // too late: only a new tip
@@ -171,7 +162,7 @@ public class MainSceneTests
     [Fact]
     public void C8_TapsOnBearClothesAndTV()
     {
-        Boot();
+        app.Boot();
         app.Run("tap XiongGuo/XiongGuoActionControl/xiongGuoBody");
         Assert.True(app.Logged("点击到熊果的身体"));
         Assert.Contains(Sound.soundButtonAudioSource.clip, Sound.clickXiongGuoActionSounds);
@@ -190,7 +181,7 @@ public class MainSceneTests
     [Fact]
     public void C9_IdleBearRestsAfterThirtySeconds()
     {
-        Boot();
+        app.Boot();
         app.Run(Send + "thinking", "wait 31");                              // speaking holds the timer
         Assert.Equal(8, ClipIndex);
         app.Run(Send + "speechFinish", "wait 31");
@@ -200,7 +191,7 @@ public class MainSceneTests
     [Fact]
     public void C10_FirstLaunchTutorial()
     {
-        Boot(tutorial: true);
+        app.Boot(tutorial: true);
         Assert.True(Ui.isEnterGuide && Ui.speechGuide_MainScene.activeSelf && Ui.maskOne.activeSelf);
         Assert.False(app.Panel<MainPanel>().helpBtn.enabled);
         app.Run("tap XiongGuo/XiongGuoActionControl/xiongGuoBody");        // no taps during the tutorial
@@ -217,14 +208,14 @@ public class MainSceneTests
         app.Run("click MainScnenUIManager.ShutUp", "click MainScnenUIManager.StartSpeech_Long");
         Assert.False(Ui.isEnterGuide);
         Assert.True(app.Logged("EnterGuidanceScenen(False, 0)"));
-        Boot(samePhone: true, tutorial: true);
+        app.Boot(samePhone: true, tutorial: true);
         Assert.False(Ui.isFirstEnterAPP || Ui.speechGuide_MainScene.activeSelf);
     }
 
     [Fact]
     public void C11_GuideVideoDownloadsThenPlays()
     {
-        Boot();
+        app.Boot();
         app.Run("wait 1.5", "click MainPanel/helpBtn");
         Assert.Equal(InterfaceState.Help_Interface, Ui.interfaceState);
         app.Run("click GuideVideoInterface(Clone).PlayVideo speech", "frames 3");
@@ -242,7 +233,7 @@ public class MainSceneTests
     [Fact]
     public void C12_StatisticsReachTheServer()
     {
-        Boot();
+        app.Boot();
         string served = Served(() =>
         {
             app.Run("click MainScnenUIManager.StartSpeech_Long", Send + "speechCount", "frames 2");
@@ -258,7 +249,7 @@ public class MainSceneTests
     [Fact]
     public void C13_BackgroundAndCanvasFollowTheScreen()
     {
-        Boot();
+        app.Boot();
         var canvas = Ui.GetComponent<Canvas>();
         app.Run(Send + "musicX#小星星");
         Assert.False(Ui.BGMaterials[0].gameObject.activeSelf);
@@ -278,12 +269,12 @@ public class MainSceneTests
     [Fact]
     public void C14_ClothesKeptOnThePhoneThenOnTheProfile()
     {
-        Boot();
+        app.Boot();
         var bear = Object.FindObjectOfType<XiongGuoActionControl>();
         app.Run("tap MainScnenUIManager/clothesMeshRenderer", "click ClothesInterface(Clone).ChangeClothes 2");
         Assert.Equal("2", PlayerPrefs.GetString("clothesIndex"));
         Assert.Same(bear.xiongGuoClothesTexture[2], bear.xiongGuoBody.material.mainTexture);
-        Boot(samePhone: true);
+        app.Boot(samePhone: true);
         bear = Object.FindObjectOfType<XiongGuoActionControl>();
         Assert.Same(bear.xiongGuoClothesTexture[2], bear.xiongGuoBody.material.mainTexture);
         Login("13800138014");
@@ -292,7 +283,7 @@ public class MainSceneTests
         Assert.Equal("2", PlayerPrefs.GetString("clothesIndex"));
         string served = Served(() => app.Run("click ClothesInterface(Clone).ChangeClothes 3", "frames 3"));   // worn already
         Assert.DoesNotContain("addOrUpdate", served);
-        Boot(samePhone: true);                                              // the stored login brings the profile's clothes
+        app.Boot(samePhone: true);                                              // the stored login brings the profile's clothes
         Assert.True(app.Until(() => Ui.isLoginSuccess, 10));
         app.Run("frames 3");
         bear = Object.FindObjectOfType<XiongGuoActionControl>();
@@ -302,7 +293,7 @@ public class MainSceneTests
     [Fact]
     public void A7_PlayTimeLimitRestsThenComesBack()
     {
-        Boot();
+        app.Boot();
         app.Run("wait 3590");
         Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
         Assert.True(app.Until(() => SceneManager.GetActiveScene().name == "RestScene", 20));
@@ -317,7 +308,7 @@ public class MainSceneTests
     [Fact]
     public void A8_LifeTimerOpensTheRestPanelAfterLogin()
     {
-        Boot();
+        app.Boot();
         Login("13800138008");
         app.Run("wait 3590");
         Assert.Null(GameObject.Find("UIRoot/RestPanelone"));
