@@ -33,7 +33,6 @@ namespace UnityEngine
             parentValue = p;
             if (p != null) p.children.Add(this);
             if (worldPositionStays) position = world;
-            StandIn.Objects.Reparented(gameObject);
             if (was != gameObject.activeInHierarchy) StandIn.Lifecycle.ActiveChanged(gameObject, !was);
         }
 

@@ -14,7 +14,6 @@ namespace UnityEngine.StandIn
         static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 
         internal static void Register(GameObject go) { all.Add(go); }
-        internal static void Reparented(GameObject go) { }
         internal static IEnumerable<GameObject> Live() { return all.Where(g => !g.destroyed).ToArray(); }
         internal static IEnumerable<GameObject> Roots() { return Live().Where(g => g.transform.parent == null); }
 
