@@ -59,8 +59,7 @@ namespace UnityEngine.StandIn
         public static void Shutdown()
         {
             Objects.Clear();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (Pending > 0 && clock.ElapsedMilliseconds < 1000) System.Threading.Thread.Sleep(1);
+            WaitForPending(1000);
             Pending = 0;
             Coroutines.Clear();
             Invokes.Clear();
@@ -72,8 +71,7 @@ namespace UnityEngine.StandIn
         public static void Frame()
         {
             WWW.WaitForPending();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (Pending > 0 && clock.ElapsedMilliseconds < 5000) System.Threading.Thread.Sleep(1);
+            WaitForPending(5000);
             FrameCount++;
             Time.Advance(FrameStep);
             Lifecycle.RunStarts();
@@ -103,7 +101,6 @@ namespace UnityEngine.StandIn
             {
                 if (Time.unscaledTime >= until || QuitRequested) return false;
                 Frame();
-                if (Pending > 0) System.Threading.Thread.Sleep(1);
             }
             return true;
         }
@@ -111,6 +108,12 @@ namespace UnityEngine.StandIn
         /// <summary>Network work on other threads (the Pomelo client) counts here while it waits for an
         /// answer; a frame waits for it (5 s at most), as for WWW downloads.</summary>
         public static int Pending;
+
+        static void WaitForPending(int milliseconds)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (Pending > 0 && clock.ElapsedMilliseconds < milliseconds) System.Threading.Thread.Sleep(1);
+        }
 
         /// <summary>Finds an object by path (any depth, inactive ones too): "LoginPanel/loginBtn".</summary>
         public static GameObject Find(string path)
