@@ -14,6 +14,15 @@ public class AccountTests
 
     // ---- what a person does to get somewhere ----
 
+    /// <summary>A new phone logged in with WeChat as the user of that nickname.</summary>
+    void LoginByWechat(string nickname)
+    {
+        app.Boot();
+        app.OpenLogin();
+        app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode(nickname));
+        Assert.True(app.Until(() => Main.isLoginSuccess));
+    }
+
     /// <summary>User centre, settings, the parent gate answered with the numerals it shows.</summary>
     void OpenSettings()
     {
@@ -101,10 +110,7 @@ public class AccountTests
     [Fact]
     public void B4_BindAndUnbindPhone()
     {
-        app.Boot();
-        app.OpenLogin();
-        app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("绑定手机的人"));
-        Assert.True(app.Until(() => Main.isLoginSuccess));
+        LoginByWechat("绑定手机的人");
         OpenSettings();
         app.Run("click SettingPanel/accountBtn", "click AccountPanel/mobileSettingBtn");
         Assert.Equal("绑定手机", app.Panel<AuthorizationSettingPanel>().title.text);
@@ -294,10 +300,7 @@ public class AccountTests
     [Fact]
     public void B13_UserInfo()
     {
-        app.Boot();
-        app.OpenLogin();
-        app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("看信息的人"));
-        Assert.True(app.Until(() => Main.isLoginSuccess));
+        LoginByWechat("看信息的人");
         app.Run("click MainPanel/centerBtn");
         var info = app.Panel<UserInfoPanel>();
         Assert.Equal("看信息的人", info.nickLabel.text);
