@@ -1494,9 +1494,7 @@ public class MainScnenUIManager : MonoBehaviour {
         // The same stop call is made twice in a row.
         MainScnenDataManager._instace.soundItem.StopSoundButtonAudioSource();
         MainScnenDataManager._instace.soundItem.StopSoundButtonAudioSource();
-        // The new interface replaces the musicInterface reference without destroying the previous
-        // one, unlike LoadTVInterface and LoadQRCodeScaneInterface, which call
-        // DestroyMusicInterface first.
+        DestroyMusicInterface();
         musicInterface = Instantiate(Resources.Load("UI/main_interfaces/" + _nameInterface, typeof(GameObject)) as GameObject, musicInterfacePos);
     }
 

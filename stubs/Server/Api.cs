@@ -120,7 +120,6 @@ public sealed partial class Servers
         a.Password = r["password"];
         a.Mac = mac;
         a.Devices.Add(mac);
-        a.LoginCount = 1;
         Say($"account {a.Id} registered for {phone} on device {mac}");
         return LoginReply(0, "注册成功", 1, a);
     }

@@ -158,9 +158,8 @@ public sealed partial class Servers
         }
     }
 
-    /// <summary>A TV is online when it is switched on and some account is bound to it (or visits it).</summary>
-    bool TvOnline(string tvid) =>
-        tvid != null && tvs.TryGetValue(tvid, out var t) && t.On && accounts.Values.Any(a => a.Tvid == tvid);
+    /// <summary>A TV is online when it is known to the gateway (it showed its QR code) and switched on, bound or not.</summary>
+    bool TvOnline(string tvid) => tvid != null && tvs.TryGetValue(tvid, out var t) && t.On;
 
     JsonObject ChatCommand(Session s, string cmd, JsonObject d)
     {

@@ -1,5 +1,6 @@
 // A stand-in of the Unity engine: Canvas and the UnityEngine.UI components. They keep their
 // state (text, images, values) and raise their events; nothing is drawn.
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -58,16 +59,31 @@ namespace UnityEngine.UI
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public ToggleGroup group;
         bool on = true;
         public bool isOn
         {
             get { return on; }
             set
             {
+                // In a group one toggle stays on (unless the group allows none), and one turning on turns the others off.
+                if (!value && group != null && !group.allowSwitchOff && !group.Toggles().Any(t => t != this && t.on)) return;
                 if (on == value) return;
                 on = value;
+                if (value && group != null)
+                    foreach (Toggle other in group.Toggles().Where(t => t != this)) other.isOn = false;
                 onValueChanged.Invoke(value);
             }
+        }
+    }
+
+    public class ToggleGroup : Behaviour
+    {
+        public bool allowSwitchOff;
+
+        internal Toggle[] Toggles()
+        {
+            return StandIn.Objects.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Toggle>()).Where(t => t.group == this).ToArray();
         }
     }
 

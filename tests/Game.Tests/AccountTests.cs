@@ -192,8 +192,9 @@ public class AccountTests
         app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/nickSettingBtn", "click SetNickPanel/ensureBtn");
         Assert.Equal("亲，昵称不能为空", Dialog);
         Ok();
-        app.Run("type SetNickPanel/nickInputField 小熊宝宝", "click SetNickPanel/ensureBtn", "toggle BabyInfoPanel/girlToggle on",
-            "click BabyInfoPanel/birthdaySettingBtn", "frames 15");
+        app.Run("type SetNickPanel/nickInputField 小熊宝宝", "click SetNickPanel/ensureBtn", "toggle BabyInfoPanel/girlToggle on");
+        Assert.False(app.Panel<BabyInfoPanel>().boyToggle.isOn);                 // one group
+        app.Run("click BabyInfoPanel/birthdaySettingBtn", "frames 15");
         // Three months later, one year earlier, eight days later (the day wheel starts on its second day).
         app.Run("drag SetBirthdayPanel/monthScroll 0 360", "drag SetBirthdayPanel/yearScroll 0 -120", "drag SetBirthdayPanel/dayScroll 0 960", "click SetBirthdayPanel/ensureBtn", "frames 2");
         Assert.Equal("2014-04-10", app.Panel<BabyInfoPanel>().birthdayLabel.text);
@@ -233,7 +234,9 @@ public class AccountTests
         OpenSettings();
         app.Run("click SettingPanel/useTimeBtn");
         Assert.True(app.Panel<SetUseTimePanel>().useTimeToggle2.isOn);
-        app.Run("toggle SetUseTimePanel/useTimeToggle1 on", "click SetUseTimePanel/ensureBtn", "frames 2");
+        app.Run("toggle SetUseTimePanel/useTimeToggle1 on");
+        Assert.False(app.Panel<SetUseTimePanel>().useTimeToggle2.isOn);            // one group
+        app.Run("click SetUseTimePanel/ensureBtn", "frames 2");
         Assert.Equal(30, UnityEngine.PlayerPrefs.GetInt("setTime", 0));
         Assert.Equal(30f, AppManager.Instance.SetAppRunTime);
         Assert.False(Shown("SetUseTimePanel"));

@@ -49,6 +49,8 @@ public class MainSceneTests
         app.Run(Send + "StoryNext#{\"data\":{\"result\":[{\"name\":\"小马过河\",\"playUrl\":\"http://story.example/b.mp3?x=2\"}]}}");
         Assert.True(app.Until(() => Sound.audioSource.isPlaying, 10));
         Assert.Equal("《小马过河》", app.Find("StoryInterface(Clone)").GetComponent<MusicInterfaceManager>().musicName.text);
+        app.Run(Send + "story#小蝌蚪找妈妈#http://story.example/c.mp3", "frames 2");   // another story replaces the screen
+        Assert.Single(Host.Roots().SelectMany(g => g.GetComponentsInChildren<MusicInterfaceManager>(true)));
     }
 
     [Fact]
@@ -277,7 +279,8 @@ public class MainSceneTests
         app.Boot(samePhone: true);
         bear = Object.FindObjectOfType<XiongGuoActionControl>();
         Assert.Same(bear.xiongGuoClothesTexture[2], bear.xiongGuoBody.material.mainTexture);
-        Login("13800138014");
+        Login("13800138014");                                                   // the first login takes the phone's outfit
+        Assert.True(app.Until(() => AccountManager.Instance.CurAccountInfo.userInfo.body == 2));
         app.Run("tap MainScnenUIManager/clothesMeshRenderer", "click ClothesInterface(Clone).ChangeClothes 3", "frames 3");
         Assert.Equal(3, AccountManager.Instance.CurAccountInfo.userInfo.body);
         Assert.Equal("2", PlayerPrefs.GetString("clothesIndex"));

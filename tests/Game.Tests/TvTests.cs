@@ -121,6 +121,7 @@ public class TvTests
         app.Run("click TVInterface(Clone).TVButtonClick", "wait 2", "click TVInterface(Clone).TVButtonClick",
             "click TVConnectTip_HaveBing(Clone).DeleteBing");
         Assert.True(app.Until(() => app.Servers.TvLog.Contains("TV TV-D14: unbound from account " + AccountManager.Instance.CurAccountInfo.id)));
+        Assert.True(app.Until(() => app.Servers.TvLog.Contains("TV TV-D14: unbound by account " + AccountManager.Instance.CurAccountInfo.id)));   // the TV is told too
         Assert.Null(app.Find("TVConnectTip_HaveBing(Clone)"));
     }
 
@@ -134,6 +135,8 @@ public class TvTests
         Assert.True(app.Logged("手指左滑"));
         // the placeholder guide sounds last no time, so each slide's sound ends at once and the guide runs on to the last slide
         Assert.True(app.Until(() => Tv.moveIndex == 3 && Tv.yellowdots[3].activeSelf && !Tv.yellowdots[0].activeSelf));
+        app.Run("key Escape", "frames 2");                         // the back key leaves the TV screen
+        Assert.Null(Tv);
     }
 
     const string Second = "TVInterface(Clone)/interfacePos/";
@@ -187,6 +190,7 @@ public class TvTests
         app.Run("click TVInterface(Clone).BornInterfaca Collectionfolder", "wait 2",
             "click " + Second + "Collectionfolder(Clone)/picturePos/Picture(Clone).ViewDeleteButton x", "wait 2");
         var detail = app.Panel<RecentlyLookManagerSingle>();
+        Assert.False(app.Logged("NullReferenceException"));                   // the folder's OnDestroy cleared its tiles
         Assert.Equal(("三个和尚", "类型：寓言/传统", "8.1", 64), (detail.TVName.text, detail.type.text, detail.socre.text, detail.picture.texture.width));
         Assert.Same(detail.happyFaceSprites[4], detail.happyFaceImages[4].sprite);
         Assert.Equal(6, All<RecentlyPictureManager>().Count(p => p.code != ""));   // the recommendations

@@ -7,7 +7,8 @@
 //   + TYPE                             a component on the current object
 //   FIELD = VALUE                      a field of the last component that has it: a number, a word
 //                                      of an enum, true/false, text, a vector (x,y[,z]), an array's length,
-//                                      @Resources/path (a prefab or asset) or #object/path
+//                                      @Resources/path (a prefab or asset), #object/path or None (a
+//                                      reference left empty, as the inspector's None)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -86,6 +87,7 @@ namespace UnityEngine.StandIn
                     if (f == null) throw new InvalidDataException("No field " + field + " on " + current.name);
                     GameObject owner = current;
                     if (value.StartsWith("#")) refs.Add(() => f.SetValue(target, Reference(value.Substring(1), f.FieldType, roots, rootName != null)));
+                    else if (value == "None") arrays[Serialized.Key(target, f)] = -1;
                     else if (f.FieldType.IsArray || IsList(f.FieldType)) arrays[Serialized.Key(target, f)] = int.Parse(value);
                     else f.SetValue(target, Parse(value, f.FieldType));
                 }
@@ -205,10 +207,9 @@ namespace UnityEngine.StandIn
                 Type ft = f.FieldType;
                 object value = f.GetValue(c);
                 if (ft == typeof(string)) { if (value == null) f.SetValue(c, ""); continue; }
-                if (value != null && !(value is Object o && o == null)) continue;
+                if (value != null && !(value is Object o && o == null) || arrays.TryGetValue(Key(c, f), out int n) && n < 0) continue;
                 if (ft.IsArray)
                 {
-                    arrays.TryGetValue(Key(c, f), out int n);
                     Array arr = Array.CreateInstance(ft.GetElementType(), n);
                     for (int i = 0; i < n; i++) arr.SetValue(Placeholder(c, ft.GetElementType(), f.Name + i, built), i);
                     f.SetValue(c, arr);
@@ -216,7 +217,6 @@ namespace UnityEngine.StandIn
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     var list = (IList)Activator.CreateInstance(ft);
-                    arrays.TryGetValue(Key(c, f), out int n);
                     for (int i = 0; i < n; i++) list.Add(Placeholder(c, ft.GetGenericArguments()[0], f.Name + i, built));
                     f.SetValue(c, list);
                 }

@@ -73,8 +73,8 @@ namespace UnityEngine.StandIn
             if (obj is GameObject go)
             {
                 bool active = go.activeInHierarchy;
+                foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);   // its own OnDestroy still finds its children
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                 go.destroyed = true;
                 all.Remove(go);
