@@ -66,8 +66,8 @@ namespace UnityEngine.UI
             get { return on; }
             set
             {
-                // In a group one toggle stays on (unless the group allows none), and one turning on turns the others off.
-                if (!value && group != null && !group.allowSwitchOff && !group.Toggles().Any(t => t != this && t.on)) return;
+                // In a group one toggle stays on, and one turning on turns the others off.
+                if (!value && group != null && !group.Toggles().Any(t => t != this && t.on)) return;
                 if (on == value) return;
                 on = value;
                 if (value && group != null)
@@ -79,8 +79,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : Behaviour
     {
-        public bool allowSwitchOff;
-
         internal Toggle[] Toggles()
         {
             return StandIn.Objects.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Toggle>()).Where(t => t.group == this).ToArray();
