@@ -43,8 +43,9 @@ public sealed partial class Servers
                 _ => null,
             };
         if (o == null) return null;
+        lock (gate) lastOverHttps[p] = r.Https;
         var resp = Resp.Json(o);
-        Console.WriteLine($"[api] {p} -> {System.Text.Encoding.UTF8.GetString(resp.Body)}");
+        Console.WriteLine($"[api] {p}{(r.Https ? " (https)" : "")} -> {System.Text.Encoding.UTF8.GetString(resp.Body)}");
         return resp;
     }
 

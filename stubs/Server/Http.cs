@@ -10,10 +10,12 @@ using System.Text.RegularExpressions;
 
 namespace StandIn;
 
-/// <summary>One request: host without port, path, and its fields (query, then form / multipart / JSON body).</summary>
+/// <summary>One request: host without port, path, and its fields (query, then form / multipart / JSON body);
+/// Https when the app asked for an https URL (X-Forwarded-Proto).</summary>
 public sealed class Req
 {
     public string Method, Host, Path;
+    public bool Https;
     public readonly Dictionary<string, string> Args = new();
     public readonly Dictionary<string, byte[]> Files = new();
     public string this[string key] => Args.TryGetValue(key, out var v) ? v : null;
@@ -142,7 +144,7 @@ sealed class HttpHost : IDisposable
         }
         host = (host ?? "").ToLowerInvariant();
         if (host.Count(ch => ch == ':') == 1) host = host[..host.IndexOf(':')];
-        var r = new Req { Method = method, Host = host };
+        var r = new Req { Method = method, Host = host, Https = hd.TryGetValue("X-Forwarded-Proto", out var proto) && proto == "https" };
         int q = target.IndexOf('?');
         r.Path = Uri.UnescapeDataString(q < 0 ? target : target[..q]);
         if (q >= 0) Form(target[(q + 1)..], r.Args);

@@ -30,6 +30,7 @@ public sealed partial class Servers : IDisposable
     readonly Dictionary<string, Tv> tvs = new();
     readonly Dictionary<string, string> smsValid = new(), smsLast = new(), deviceIds = new();
     readonly HashSet<string> verifiedPhones = new();
+    readonly Dictionary<string, bool> lastOverHttps = new();
     readonly Dictionary<string, byte[]> files = new();        // uploaded pictures, by path under B's root
     int nextAccount = 10001, nextFile = 1;
     HttpHost http;
@@ -62,6 +63,12 @@ public sealed partial class Servers : IDisposable
         http?.Dispose();
         gateHost?.Dispose();
         connectorHost?.Dispose();
+    }
+
+    /// <summary>Whether the last request to that API path (under /common-admin/) came over https.</summary>
+    public bool OverHttps(string path)
+    {
+        lock (gate) return lastOverHttps.TryGetValue(path, out var https) && https;
     }
 
     /// <summary>The last SMS code "sent" to that phone, or null.</summary>

@@ -1,6 +1,7 @@
 // A stand-in of the Unity engine: WWW and WWWForm over real HTTP (HttpClient) and file:// reads.
 // The GAME_REDIRECT setting points all traffic at this machine: every http(s) URL is sent over
-// plain HTTP to that address, with the URL's own host in the Host header.
+// plain HTTP to that address, with the URL's own host in the Host header (and an https URL's scheme
+// in X-Forwarded-Proto, as a proxy that ends TLS would tell the server).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -104,6 +105,7 @@ namespace UnityEngine
             var request = new HttpRequestMessage(method, uri);
             request.RequestUri = new Uri("http://" + Host.Redirect + uri.PathAndQuery);
             request.Headers.Host = uri.IsDefaultPort ? uri.Host : uri.Authority;
+            if (uri.Scheme == "https") request.Headers.Add("X-Forwarded-Proto", "https");
             if (headers != null)
                 foreach (var h in headers)
                 {
