@@ -280,12 +280,12 @@ public class AccountManager : ResourcesRecovery
         args.AddField("verifyCode", verifyCode);
         if(isBind)
         { 
-            LoadRequestManager.Instance.RequestLoadPost("http://api.kids-app.example:6300/common-admin/customer/bindPhone", REQUESTTYPE.POST, POSTTYPE.FORM, args
+            LoadRequestManager.Instance.RequestLoadPost("https://api.kids-app.example:6300/common-admin/customer/bindPhone", REQUESTTYPE.POST, POSTTYPE.FORM, args
                 , null, requestCall, ResponseCompleted);
         } 
         else
         {
-            LoadRequestManager.Instance.RequestLoadPost("http://api.kids-app.example:6300/common-admin/customer/unbindPhone", REQUESTTYPE.POST, POSTTYPE.FORM, args
+            LoadRequestManager.Instance.RequestLoadPost("https://api.kids-app.example:6300/common-admin/customer/unbindPhone", REQUESTTYPE.POST, POSTTYPE.FORM, args
                 , null, requestCall, ResponseCompleted);
         }
      
@@ -320,7 +320,7 @@ public class AccountManager : ResourcesRecovery
         args.AddField("password", _password);
         args.AddField("phone", _phoneNum);
 
-        LoadRequestManager.Instance.RequestLoadPost("http://api.kids-app.example:6300/common-admin/customer/changePassword", REQUESTTYPE.POST, POSTTYPE.FORM, args
+        LoadRequestManager.Instance.RequestLoadPost("https://api.kids-app.example:6300/common-admin/customer/changePassword", REQUESTTYPE.POST, POSTTYPE.FORM, args
             , null, requestCall, ResponseCompleted);
     }
 

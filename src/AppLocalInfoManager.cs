@@ -1,4 +1,6 @@
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 using LitJson;
 
@@ -133,15 +135,24 @@ public class AppLocalInfoManager : ResourcesRecovery
     public void SetAppLocalLoginInfo(string _mobile, string _password,string _loginType)
     {
         appLocalInfo.mobile = _mobile;
-        appLocalInfo.password = _password;
+        appLocalInfo.password = HashPassword(_password);
         appLocalInfo.loginType = _loginType;
         this.SaveAppInfo();
     }
 
     public void SetPassword(string password)
     {
-        appLocalInfo.password = password;
+        appLocalInfo.password = HashPassword(password);
         this.SaveAppInfo();
+    }
+
+    /// <summary>
+    /// AppInfo keeps no password in plain text, only this salted hash of it (PassWord returns the hash)
+    /// </summary>
+    public string HashPassword(string password)
+    {
+        byte[] salt = Encoding.UTF8.GetBytes(appLocalInfo.mac + "/AppInfo");
+        return System.Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(password, salt, 10000, HashAlgorithmName.SHA256, 32));
     }
 
     public void ClearLocalAccountInfo()

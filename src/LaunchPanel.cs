@@ -103,7 +103,7 @@ public class LaunchPanel : MonoBehaviour
     private void CheckAppVersion()
     {
         // The version is sent as "V" plus Application.version, e.g. "1.2.0" becomes "V1.2.0".
-        LoadRequestManager.Instance.RequestLoadPost("http://api.service.example:6300/common-admin/customer/checkVersion", REQUESTTYPE.POST, POSTTYPE.JSON, JsonMapper.ToJson(new AppVersionRequest("V" + Application.version)), null, null, CheckAppVersionResponseCompleted, LoadPriority.NORMAL);
+        LoadRequestManager.Instance.RequestLoadPost("https://api.service.example:6300/common-admin/customer/checkVersion", REQUESTTYPE.POST, POSTTYPE.JSON, JsonMapper.ToJson(new AppVersionRequest("V" + Application.version)), null, null, CheckAppVersionResponseCompleted, LoadPriority.NORMAL);
     }
     private void CheckAppVersionResponseCompleted(LoadRequest request)
     {

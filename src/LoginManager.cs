@@ -116,7 +116,7 @@ public class LoginManager : ResourcesRecovery
 	{
 		LogineSuccessCall = successCall;
 		LogineFailureCall = failureCall;
-		LoadRequestManager.Instance.RequestLoadPost("http://api.service.example:6300/common-admin/customer/register", REQUESTTYPE.POST, POSTTYPE.JSON,JsonMapper.ToJson(registerRequest), null, LogineFailureCall , LoginResponseCompleted, LoadPriority.NORMAL);
+		LoadRequestManager.Instance.RequestLoadPost("https://api.service.example:6300/common-admin/customer/register", REQUESTTYPE.POST, POSTTYPE.JSON,JsonMapper.ToJson(registerRequest), null, LogineFailureCall , LoginResponseCompleted, LoadPriority.NORMAL);
 	}
 
 	#endregion
@@ -132,7 +132,7 @@ public class LoginManager : ResourcesRecovery
 		LogineSuccessCall = successCall;
 		LogineFailureCall = failureCall;
 		loginType = loginRequest.loginType;
-		LoadRequestManager.Instance.RequestLoadPost("http://api.service.example:6300/common-admin/customer/loginNew", REQUESTTYPE.POST, POSTTYPE.JSON, JsonMapper.ToJson(loginRequest), null, LogineFailureCall, LoginResponseCompleted, LoadPriority.NORMAL);
+		LoadRequestManager.Instance.RequestLoadPost("https://api.service.example:6300/common-admin/customer/loginNew", REQUESTTYPE.POST, POSTTYPE.JSON, JsonMapper.ToJson(loginRequest), null, LogineFailureCall, LoginResponseCompleted, LoadPriority.NORMAL);
 	}
 
 	/// <summary>
@@ -321,7 +321,7 @@ public class LoginManager : ResourcesRecovery
 	public void CheckVerifyCode(CheckVerifyCode checkVerifyCode, UnityAction<string> call)
 	{
 		AuthorizationCall = call;
-		LoadRequestManager.Instance.RequestLoadPost("http://api.service.example:6300/common-admin/customer/checkVerifyCode", REQUESTTYPE.POST, POSTTYPE.JSON, JsonMapper.ToJson(checkVerifyCode), null, AuthorizationCall, CheckVerifyCodeResponseCompleted, LoadPriority.NORMAL);
+		LoadRequestManager.Instance.RequestLoadPost("https://api.service.example:6300/common-admin/customer/checkVerifyCode", REQUESTTYPE.POST, POSTTYPE.JSON, JsonMapper.ToJson(checkVerifyCode), null, AuthorizationCall, CheckVerifyCodeResponseCompleted, LoadPriority.NORMAL);
 	}
 
 	private void CheckVerifyCodeResponseCompleted(LoadRequest request) 

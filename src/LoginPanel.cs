@@ -280,7 +280,7 @@ public class LoginPanel : UIBasePanel
         AccountManager.Instance.UpdateUserInfo(null);
 
         // The login is saved only after success so a later launch can relogin; WeChat stores the
-        // unionid, phone stores the mobile and code.
+        // unionid, phone stores the mobile and a hash of the code.
         if (loginType == "wx")
         {
             if (Application.isMobilePlatform)

@@ -66,7 +66,7 @@ public class SetPasswordPanel : UIBasePanel
                 }
                 else
                 {
-                    if (newPasswordInputField.text == AppLocalInfoManager.Instance.PassWord)
+                    if (AppLocalInfoManager.Instance.HashPassword(newPasswordInputField.text) == AppLocalInfoManager.Instance.PassWord)
                     {
                         newPasswordInputField.text = string.Empty;
                         ensurePasswordInputField.text = string.Empty;
