@@ -26,7 +26,7 @@ public class CutPhoto : MonoBehaviour {
 		{
 			mengPlane.sprite=cutSizeBG[0];
 		}
-		else if(((float)Screen.width/(float)Screen.height)==0.56f)
+		else if(((float)Screen.width/(float)Screen.height)==0.5625f)
 		{
 			Debug.Log("一般的手机");
 			mengPlane.sprite=cutSizeBG[1];

@@ -127,6 +127,7 @@ public class GetQRInfo : MonoBehaviour
         if (!result.ToString().Contains("&"))
         {
             Debug.Log("二维码信息错误");
+            return;
         }
 
         string[] messageStr = result.ToString().Split('?');

@@ -587,14 +587,18 @@ public class MainScnenUIManager : MonoBehaviour {
         UpLoadTJData("log/addButtonLog", "buttonType", "openSpeech", "deviceid", MainScnenDataManager._instace.launchPanel.deviceID);
     }
 
+    public void PointDown_Speech() {
+        canTriggerspeechRecg = true;
+        myTime = Time.time;
+    }
+
     public void PointUP_Speech() {
         canTriggerspeechRecg = false;
     }
 
     public void ShutUpButtonUP() {
-        // A long press counts only after more than 2 seconds since myTime. myTime is never
-        // assigned in this class, so it stays 0 unless set elsewhere, and the check then compares
-        // against app start time.
+        // A long press counts only after more than 2 seconds since myTime, the moment the button
+        // was pressed (PointDown_Speech).
         if (canTriggerspeechRecg && Time.time - myTime > 2) {
             Debug.Log("触发长按！！！！！！！！");
             SpeechRecoginSwitch();

@@ -120,11 +120,14 @@ public class NewBehaviourScript : MonoBehaviour
             Touch touch1 = Input.GetTouch(0);
             Touch touch2 = Input.GetTouch(1);
 
-            TwoPointsDistance = Vector2.Distance(touch1.position, touch2.position);
-
-            // Gesture state is only evaluated on the frame where a finger lands. Opposite-sign
-            // deltas on either axis mean the fingers moved apart or together.
             if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
+            {
+                TwoPointsDistance = Vector2.Distance(touch1.position, touch2.position);
+            }
+
+            // The distance stored when a finger landed is compared on the frames where a finger
+            // moves. Opposite-sign deltas on either axis mean the fingers moved apart or together.
+            if (touch1.phase == TouchPhase.Moved || touch2.phase == TouchPhase.Moved)
             {
                 float currentDistance = Vector2.Distance(touch1.position, touch2.position);
 
