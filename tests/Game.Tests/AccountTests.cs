@@ -65,7 +65,10 @@ public class AccountTests
         Assert.True(app.Until(() => Main.isLoginSuccess && !Shown("LoginPanel") && !Shown("LoadWaitPanel_new") && !Main.loginFace.activeSelf));
         Assert.Equal("13811110001", Info.phone);
         Assert.True(File.Exists(Path.Combine(app.Data, "headPic.jpg")));
-        Assert.Contains("\"loginType\":\"phone\"", File.ReadAllText(Path.Combine(app.Data, "AppInfo")));
+        string appInfo = File.ReadAllText(Path.Combine(app.Data, "AppInfo"));
+        Assert.Contains("\"loginType\":\"phone\"", appInfo);
+        Assert.DoesNotContain(Code("13811110001"), appInfo);        // kept only as a hash
+        Assert.True(app.Servers.OverHttps("customer/loginNew"));     // the code went over https
     }
 
     [Fact]
@@ -103,6 +106,7 @@ public class AccountTests
         Ok();
         app.Run("type RegisterAccountPanel/passwordInputField abcd1234", "type RegisterAccountPanel/verifyCodeInputField " + Code("13811110003"), "click RegisterAccountPanel/registerBtn", "frames 2");
         Assert.Equal("注册成功", Notice);
+        Assert.True(app.Servers.OverHttps("customer/register"));
         Assert.True(app.Until(() => app.Logged("退出成功") && Main.loginFace.activeSelf && !Shown("RegisterAccountPanel"), 10));
         Assert.False(Main.isLoginSuccess);
     }
@@ -126,6 +130,7 @@ public class AccountTests
         Assert.Equal("绑定手机", app.Panel<AccountPanel>().mobileTip.text);
         Assert.Null(Info.phone);
         Assert.Equal("解绑成功", Notice);
+        Assert.True(app.Servers.OverHttps("customer/bindPhone") && app.Servers.OverHttps("customer/unbindPhone"));   // the codes went over https
     }
 
     [Fact]
@@ -146,6 +151,8 @@ public class AccountTests
         app.Run("type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass01", "click SetPasswordPanel/ensureBtn", "frames 2");
         Assert.Equal("修改成功", Notice);
         Assert.True(Shown("AccountPanel") && !Shown("SetPasswordPanel"));
+        Assert.True(app.Servers.OverHttps("customer/checkVerifyCode") && app.Servers.OverHttps("customer/changePassword"));
+        Assert.DoesNotContain("newpass01", File.ReadAllText(Path.Combine(app.Data, "AppInfo")));
 
         // Forgotten password, from the login panel of a phone that is logged out.
         app.Run("click AccountPanel/backBtn", "click SettingPanel/logoutBtn");
@@ -158,6 +165,10 @@ public class AccountTests
         Assert.Equal("修改成功", Notice);
         Assert.True(Shown("LoginPanel"));
         Assert.Contains("登录成功", app.Post("customer/loginNew", "{\"phone\":\"13811110005\",\"password\":\"newpass03\",\"mac\":\"another-phone\"}"));
+        app.Run("click LoginPanel/verficationLoginFace/forgetPasswordBtn", "type AuthorizationSettingPanel/mobileInputField 13811110005", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2");
+        app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110005"), "click AuthorizationSettingPanel/ensureBtn", "frames 2",
+            "type SetPasswordPanel/newPasswordInputField newpass03", "type SetPasswordPanel/ensurePasswordInputField newpass03", "click SetPasswordPanel/ensureBtn");
+        Assert.Equal("亲，新密码与原密码一致，请重新输入", Dialog);   // the stored hash still tells it
     }
 
     [Fact]
@@ -218,6 +229,8 @@ public class AccountTests
         app.Run("swipe left", "click SetHeadPanel/cameraView.ConfrimButtton", "frames 3");
         Assert.False(Shown("SetHeadPanel/cameraView"));
         Assert.Equal(500, app.Panel<SetHeadPanel>().photo.texture.width);
+        var cut = app.Find("SetHeadPanel/cameraView").GetComponent<CutPhoto>();
+        Assert.Same(cut.cutSizeBG[1], cut.mengPlane.sprite);                 // the frame of an ordinary 9:16 phone
         Assert.True(app.Until(() => Info.iconSrc != icon, 5));
         var saved = ImageUitl.LoadImageByIO(Path.Combine(app.Data, "headPic.jpg"), 1, 1);
         Assert.Equal((500, 500), (saved.width, saved.height));

@@ -132,6 +132,10 @@ public class MainSceneTests
     public void C6_OtherCommands()
     {
         app.Boot();
+        app.Run("click MainScnenUIManager.PointDown_Speech", "wait 1", "click MainScnenUIManager.ShutUpButtonUP");   // a short press
+        Assert.False(app.Logged("触发长按"));
+        app.Run("click MainScnenUIManager.PointDown_Speech", "wait 2.5", "click MainScnenUIManager.ShutUpButtonUP");
+        Assert.True(app.Logged("触发长按"));
         string served = Served(() =>
         {
             app.Run(Send + "speechCount", Send + "speechCount", Send + "closeSpeech");

@@ -40,6 +40,7 @@ public class StartTests
                 app.Start();
                 Assert.True(app.Until(() => Open("AppUpdatePanel")));
                 Assert.True(AppManager.Instance.HasAppUpdate);
+                Assert.True(newer.OverHttps("customer/checkVersion"));        // the update's link came over https
                 app.Run("click AppUpdatePanel/updateBtn");
                 Assert.True(app.Logged("[device] OpenURL " + AppManager.Instance.AppUrl));
                 app.Run("click AppUpdatePanel/nextTimeBtn");

@@ -76,6 +76,7 @@ public class TvTests
         Assert.NotNull(app.Panel<GetQRInfo>());
         Assert.False(app.Logged("connect/connectTV"));
         Assert.Equal(text != null, app.Logged("二维码信息错误"));
+        Assert.Equal("", PlayerPrefs.GetString("platformAddress"));   // nothing kept from it
     }
 
     [Fact]
