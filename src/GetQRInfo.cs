@@ -124,7 +124,7 @@ public class GetQRInfo : MonoBehaviour
     {
         isCameraRun = false;
         Debug.Log("二维码信息是：" + result);
-        if (!result.ToString().Contains("&"))
+        if (!result.ToString().Contains("?") || !result.ToString().Contains("&"))
         {
             Debug.Log("二维码信息错误");
             return;

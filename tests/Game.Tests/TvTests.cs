@@ -65,11 +65,12 @@ public class TvTests
     }
 
     [Theory]
-    [InlineData(null)]                       // no code in the picture
-    [InlineData("hello, no parameters")]     // a code that is not a TV's
-    public void D3_AnUnreadableQrCodeBindsNothing(string text)
+    [InlineData(null, "13900000013")]                       // no code in the picture
+    [InlineData("hello, no parameters", "13900000023")]     // a code that is not a TV's
+    [InlineData("a&b, no question mark", "13900000033")]
+    public void D3_AnUnreadableQrCodeBindsNothing(string text, string phone)
     {
-        LogIn(text == null ? "13900000013" : "13900000023");
+        LogIn(phone);
         Camera(text);
         app.Run("send MainScnenUIManager AndroidBackInfo openTV", "wait 2",
             "click TVInterface(Clone).SpeechBingRightaway", "click TVConnectingTip_NoBing(Clone).OpenScaneQRInterface", "wait 4");
