@@ -56,7 +56,9 @@ public class RecentlyLookManagerSingle : MonoBehaviour {
         {
 
         }
-        // Passes the shown series name to the scene through the action event string.
+        // Passes the shown series name to the scene through the action event string; the series plays
+        // from its start, not from an episode asked for by voice before.
+        MainScnenDataManager._instace.mainScnenUIManager.tvSets = "0";
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("TVScnenName#" + TVName.text);
     }
 

@@ -188,6 +188,7 @@ public class TvTests
     public void D7_SeriesDetailShowsTheSeriesAndPlaysItOnTheTv()
     {
         Bind("13900000007", "TV-D7");
+        app.Run("send MainScnenUIManager AndroidBackInfo TVSceneRCTVSet#西游记#三", "wait 5");   // an episode asked for by voice before
         app.Servers.AddFavorite("TV-D7", "S1003");
         app.Run("click TVInterface(Clone).BornInterfaca Collectionfolder", "wait 2",
             "click " + Second + "Collectionfolder(Clone)/picturePos/Picture(Clone).ViewDeleteButton x", "wait 2");
@@ -197,12 +198,12 @@ public class TvTests
         Assert.Same(detail.happyFaceSprites[4], detail.happyFaceImages[4].sprite);
         Assert.Equal(6, All<RecentlyPictureManager>().Count(p => p.code != ""));   // the recommendations
         app.Run("click " + Second + "RecentlyLookSingle(Clone).LookTV");
-        Assert.True(app.Until(() => app.Servers.TvLog.Contains("TV TV-D7 plays 三个和尚")));
+        Assert.True(app.Until(() => app.Servers.TvLog.Contains("TV TV-D7 plays 三个和尚")));   // from its start
         int offline = Offline();
         app.Servers.SetTvPower("TV-D7", false);                                // a TV that is off plays nothing
         app.Run("wait 5", "click " + Second + "RecentlyLookSingle(Clone).LookTV", "wait 2");
         Assert.Equal(offline + 1, Offline());
-        Assert.Single(app.Servers.TvLog, l => l.StartsWith("TV TV-D7 plays"));
+        Assert.Equal(2, app.Servers.TvLog.Count(l => l.StartsWith("TV TV-D7 plays")));
         app.Run("click " + Second + "RecentlyLookSingle(Clone).Back", "wait 2");   // back to the list it came from
         Assert.NotNull(app.Panel<CollectionFolderManager>());
     }
