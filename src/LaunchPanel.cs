@@ -22,8 +22,8 @@ public class LaunchPanel : MonoBehaviour
     public string deviceID = string.Empty;                        //后台给予的设备ID
 
     /// <summary>
-    /// The device id request runs after the version check is sent, and its reply is what triggers
-    /// LoginAccount, so a failed device request means no login from this path.
+    /// The device id request runs after the version check is sent; the stored login is sent from
+    /// OnEnable (or on "HaveNet#"), not from its reply.
     /// </summary>
     private void Start()
     {
@@ -48,11 +48,9 @@ public class LaunchPanel : MonoBehaviour
     private void CallBackFun(WWW www)
     {
         Debug.Log(www.text);
-        // Throws if the reply has no "deviceid" key, and then LoginAccount is never reached from
-        // here.
+        // Throws if the reply has no "deviceid" key.
         MainScnenDataManager._instace.launchPanel.deviceID = JsonMapper.ToObject(www.text)["deviceid"].ToString();
         Debug.Log("设备的ID是：" + MainScnenDataManager._instace.launchPanel.deviceID);
-        LoginAccount();
     }
 
     /// <summary>
@@ -60,8 +58,8 @@ public class LaunchPanel : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        // OnEnable can run before Start, so with a network present LoginAccount may run here
-        // before the device id reply arrives.
+        // OnEnable runs before Start, so with a network present the stored login is sent here,
+        // before the device id request (whose reply sends none).
         if (Application.internetReachability.Equals(NetworkReachability.NotReachable))    //没有网络
         {
             Debug.Log("显示没有网络的UI");

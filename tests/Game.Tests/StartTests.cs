@@ -72,7 +72,9 @@ public class StartTests
         app.Start(samePhone: true);
         Assert.True(app.Until(() => MainScnenDataManager._instace != null && MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess));
         Assert.True(Open("MainPanel"));
-        Assert.True(app.Logged("登录成功！"));
+        Assert.True(app.Until(() => MainScnenDataManager._instace.launchPanel.deviceID != ""));
+        app.Run("frames 5");
+        Assert.Single(app.Log.Where(l => l.Contains("登录成功！")));     // one login: the device id reply sends none
     }
 
     [Fact]
