@@ -4,6 +4,8 @@ using UnityEngine.Events;
 
 public class OtherDeviceLoginManager : MonoBehaviour
 {
+    private bool isConfirmed;
+
     // Start is called before the first frame update
     void Start()
     {
@@ -17,13 +19,13 @@ public class OtherDeviceLoginManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the wait panel and sends the logout request, then resets the UI to the main panel and
-    /// tells the play screen to return. The request's result arrives later in
-    /// LogoutAccountResponse.
+    /// Sends the logout request, then resets the UI to the main panel with the wait panel on top
+    /// and tells the play screen to return. The request's result arrives later in
+    /// LogoutAccountResponse, which closes the wait panel.
     /// </summary>
     public void ConfirmButton()
     {
-        UIManager.Instance.OpenUIOnTop("UI/LoadWaitPanel");
+        isConfirmed = true;
 
         //发送登出请求
         LoginManager.Instance.LogoutAccount(LogoutAccountResponse);
@@ -36,6 +38,7 @@ public class OtherDeviceLoginManager : MonoBehaviour
 
         //打开主界面
         UIManager.Instance.OpenUIOnTop("UI/MainPanel");
+        UIManager.Instance.OpenUIOnTop("UI/LoadWaitPanel");
 
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("HideHeadAndHelpButton");
 
@@ -70,10 +73,12 @@ public class OtherDeviceLoginManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabling this dialog runs the same logout sequence as pressing confirm.
+    /// Disabling this dialog runs the same logout sequence as pressing confirm, unless confirm
+    /// already runs it (it closes the dialog itself).
     /// </summary>
     private void OnDisable()
     {
-        ConfirmButton();
+        if (!isConfirmed)
+            ConfirmButton();
     }
 }

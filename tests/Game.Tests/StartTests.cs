@@ -99,8 +99,10 @@ public class StartTests
         app.Post("customer/sendSms", "{\"type\":3,\"phone\":\"13600000003\",\"product\":\"x\"}");
         app.Post("customer/loginNew", "{\"phone\":\"13600000003\",\"code\":\"" + app.Servers.LastSmsCode("13600000003") + "\",\"forceLogin\":\"true\",\"mac\":\"other-phone\",\"loginType\":\"phone\"}");
         Assert.True(app.Until(() => Open("OtherLoginTip"), 15));
-        app.Run("click OtherLoginTip.ConfirmButton");
+        app.Panel<OtherDeviceLoginManager>().ConfirmButton();               // the tip's button, seen before the reply's frame
+        Assert.True(Open("LoadWaitPanel") && Open("MainPanel"));          // the wait panel stays up while the logout is sent
         Assert.True(app.Until(() => !MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess && AccountManager.Instance.IsNullAccount));
-        Assert.True(Open("MainPanel"));
+        Assert.True(Open("MainPanel") && !Open("LoadWaitPanel"));
+        Assert.Single(app.Log.Where(l => l.Contains("退出成功")));        // closing the tip itself logs out no second time
     }
 }
