@@ -49,11 +49,13 @@ public class AsyncLoad : MonoBehaviour {
             #region 加载正常
            
             string path = Application.persistentDataPath + "/Model/xiongguo.assetbundle";
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/Model");
             System.IO.File.WriteAllBytes(path, www.bytes);
             ScenesManager.Instance.StartAsyncLoadScene();
             #endregion
         }
-        www.assetBundle.Unload(false);
+        if (www.assetBundle != null)
+            www.assetBundle.Unload(false);
         www = null;
     }
 }
