@@ -132,6 +132,7 @@ public class LoadRequestManager : ResourcesRecovery
 				loadRequest.StartLoad();
 				if (!isLoading)
 				{
+					isLoading = true;
 					AppManager.Instance.InvokeFunc.AddListener (CheckQueue);
 				}
 			}
@@ -221,6 +222,7 @@ public class LoadRequestManager : ResourcesRecovery
 				loadRequest.StartLoad();
 				if (!isLoading)
 				{
+					isLoading = true;
 					AppManager.Instance.InvokeFunc.AddListener (CheckQueue);
 				}
 			}
@@ -348,9 +350,11 @@ public class LoadRequestManager : ResourcesRecovery
 				lr.LoadFrames++;
 				if (lr.wwwObject.error != null || lr.IsTimeOut)
 				{
-					if(lr.requestURL.Contains(".apk")||lr.requestURL.Contains(".ipa"))
+					// A package download is not cut off by the stall timeout; a failed one is handled
+					// like any other request.
+					if(lr.wwwObject.error == null && (lr.requestURL.Contains(".apk")||lr.requestURL.Contains(".ipa")))
 					{
-						return;
+						continue;
 					}
 					
 					string errMsg = lr.IsTimeOut ? "网络不稳定，加载超时！" :  "网络中断或访问出错！";
@@ -395,7 +399,10 @@ public class LoadRequestManager : ResourcesRecovery
 	public void StartLoad()
 	{
 		if(!isLoading)
+		{
+			isLoading = true;
 			AppManager.Instance.InvokeFunc.AddListener (CheckQueue);
+		}
 
 		foreach (LoadRequest lr in loadDic.Values)
 		{
