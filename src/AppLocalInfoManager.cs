@@ -91,11 +91,10 @@ public class AppLocalInfoManager : ResourcesRecovery
         ///有无缓存文件
         if (File.Exists(path))
         {
-            StreamReader streamReader = File.OpenText(path);
-            appLocalInfo = JsonMapper.ToObject<AppLocalInfo>(streamReader.ReadToEnd());
-            streamReader.Dispose();
-            streamReader.Close();
-            streamReader = null;
+            using (StreamReader streamReader = File.OpenText(path))
+            {
+                appLocalInfo = JsonMapper.ToObject<AppLocalInfo>(streamReader.ReadToEnd());
+            }
         }
         else ///不存在缓存文件
         {

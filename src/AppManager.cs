@@ -48,6 +48,7 @@ public class AppManager : MonoBehaviour
             {
                 isVerified = value;
                 this.parentLockTimer = this.validTime;
+                InvokeFunc.RemoveListener(CheckParentLock);
                 InvokeFunc.AddListener(CheckParentLock);
             }
         }
@@ -155,6 +156,7 @@ public class AppManager : MonoBehaviour
     public void StartLifeTimer(float _lifeTime)
     {
         this.lifeTime = _lifeTime;
+        InvokeFunc.RemoveListener(RepeatTimerForLifeTime);
         InvokeFunc.AddListener(RepeatTimerForLifeTime);
     }
 

@@ -344,6 +344,8 @@ public class LoadResources : MonoBehaviour
         {
             CallBackFun(www);
         }
+        www.Dispose();
+        www = null;
     }
 
     private void OnDestroy()
