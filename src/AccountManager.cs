@@ -327,6 +327,12 @@ public class AccountManager : ResourcesRecovery
     private void ResponseCompleted(LoadRequest request)
     {
         Debug.Log(request.wwwObject.text);
+        // Every reply answers the caller first (it closes its wait panel); the texts below then
+        // explain the failure in a dialog on top.
+        if (requestCall != null)
+        {
+            this.requestCall.Invoke(JsonMapper.ToObject(request.wwwObject.text)["code"].ToString());
+        }
         if (JsonMapper.ToObject(request.wwwObject.text)["text"].ToString().Equals("该微信已绑定其他账号"))
         {
             UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");
@@ -341,13 +347,6 @@ public class AccountManager : ResourcesRecovery
         {
             UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");
             UIManager.Instance.GetUIPanel<MessageDialogPanel>("UI/MessageDialogPanel").SetDialog("非绑定该账号的手机号");
-        }
-        else
-        {
-            if (requestCall != null)
-            {
-                this.requestCall.Invoke(JsonMapper.ToObject(request.wwwObject.text)["code"].ToString());
-            }
         }
     }
     public void DestroyResource()

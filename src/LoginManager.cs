@@ -163,6 +163,8 @@ public class LoginManager : ResourcesRecovery
 						LogineFailureCall.Invoke ("验证码错误");
 					} else if (loginResponse.text == "用户名或密码错误"||loginResponse.text == "账号未注册")
 					{
+						// The caller is answered first (it closes its wait panel); the dialog tells why.
+						LogineFailureCall.Invoke (loginResponse.text);
 						UIManager.Instance.OpenUIOnTop ("UI/MessageDialogPanel");
 						UIManager.Instance.GetUIPanel<MessageDialogPanel> ("UI/MessageDialogPanel").SetDialog ("亲，用户名或密码错误");
 					} else {
@@ -328,6 +330,11 @@ public class LoginManager : ResourcesRecovery
 	{
 		Debug.Log (request.wwwObject.text);
 
+		// Every reply answers the caller first (it closes its wait panel); the texts below then
+		// explain the failure in a dialog on top.
+		if (AuthorizationCall != null) {
+			AuthorizationCall.Invoke ((JsonMapper.ToObject (request.wwwObject.text)) ["code"].ToString ());
+		}
 		if ((JsonMapper.ToObject (request.wwwObject.text) ["text"]).ToString ().Equals ("验证码错误")) {
 			Debug.Log ("验证码错误");
 			UIManager.Instance.OpenUIOnTop ("UI/MessageDialogPanel");
@@ -336,10 +343,6 @@ public class LoginManager : ResourcesRecovery
 			Debug.Log ("电话号码错误");
 			UIManager.Instance.OpenUIOnTop ("UI/MessageDialogPanel");
 			UIManager.Instance.GetUIPanel<MessageDialogPanel> ("UI/MessageDialogPanel").SetDialog ("亲，电话号码错误,非绑定号码");
-		} else {
-			if (AuthorizationCall != null) {
-				AuthorizationCall.Invoke ((JsonMapper.ToObject (request.wwwObject.text)) ["code"].ToString ());
-			}
 		}
 	}
 

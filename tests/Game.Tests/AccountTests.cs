@@ -55,7 +55,11 @@ public class AccountTests
         app.Run("type LoginPanel/verficationLoginFace/mobileInputField 13811110001", "click LoginPanel/verficationLoginFace/loginBtn");
         Assert.Equal("亲,验证码不能为空", Dialog);
         Ok();
-        app.Run("click LoginPanel.OnClickGetVerifyCodeBtn", "wait 2");
+        app.Run("type LoginPanel/verficationLoginFace/mobileInputField 13811110091", "type LoginPanel/verficationLoginFace/passwordInputField 1234", "click LoginPanel/verficationLoginFace/loginBtn", "frames 2");
+        Assert.Equal("亲，用户名或密码错误", Dialog);                   // no such account
+        Ok();
+        Assert.False(Shown("LoadWaitPanel_new"));
+        app.Run("type LoginPanel/verficationLoginFace/mobileInputField 13811110001", "click LoginPanel.OnClickGetVerifyCodeBtn", "wait 2");
         Assert.Equal("118s", app.Panel<LoginPanel>().getVerificationText.text);
         Assert.False(app.Panel<LoginPanel>().getVerificationButton.enabled);
         app.Run("type LoginPanel/verficationLoginFace/passwordInputField 000000", "click LoginPanel/verficationLoginFace/loginBtn", "frames 2");
@@ -122,6 +126,7 @@ public class AccountTests
             "type AuthorizationSettingPanel/verifyCodeInputField 1", "click AuthorizationSettingPanel/ensureBtn", "frames 2");
         Assert.Equal("亲，验证码错误", Dialog);
         Ok();
+        Assert.False(Shown("LoadWaitPanel"));
         app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110004"), "click AuthorizationSettingPanel/ensureBtn", "frames 2");
         Assert.Equal("13811110004", app.Panel<AccountPanel>().mobileMsg.text);
         Assert.Equal("绑定成功", Notice);
@@ -143,7 +148,11 @@ public class AccountTests
         app.Run("click SettingPanel/accountBtn", "click AccountPanel/passwordSettingBtn", "type AuthorizationSettingPanel/mobileInputField 13811110099", "click AuthorizationSettingPanel/getVerifyCodeBtn");
         Assert.Equal("非绑定该账号的手机号", Dialog);
         Ok();
-        app.Run("type AuthorizationSettingPanel/mobileInputField 13811110005", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2");
+        app.Run("type AuthorizationSettingPanel/mobileInputField 13811110005", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2",
+            "type AuthorizationSettingPanel/verifyCodeInputField 1", "click AuthorizationSettingPanel/ensureBtn", "frames 2");
+        Assert.Equal("亲，验证码错误", Dialog);
+        Ok();
+        Assert.False(Shown("LoadWaitPanel"));
         app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110005"), "click AuthorizationSettingPanel/ensureBtn", "frames 2",
             "type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass02", "click SetPasswordPanel/ensureBtn");
         Assert.Equal("亲，密码不一致，请重新输入", Dialog);
