@@ -23,8 +23,7 @@ public class StringUitl
         string RegexStr2 = "^(1[345789]\\d{8}|1[345678][0123456789]\\d{8})$";
         Regex Re2 = new Regex(RegexStr2);
 
-        // There is no end anchor, so trailing characters after the 11 digits still match.
-        string RegexStr3 = "^1[345678][01256]\\d{8}";
+        string RegexStr3 = "^1[345678][01256]\\d{8}$";
         Regex Re3 = new Regex(RegexStr3);
 
 

@@ -10,7 +10,7 @@ public class RuleTests
     [InlineData("1380013800", false)]     // too short
     [InlineData("12800138000", false)]    // no such prefix
     [InlineData("1380013800a", false)]
-    [InlineData("135001380001", true)]    // the third pattern has no end anchor: kept as written
+    [InlineData("135001380001", false)]   // a twelfth digit
     public void PhoneRuleUsedByLoginAndRegister(string phone, bool valid)
     {
         Assert.Equal(valid, StringUitl.CheckPhoneRule(phone));
