@@ -94,12 +94,12 @@ public class LoginPanel : UIBasePanel
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("EnableHeadAndHelpButton#");
         this.mobileInputField.text = string.Empty;
         this.passwordInputField.text = string.Empty;
+        MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionFun;
     }
 
     private void OnEnable()
     {
-        // Adds the handler on every enable and never removes it, so after several openings one
-        // "NoWX" event opens several dialogs.
+        // Added on every enable and removed on disable, so only the open screen answers "NoWX".
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent += ActionFun;
         myTime = 0f;
         // Sent without a trailing '#'; it still matches because only the text before '#' is

@@ -21,6 +21,9 @@ public class MainPanel : UIBasePanel
     }
     private void OnEnable()
     {
+        // Removed first, so each enable leaves one handler; it stays while the panel is closed, so
+        // a logout's events still reach it.
+        MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionFun;
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent += ActionFun;
         // A guest account always shows the default head texture.
         if (AccountManager.Instance.IsNullAccount)

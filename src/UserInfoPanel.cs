@@ -53,7 +53,9 @@ public class UserInfoPanel : UIBasePanel
     }
     private void OnEnable()
     {
-        // The handler is added each time the panel is enabled, and nothing shown removes it.
+        // Removed first, so each enable leaves one handler; it stays while the panel is closed, so
+        // a logout's "LogoutAccount" still resets the labels.
+        MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionFun;
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent += ActionFun;
         
         // The file is read twice, once for the check and again for the texture, so each opening

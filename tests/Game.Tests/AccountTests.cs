@@ -85,6 +85,9 @@ public class AccountTests
         app.Run("send MainScnenUIManager AndroidBackInfo NoWX");
         Assert.Equal("亲，检查是否安装微信", Dialog);
         Ok();
+        app.Run("click LoginPanel.ViewVerficaitonLoginFace", "click LoginPanel/verficationLoginFace/registerBtn", "send MainScnenUIManager AndroidBackInfo NoWX");
+        Assert.Null(Dialog);                                        // the login panel is closed
+        app.Run("click RegisterAccountPanel/backBtn");
         app.Run("send LoginPanel WechatAuthFailure 用户拒绝授权");
         Assert.Equal("用户拒绝授权", Notice);
         Ok();
@@ -331,9 +334,12 @@ public class AccountTests
         Assert.Equal("看信息的人", info.nickLabel.text);
         Assert.EndsWith("岁", info.ageLabel.text);
         Assert.Contains(info.gender.text, new[] { "小王子", "小公主" });
+        app.Run("click UserInfoPanel/closeBtn", "click MainPanel/centerBtn");
         Info.nickname = "改过的名字";
+        int refreshed = app.Log.Count(l => l.Contains("更新头像"));
         Main.CallActionEventFun("updateUserinfo#");
         Assert.Equal("改过的名字", info.nickLabel.text);
+        Assert.Equal(refreshed + 1, app.Log.Count(l => l.Contains("更新头像")));   // one handler
         app.Run("click UserInfoPanel/closeBtn");
         Assert.False(Shown("UserInfoPanel"));
     }
