@@ -28,7 +28,8 @@ public class MessageNoticePanel : UIBasePanel
         size.x = msg.Length * 30 + 20;
         this.frame.sizeDelta = this.size;
         this.notice.text = msg;
-        // Earlier close timers still run, so an older one can hide a newer notice early.
+        // An earlier notice's close timer is stopped, so it cannot hide this one early.
+        StopAllCoroutines();
         StartCoroutine(DelayClose(time));
     }
 
