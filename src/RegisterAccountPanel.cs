@@ -103,7 +103,7 @@ public class RegisterAccountPanel : UIBasePanel
 			}
 			else
 			{
-				if(passwordInputField.text.Length < 8 && !MileFen.ReadBirthday.StringUitl.CheckSpechars(passwordInputField.text))
+				if(passwordInputField.text.Length < 8 || MileFen.ReadBirthday.StringUitl.CheckSpechars(passwordInputField.text))
 				{
 					passwordInputField.text = string.Empty;
 					UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");

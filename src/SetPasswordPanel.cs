@@ -48,7 +48,7 @@ public class SetPasswordPanel : UIBasePanel
         }
         else
         {
-            if (newPasswordInputField.text.Length < 8 && !MileFen.ReadBirthday.StringUitl.CheckSpechars(newPasswordInputField.text))
+            if (newPasswordInputField.text.Length < 8 || MileFen.ReadBirthday.StringUitl.CheckSpechars(newPasswordInputField.text))
             {
                 newPasswordInputField.text = string.Empty;
                 UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");

@@ -111,6 +111,9 @@ public class AccountTests
         app.Run("toggle RegisterAccountPanel/agreementToggle on", "type RegisterAccountPanel/passwordInputField abc", "click RegisterAccountPanel/registerBtn");
         Assert.Equal("亲，密码设置错误，请重新输入", Dialog);
         Ok();
+        app.Run("type RegisterAccountPanel/passwordInputField abcd#1234", "click RegisterAccountPanel/registerBtn");
+        Assert.Equal("亲，密码设置错误，请重新输入", Dialog);
+        Ok();
         app.Run("type RegisterAccountPanel/passwordInputField abcd1234", "type RegisterAccountPanel/verifyCodeInputField " + Code("13811110003"), "click RegisterAccountPanel/registerBtn", "frames 2");
         Assert.Equal("注册成功", Notice);
         Assert.True(app.Servers.OverHttps("customer/register"));
@@ -157,7 +160,10 @@ public class AccountTests
         Ok();
         Assert.False(Shown("LoadWaitPanel"));
         app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110005"), "click AuthorizationSettingPanel/ensureBtn", "frames 2",
-            "type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass02", "click SetPasswordPanel/ensureBtn");
+            "type SetPasswordPanel/newPasswordInputField newpass#1", "type SetPasswordPanel/ensurePasswordInputField newpass#1", "click SetPasswordPanel/ensureBtn");
+        Assert.Equal("亲，新密码错误少于8位或者有非法字符，请重新输入", Dialog);
+        Ok();
+        app.Run("type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass02", "click SetPasswordPanel/ensureBtn");
         Assert.Equal("亲，密码不一致，请重新输入", Dialog);
         Ok();
         app.Run("type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass01", "click SetPasswordPanel/ensureBtn", "frames 2");
