@@ -211,7 +211,8 @@ public class LoginManager : ResourcesRecovery
 					AccountManager.Instance.CurAccountInfo.userInfo.sex = "小公主";
 				}
 				AccountManager.Instance.CurAccountInfo.userInfo.nickname = WechatManager.Instance.wechatUserInfo.nickname;
-				LoadRequestManager.Instance.RequestLoadGet (WechatManager.Instance.wechatUserInfo.headimgurl, REQUESTTYPE.GET, null, null, LoadHeadIconResponse, LoadPriority.NORMAL);
+				// A failed picture download goes on with the login, as GetHeadImg's does.
+				LoadRequestManager.Instance.RequestLoadGet (WechatManager.Instance.wechatUserInfo.headimgurl, REQUESTTYPE.GET, null, UploadImageResponse, LoadHeadIconResponse, LoadPriority.NORMAL);
 			}
 			else
 			{

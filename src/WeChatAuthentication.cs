@@ -75,6 +75,11 @@ public class WechatManager : ResourcesRecovery
             request_url.Append(responseAccessToken.openid);
             LoadRequestManager.Instance.RequestLoadGet(request_url.ToString(), REQUESTTYPE.GET, null, errorCall, GetUserInfoFromWX);
         }
+        else if (errorCall != null)
+        {
+            errorCall(request.wwwObject.text);
+            errorCall = null;
+        }
     }
 
     void GetUserInfoFromWX(LoadRequest request)

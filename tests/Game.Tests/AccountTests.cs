@@ -99,6 +99,19 @@ public class AccountTests
     }
 
     [Fact]
+    public void B2_FirstWechatLoginGoesOnWithoutThePicture()
+    {
+        app.Boot();
+        app.OpenLogin();
+        app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("断网的人"));
+        Assert.True(app.Until(() => !AccountManager.Instance.IsNullAccount));   // getPersonCenter asked
+        app.Run("network off", "wait 1");                                         // the picture download fails
+        Assert.False(Shown("LoginPanel") || Shown("LoadWaitPanel_new"));
+        app.Run("network on");
+        Assert.True(app.Until(() => Main.isLoginSuccess, 10));
+    }
+
+    [Fact]
     public void B3_RegisterThenLoggedOut()
     {
         app.Boot();
