@@ -234,8 +234,8 @@ public class AccountPanel : UIBasePanel
             UIManager.Instance.GetUIPanel<SettingDialogPanel>("UI/SettingDialogPanel").OnClickCancelBtn();
 
             // With no phone and no chat login left the account has no way to sign in, so the user
-            // is logged out; an empty-string phone does not trigger this.
-            if (AccountManager.Instance.CurAccountInfo.userInfo.phone == null)
+            // is logged out; an empty-string phone counts as none, as in SetInfo.
+            if (string.IsNullOrEmpty(AccountManager.Instance.CurAccountInfo.userInfo.phone))
                 AppManager.Instance.LogoutEvent();
         }
         else

@@ -145,8 +145,8 @@ public class LoginPanel : UIBasePanel
             return;
         }
 
-        // Blocks only an empty code; a code of one or more characters is never checked here.
-        if (passwordInputField.text.Length < 1 && !StringUitl.CheckSpechars(passwordInputField.text))
+        // Blocks an empty code and one with a special character.
+        if (passwordInputField.text.Length < 1 || StringUitl.CheckSpechars(passwordInputField.text))
         {
             passwordInputField.text = string.Empty;
             UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");
