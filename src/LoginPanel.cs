@@ -73,9 +73,10 @@ public class LoginPanel : UIBasePanel
 
     private void Update()
     {
+        // The back key closes the screen through UIManager, which then can open it again.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            this.gameObject.SetActive(false);
+            UIManager.Instance.CloseTopUI();
         }
         // The third argument is the current label, which is never null, so the countdown text
         // always updates while counting.

@@ -49,6 +49,8 @@ public class AccountTests
         app.Register("13811110001");
         app.Boot();
         app.OpenLogin();
+        app.Run("key Escape", "click MainScnenUIManager/loginFace/loginBtn");
+        Assert.True(Shown("LoginPanel"));                            // the back key closed it, the face opens it again
         app.Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField 1381111", "click LoginPanel.OnClickGetVerifyCodeBtn");
         Assert.Equal("亲，请输入正确的手机号码", Dialog);
         Ok();
