@@ -147,8 +147,9 @@ public class AccountManager : ResourcesRecovery
             if (System.IO.File.Exists(localHeadImgPath))
             {
                 this.requestCall = call;
+                // The caller is answered below from the file, so a failed download does not answer it.
                 LoadRequestManager.Instance.RequestLoadGet("http://api.kids-app.example:6300/" + CurAccountInfo.userInfo.iconSrc,
-                      REQUESTTYPE.GET, null, call, LoadHeadImagCompleted);
+                      REQUESTTYPE.GET, null, null, LoadHeadImagCompleted);
                 CurAccountInfo.HeadIcon = ImageUitl.LoadImageByIO(localHeadImgPath, 200, 200);
                 MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("updateUserinfo#");
 

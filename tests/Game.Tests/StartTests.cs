@@ -76,6 +76,18 @@ public class StartTests
     }
 
     [Fact]
+    public void StoredLoginAnsweredOnceWhenThePictureDownloadFails()
+    {
+        app.Register("13600000004");
+        app.Start();
+        app.LoginByPhone("13600000004");
+        app.Start(samePhone: true);                                            // the picture is on the phone
+        Assert.True(app.Until(() => MainScnenDataManager._instace != null && !AccountManager.Instance.IsNullAccount));
+        app.Run("network off", "wait 1", "network on");                       // its download fails
+        Assert.Equal(1, app.Log.Count(l => l.Contains("休息倒计时开始")));
+    }
+
+    [Fact]
     public void OfflineStartLogsInOnceTheNetworkIsBack()
     {
         app.Register("13600000002");
