@@ -147,8 +147,9 @@ public class AccountManager : ResourcesRecovery
             if (System.IO.File.Exists(localHeadImgPath))
             {
                 this.requestCall = call;
+                // The caller is answered below from the file, so a failed download does not answer it.
                 LoadRequestManager.Instance.RequestLoadGet("http://api.kids-app.example:6300/" + CurAccountInfo.userInfo.iconSrc,
-                      REQUESTTYPE.GET, null, call, LoadHeadImagCompleted);
+                      REQUESTTYPE.GET, null, null, LoadHeadImagCompleted);
                 CurAccountInfo.HeadIcon = ImageUitl.LoadImageByIO(localHeadImgPath, 200, 200);
                 MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("updateUserinfo#");
 
@@ -327,6 +328,12 @@ public class AccountManager : ResourcesRecovery
     private void ResponseCompleted(LoadRequest request)
     {
         Debug.Log(request.wwwObject.text);
+        // Every reply answers the caller first (it closes its wait panel); the texts below then
+        // explain the failure in a dialog on top.
+        if (requestCall != null)
+        {
+            this.requestCall.Invoke(JsonMapper.ToObject(request.wwwObject.text)["code"].ToString());
+        }
         if (JsonMapper.ToObject(request.wwwObject.text)["text"].ToString().Equals("该微信已绑定其他账号"))
         {
             UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");
@@ -341,13 +348,6 @@ public class AccountManager : ResourcesRecovery
         {
             UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");
             UIManager.Instance.GetUIPanel<MessageDialogPanel>("UI/MessageDialogPanel").SetDialog("非绑定该账号的手机号");
-        }
-        else
-        {
-            if (requestCall != null)
-            {
-                this.requestCall.Invoke(JsonMapper.ToObject(request.wwwObject.text)["code"].ToString());
-            }
         }
     }
     public void DestroyResource()

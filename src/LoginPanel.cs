@@ -73,9 +73,10 @@ public class LoginPanel : UIBasePanel
 
     private void Update()
     {
+        // The back key closes the screen through UIManager, which then can open it again.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            this.gameObject.SetActive(false);
+            UIManager.Instance.CloseTopUI();
         }
         // The third argument is the current label, which is never null, so the countdown text
         // always updates while counting.
@@ -94,12 +95,12 @@ public class LoginPanel : UIBasePanel
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEventFun("EnableHeadAndHelpButton#");
         this.mobileInputField.text = string.Empty;
         this.passwordInputField.text = string.Empty;
+        MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionFun;
     }
 
     private void OnEnable()
     {
-        // Adds the handler on every enable and never removes it, so after several openings one
-        // "NoWX" event opens several dialogs.
+        // Added on every enable and removed on disable, so only the open screen answers "NoWX".
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent += ActionFun;
         myTime = 0f;
         // Sent without a trailing '#'; it still matches because only the text before '#' is
@@ -145,8 +146,8 @@ public class LoginPanel : UIBasePanel
             return;
         }
 
-        // Blocks only an empty code; a code of one or more characters is never checked here.
-        if (passwordInputField.text.Length < 1 && !StringUitl.CheckSpechars(passwordInputField.text))
+        // Blocks an empty code and one with a special character.
+        if (passwordInputField.text.Length < 1 || StringUitl.CheckSpechars(passwordInputField.text))
         {
             passwordInputField.text = string.Empty;
             UIManager.Instance.OpenUIOnTop("UI/MessageDialogPanel");

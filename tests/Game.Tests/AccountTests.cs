@@ -49,13 +49,19 @@ public class AccountTests
         app.Register("13811110001");
         app.Boot();
         app.OpenLogin();
+        app.Run("key Escape", "click MainScnenUIManager/loginFace/loginBtn");
+        Assert.True(Shown("LoginPanel"));                            // the back key closed it, the face opens it again
         app.Run("click LoginPanel.ViewVerficaitonLoginFace", "type LoginPanel/verficationLoginFace/mobileInputField 1381111", "click LoginPanel.OnClickGetVerifyCodeBtn");
         Assert.Equal("亲，请输入正确的手机号码", Dialog);
         Ok();
         app.Run("type LoginPanel/verficationLoginFace/mobileInputField 13811110001", "click LoginPanel/verficationLoginFace/loginBtn");
         Assert.Equal("亲,验证码不能为空", Dialog);
         Ok();
-        app.Run("click LoginPanel.OnClickGetVerifyCodeBtn", "wait 2");
+        app.Run("type LoginPanel/verficationLoginFace/mobileInputField 13811110091", "type LoginPanel/verficationLoginFace/passwordInputField 1234", "click LoginPanel/verficationLoginFace/loginBtn", "frames 2");
+        Assert.Equal("亲，用户名或密码错误", Dialog);                   // no such account
+        Ok();
+        Assert.False(Shown("LoadWaitPanel_new"));
+        app.Run("type LoginPanel/verficationLoginFace/mobileInputField 13811110001", "click LoginPanel.OnClickGetVerifyCodeBtn", "wait 2");
         Assert.Equal("118s", app.Panel<LoginPanel>().getVerificationText.text);
         Assert.False(app.Panel<LoginPanel>().getVerificationButton.enabled);
         app.Run("type LoginPanel/verficationLoginFace/passwordInputField 000000", "click LoginPanel/verficationLoginFace/loginBtn", "frames 2");
@@ -81,6 +87,9 @@ public class AccountTests
         app.Run("send MainScnenUIManager AndroidBackInfo NoWX");
         Assert.Equal("亲，检查是否安装微信", Dialog);
         Ok();
+        app.Run("click LoginPanel.ViewVerficaitonLoginFace", "click LoginPanel/verficationLoginFace/registerBtn", "send MainScnenUIManager AndroidBackInfo NoWX");
+        Assert.Null(Dialog);                                        // the login panel is closed
+        app.Run("click RegisterAccountPanel/backBtn");
         app.Run("send LoginPanel WechatAuthFailure 用户拒绝授权");
         Assert.Equal("用户拒绝授权", Notice);
         Ok();
@@ -89,6 +98,19 @@ public class AccountTests
         Assert.Equal("熊果爸爸", Info.nickname);
         Assert.False(string.IsNullOrEmpty(Info.userid));
         Assert.Contains("\"loginType\":\"wx\"", File.ReadAllText(Path.Combine(app.Data, "AppInfo")));
+    }
+
+    [Fact]
+    public void B2_FirstWechatLoginGoesOnWithoutThePicture()
+    {
+        app.Boot();
+        app.OpenLogin();
+        app.Run("click LoginPanel/chooseLoginFace/wechatBtn", "send LoginPanel WechatAuthSuccess " + app.Servers.NewWechatCode("断网的人"));
+        Assert.True(app.Until(() => !AccountManager.Instance.IsNullAccount));   // getPersonCenter asked
+        app.Run("network off", "wait 1");                                         // the picture download fails
+        Assert.False(Shown("LoginPanel") || Shown("LoadWaitPanel_new"));
+        app.Run("network on");
+        Assert.True(app.Until(() => Main.isLoginSuccess, 10));
     }
 
     [Fact]
@@ -102,6 +124,9 @@ public class AccountTests
         Assert.Equal("亲，未同意用户协议，无法注册", Dialog);
         Ok();
         app.Run("toggle RegisterAccountPanel/agreementToggle on", "type RegisterAccountPanel/passwordInputField abc", "click RegisterAccountPanel/registerBtn");
+        Assert.Equal("亲，密码设置错误，请重新输入", Dialog);
+        Ok();
+        app.Run("type RegisterAccountPanel/passwordInputField abcd#1234", "click RegisterAccountPanel/registerBtn");
         Assert.Equal("亲，密码设置错误，请重新输入", Dialog);
         Ok();
         app.Run("type RegisterAccountPanel/passwordInputField abcd1234", "type RegisterAccountPanel/verifyCodeInputField " + Code("13811110003"), "click RegisterAccountPanel/registerBtn", "frames 2");
@@ -122,6 +147,7 @@ public class AccountTests
             "type AuthorizationSettingPanel/verifyCodeInputField 1", "click AuthorizationSettingPanel/ensureBtn", "frames 2");
         Assert.Equal("亲，验证码错误", Dialog);
         Ok();
+        Assert.False(Shown("LoadWaitPanel"));
         app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110004"), "click AuthorizationSettingPanel/ensureBtn", "frames 2");
         Assert.Equal("13811110004", app.Panel<AccountPanel>().mobileMsg.text);
         Assert.Equal("绑定成功", Notice);
@@ -143,9 +169,16 @@ public class AccountTests
         app.Run("click SettingPanel/accountBtn", "click AccountPanel/passwordSettingBtn", "type AuthorizationSettingPanel/mobileInputField 13811110099", "click AuthorizationSettingPanel/getVerifyCodeBtn");
         Assert.Equal("非绑定该账号的手机号", Dialog);
         Ok();
-        app.Run("type AuthorizationSettingPanel/mobileInputField 13811110005", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2");
+        app.Run("type AuthorizationSettingPanel/mobileInputField 13811110005", "click AuthorizationSettingPanel/getVerifyCodeBtn", "frames 2",
+            "type AuthorizationSettingPanel/verifyCodeInputField 1", "click AuthorizationSettingPanel/ensureBtn", "frames 2");
+        Assert.Equal("亲，验证码错误", Dialog);
+        Ok();
+        Assert.False(Shown("LoadWaitPanel"));
         app.Run("type AuthorizationSettingPanel/verifyCodeInputField " + Code("13811110005"), "click AuthorizationSettingPanel/ensureBtn", "frames 2",
-            "type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass02", "click SetPasswordPanel/ensureBtn");
+            "type SetPasswordPanel/newPasswordInputField newpass#1", "type SetPasswordPanel/ensurePasswordInputField newpass#1", "click SetPasswordPanel/ensureBtn");
+        Assert.Equal("亲，新密码错误少于8位或者有非法字符，请重新输入", Dialog);
+        Ok();
+        app.Run("type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass02", "click SetPasswordPanel/ensureBtn");
         Assert.Equal("亲，密码不一致，请重新输入", Dialog);
         Ok();
         app.Run("type SetPasswordPanel/newPasswordInputField newpass01", "type SetPasswordPanel/ensurePasswordInputField newpass01", "click SetPasswordPanel/ensureBtn", "frames 2");
@@ -322,9 +355,12 @@ public class AccountTests
         Assert.Equal("看信息的人", info.nickLabel.text);
         Assert.EndsWith("岁", info.ageLabel.text);
         Assert.Contains(info.gender.text, new[] { "小王子", "小公主" });
+        app.Run("click UserInfoPanel/closeBtn", "click MainPanel/centerBtn");
         Info.nickname = "改过的名字";
+        int refreshed = app.Log.Count(l => l.Contains("更新头像"));
         Main.CallActionEventFun("updateUserinfo#");
         Assert.Equal("改过的名字", info.nickLabel.text);
+        Assert.Equal(refreshed + 1, app.Log.Count(l => l.Contains("更新头像")));   // one handler
         app.Run("click UserInfoPanel/closeBtn");
         Assert.False(Shown("UserInfoPanel"));
     }
