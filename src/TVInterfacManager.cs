@@ -548,8 +548,8 @@ public class TVInterfacManager : MonoBehaviour
 
         
         };
-        pc.initClient(_host, _port, delegate { JsonObject user=new JsonObject(); pc.connect(user, data => { }); });
-
+        pc.initClient(_host, _port, delegate
+        {
       
             Debug.Log("初始化！！！！！！！！！");
             pc.connect(null, data =>
@@ -559,6 +559,7 @@ public class TVInterfacManager : MonoBehaviour
                 msg["uid"] = AccountManager.Instance.CurAccountInfo.id;
                 pc.request("gate.gateHandler.queryEntry", msg, OnQuery);
             });    
+        });
     }
 
 
@@ -574,12 +575,14 @@ public class TVInterfacManager : MonoBehaviour
         {
             pc = new PomeloClient();
         }
-        pc.initClient(_host, _port, delegate{JsonObject user=new JsonObject(); pc.connect(user, data => { });});
+        pc.initClient(_host, _port, delegate
+        {
     
 
-        pc.connect(null, data =>
+            pc.connect(null, data =>
             {
                 Entry();
+            });
         });
     }
 
@@ -601,12 +604,14 @@ public class TVInterfacManager : MonoBehaviour
 
         
             pc = new PomeloClient();
-            pc.initClient(host, port, delegate {JsonObject user=new JsonObject(); pc.connect(user, data => { });});
-
-
-            pc.connect(null, data =>
+            pc.initClient(host, port, delegate
             {
-                Entry();
+
+
+                pc.connect(null, data =>
+                {
+                    Entry();
+                });
             });
 
         }

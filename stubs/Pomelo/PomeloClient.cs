@@ -53,8 +53,9 @@ namespace Pomelo.DotNetClient
 		}
 
 		/// <summary>
-		/// Sends the handshake (once the socket is up; only the first call of a connection sends it)
-		/// and calls handshakeCallback with the server's reply. False when there is no live connection.
+		/// Sends the handshake (only the first call of a connection sends it) and calls handshakeCallback
+		/// with the server's reply. False, doing nothing, when there is no live connection, as before
+		/// initClient's callback (the socket is not up yet).
 		/// </summary>
 		public bool connect(JsonObject user, Action<JsonObject> handshakeCallback)
 		{
@@ -178,10 +179,6 @@ namespace Pomelo.DotNetClient
 				client.Fire(NetWorkState.CONNECTED);
 				if (callback != null) Safe(callback);
 				Interlocked.Decrement(ref Host.Pending);
-				lock (sync)
-				{
-					if (!handshakeSent && handshakeUser != null) SendHandshake(); // connect() came first
-				}
 				ReadLoop();
 				Close(true);
 			}
@@ -191,11 +188,11 @@ namespace Pomelo.DotNetClient
 				JsonObject reply;
 				lock (sync)
 				{
-					if (closed) return false;
+					if (closed || stream == null) return false;
 					reply = handshakeReply;
 					if (reply == null && callback != null) { handshakeCallbacks.Add(callback); Interlocked.Increment(ref Host.Pending); }
 					if (handshakeUser == null) handshakeUser = user ?? new JsonObject();
-					if (stream != null && !handshakeSent) SendHandshake();
+					if (!handshakeSent) SendHandshake();
 				}
 				if (reply != null && callback != null) Safe(() => callback(reply));
 				return true;
