@@ -539,15 +539,15 @@ public class TVInterfacManager : MonoBehaviour
         if (pc == null)
         {
             pc = new PomeloClient();
-        }
     
-        pc.NetWorkStateChangedEvent += delegate(NetWorkState state)
-        {
-            Debug.Log(state);
+            pc.NetWorkStateChangedEvent += delegate(NetWorkState state)
+            {
+                Debug.Log(state);
            
 
         
-        };
+            };
+        }
         pc.initClient(_host, _port, delegate
         {
       
