@@ -198,6 +198,11 @@ public class GetQRInfo : MonoBehaviour
                 {
                     yield break;
                 }
+                //等第一帧到了才有相机的实际大小
+                while (webCamTexture.width <= 16)
+                {
+                    yield return null;
+                }
                 length = (imagePlaneRect.sizeDelta.x * (float)webCamTexture.height) / (float)webCamTexture.width;
                 imagePlaneRect.sizeDelta = new Vector2(imagePlaneRect.sizeDelta.x, length);
             }
@@ -208,6 +213,10 @@ public class GetQRInfo : MonoBehaviour
                 if (null == webCamTexture)
                 {
                     yield break;
+                }
+                while (webCamTexture.width <= 16)
+                {
+                    yield return null;
                 }
                 //计算屏幕实际大小
                 length = (imagePlaneRect.sizeDelta.y * (float)webCamTexture.width) / (float)webCamTexture.height;

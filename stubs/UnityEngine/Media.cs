@@ -115,10 +115,12 @@ namespace UnityEngine
     }
 
     /// <summary>The phone's camera: frames come from the image file that the GAME_CAMERA setting
-    /// names, or are blank without it.</summary>
+    /// names, or are blank without it. As in Unity, the size is 16x16 until the first frame after
+    /// Play.</summary>
     public sealed class WebCamTexture : Texture
     {
         Texture2D frame;
+        int playedAt;
         public bool isPlaying { get; private set; }
         public static WebCamDevice[] devices
         {
@@ -132,9 +134,9 @@ namespace UnityEngine
             if (!string.IsNullOrEmpty(file) && File.Exists(file)) frame.LoadImage(File.ReadAllBytes(file));
             else for (int i = 0; i < frame.pixels.Length; i++) frame.pixels[i] = new Color32(0, 0, 0, 255);
         }
-        public override int width { get { return isPlaying ? frame.width : 16; } }
-        public override int height { get { return isPlaying ? frame.height : 16; } }
-        public void Play() { isPlaying = true; }
+        public override int width { get { return isPlaying && Host.FrameCount > playedAt ? frame.width : 16; } }
+        public override int height { get { return isPlaying && Host.FrameCount > playedAt ? frame.height : 16; } }
+        public void Play() { if (!isPlaying) playedAt = Host.FrameCount; isPlaying = true; }
         public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)

@@ -75,6 +75,8 @@ public class TvTests
         app.Run("send MainScnenUIManager AndroidBackInfo openTV", "wait 2",
             "click TVInterface(Clone).SpeechBingRightaway", "click TVConnectingTip_NoBing(Clone).OpenScaneQRInterface", "wait 4");
         Assert.NotNull(app.Panel<GetQRInfo>());
+        var view = app.Panel<GetQRInfo>().GetComponent<RectTransform>().sizeDelta;
+        Assert.Equal(720f / 1280f, view.y / view.x, 3);                // the camera's 16:9, known from its first frame
         Assert.False(app.Logged("connect/connectTV"));
         Assert.Equal(text != null, app.Logged("二维码信息错误"));
         Assert.Equal("", PlayerPrefs.GetString("platformAddress"));   // nothing kept from it
