@@ -114,9 +114,10 @@ public class GetQRInfo : MonoBehaviour
         {
             barcodeReader.Decode(GetRealCamreaPixels(), zoneLength, zoneLength);
         }
-        catch (Exception)
+        catch (Exception e)
         {
-
+            Debug.Log(e);
+            isCameraRun = true;
         }
     }
 
@@ -127,17 +128,18 @@ public class GetQRInfo : MonoBehaviour
         if (!result.ToString().Contains("?") || !result.ToString().Contains("&"))
         {
             Debug.Log("二维码信息错误");
+            isCameraRun = true;
             return;
         }
 
         string[] messageStr = result.ToString().Split('?');
 
-        PlayerPrefs.SetString("platformAddress", messageStr[0]);
-
         string[] peramsStrs = messageStr[1].Split('&');
 
         if (peramsStrs.Length >= 4)
         {
+            PlayerPrefs.SetString("platformAddress", messageStr[0]);
+
             string[] useridStr = peramsStrs[0].Split('=');
             PlayerPrefs.SetString("userid", useridStr[1]);
 
@@ -170,6 +172,11 @@ public class GetQRInfo : MonoBehaviour
             }
 
 
+        }
+        else
+        {
+            Debug.Log("二维码信息错误");
+            isCameraRun = true;
         }
     }
 

@@ -68,6 +68,7 @@ public class TvTests
     [InlineData(null, "13900000013")]                       // no code in the picture
     [InlineData("hello, no parameters", "13900000023")]     // a code that is not a TV's
     [InlineData("a&b, no question mark", "13900000033")]
+    [InlineData("http://epg.tv-gateway.example/tv/connect?userid=TV-D3&channel=ott", "13900000043")]   // fewer than four parameters
     public void D3_AnUnreadableQrCodeBindsNothing(string text, string phone)
     {
         LogIn(phone);
@@ -80,6 +81,7 @@ public class TvTests
         Assert.False(app.Logged("connect/connectTV"));
         Assert.Equal(text != null, app.Logged("二维码信息错误"));
         Assert.Equal("", PlayerPrefs.GetString("platformAddress"));   // nothing kept from it
+        lock (app.Log) Assert.Equal(text != null, app.Log.Count(l => l.StartsWith("二维码信息是")) > 1);   // and the scan goes on
     }
 
     [Fact]
