@@ -21,6 +21,15 @@ public class PictureCollectManager : MonoBehaviour
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent += ActionEvene;
     }
 
+    void OnDestroy()
+    {
+        //注销监听器
+        if (MainScnenDataManager._instace != null)
+        {
+            MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionEvene;
+        }
+    }
+
     // Start is called before the first frame update
     void Start()
     {
@@ -76,8 +85,8 @@ public class PictureCollectManager : MonoBehaviour
     }
 
     /// <summary>
-    /// "deleMyself" reaches every subscribed tile. The index is appended with a '#' separator, e.g.
-    /// "3#7#". DestroyMyself then removes only tiles whose delete marker is showing.
+    /// "deleMyself" reaches every live tile. A tile whose delete marker is showing appends its index
+    /// with a '#' separator, e.g. "3#7#", and DestroyMyself removes it.
     /// </summary>
     public void ActionEvene(string _typeEvent)
     {
@@ -86,7 +95,10 @@ public class PictureCollectManager : MonoBehaviour
         switch (act[0])
         {
             case "deleMyself": //记录删除的图片及索引
-                MainScnenDataManager._instace.mainScnenUIManager.deletePictureIndexs += pictureIndex + "#";
+                if (null != deleteImage && deleteImage.activeSelf)
+                {
+                    MainScnenDataManager._instace.mainScnenUIManager.deletePictureIndexs += pictureIndex + "#";
+                }
                 DestroyMyself();
                 break;
             default:

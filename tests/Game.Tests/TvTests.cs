@@ -188,7 +188,12 @@ public class TvTests
         Assert.Null(app.Panel<RecentlyLookManagerSingle>());
         app.Run("click " + Second + "Collectionfolder(Clone).ClickDeleteImage", "frames 2");   // "deleMyself#"
         Assert.Equal(new[] { "学跳舞", "" }, All<PictureCollectManager>().Take(2).Select(p => p.pictureName.text));
-        Assert.False(MainScnenDataManager._instace.mainScnenUIManager.canDeletePicture);
+        var ui = MainScnenDataManager._instace.mainScnenUIManager;
+        Assert.False(ui.canDeletePicture);
+        Assert.Equal(1, ui.deletePictureIndexs.Count(c => c == '#'));         // only the marked tile is listed
+        app.Run("click " + Second + "Collectionfolder(Clone).Back", "frames 2");
+        var handlers = (Delegate)typeof(MainScnenUIManager).GetField("CallActionEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ui);
+        Assert.DoesNotContain(handlers.GetInvocationList(), d => d.Target is PictureCollectManager);   // the closed folder's tiles stop listening
     }
 
     [Fact]
