@@ -82,43 +82,33 @@ public class LoginGUI : MonoBehaviour {
 
             Debug.Log("初始化客户端！！！！！！！");
             
-            //同网关握手
+            //同网关握手,连接到网关
 
             JsonObject user = new JsonObject();
             pc.connect(user, (data) => {
-            });
-        });
-
-        //连接到网关
-        
-        pc.connect(null, (data) => {
-            JsonObject msgTwo = new JsonObject();
-            msgTwo["uid"] = "12453";
+                JsonObject msgTwo = new JsonObject();
+                msgTwo["uid"] = "12453";
 
             
-            pc.request("gate.gateHandler.queryEntry", msgTwo, OnQuery);
+                pc.request("gate.gateHandler.queryEntry", msgTwo, OnQuery);
+            });
         });
 	}
     public void ConnectGateServer(string _host,int _port)
     {
-        string host = "172.16.10.119";
-        int port = 3014; // 网关
+        string host = _host;
+        int port = _port; // 网关
         pc = new PomeloClient();
 
         pc.initClient(host, port, () =>
         {
 
-            //同网关握手
+            //同网关握手,连接到网关
 
             JsonObject user = new JsonObject();
             pc.connect(user, (data) => {
+                Entry();
             });
-        });
-
-        //连接到网关
-
-        pc.connect(null, (data) => {
-            Entry();
         });
     }
     /// <summary>
@@ -131,21 +121,18 @@ public class LoginGUI : MonoBehaviour {
         pc = new PomeloClient();
         pc.initClient(host, port, () =>
         {
-            //同网关握手
+            //同网关握手,连接到网关
             JsonObject user = new JsonObject();
             pc.connect(user, (data) => {
+                Entry();
             });
-        });
-        //连接到网关
-        pc.connect(null, (data) => {
-            Entry();
         });
     }
     
 
     /// <summary>
     /// Only code 200 goes on, and the gate client is disconnected before the new one is made. The
-    /// new client uses the fixed host and port, not values from result.
+    /// new client connects to the host and port in result.
     /// </summary>
     void OnQuery(JsonObject result)
     {
@@ -154,26 +141,21 @@ public class LoginGUI : MonoBehaviour {
         if (code == 200)
         {
             pc.disconnect();
-            string host = "172.16.10.119";
-            int port = 3014; // 连接TV服务器
+            string host = (string)result["host"];
+            int port = Convert.ToInt32(result["port"]); // 连接TV服务器
             pc = new PomeloClient();
             Debug.Log(result);
             
             pc.initClient(host, port, () =>
             {
 
-                //同网关握手
+                //同网关握手,连接到网关
 
                 JsonObject user = new JsonObject();
                 pc.connect(user, (data) => {
+                    Entry();
+
                 });
-            });
-
-            //连接到网关
-
-            pc.connect(null, (data) => {
-                Entry();
-
             });
 
         }
