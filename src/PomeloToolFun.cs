@@ -36,30 +36,26 @@ public class PomeloToolFun
         PClient.initClient(_host, _port, () =>
         {
             Debug.Log("初始化客户端！！！！！！！");
-            JsonObject msg = new JsonObject();
-            PClient.connect(msg, (data) => {
-
+            //用gate分配connector
+            PClient.connect(null, data =>
+            {
+                JsonObject msg = new JsonObject();
+                msg["uid"] = "test";
+                PClient.request("gate.gateHandler.queryEntry", msg, CallFun);
             });
 
-        });
-        //用gate分配connector
-        PClient.connect(null, data =>
-        {
-            JsonObject msg = new JsonObject();
-            msg["uid"] = "test";
-            PClient.request("gate.gateHandler.queryEntry", msg, CallFun);
         });
     }
 
 
     /// <summary>
-    /// _host is overwritten and _port is never read, so the connection always goes to the fixed
-    /// address and port 3014. CallBack gets the reply from Entry.
+    /// Without _host or _port the connection goes to the fixed address and port 3014. CallBack gets
+    /// the reply from Entry.
     /// </summary>
     public void ConnectConnectorServer(  string _host = null, string _port = null,Action<JsonObject> CallBack=null)//连接聊天服务器
     {
-        _host = "172.16.10.119";
-        int _port_ = 3014;
+        _host = _host ?? "172.16.10.119";
+        int _port_ = _port == null ? 3014 : int.Parse(_port);
         //连接connector聊天服务器
         PClient = new PomeloClient();
         PClient.initClient(_host, _port_, () =>
@@ -67,21 +63,15 @@ public class PomeloToolFun
             JsonObject msg = new JsonObject();
             PClient.connect(msg, data => {
                 //连接connector成功
-            });
-        });
-
-      
-            PClient.connect(null, data =>
-            {
-                //连接connector成功
                 Entry(CallBack);
             });
+        });
      
     }
 
     /// <summary>
-    /// Sends the enter request only when a client exists, and passes the reply to CallBack, which
-    /// must be non-null.
+    /// Sends the enter request only when a client exists, and passes the reply to CallBack, when
+    /// there is one.
     /// </summary>
     void Entry(Action<JsonObject> CallBack)
     {
@@ -93,7 +83,10 @@ public class PomeloToolFun
             PClient.request("connector.connectorHandler.enter", msg, data =>
             {
                 Debug.Log(data);
-                CallBack.Invoke(data);
+                if (CallBack != null)
+                {
+                    CallBack.Invoke(data);
+                }
             });
         }
         
