@@ -35,7 +35,7 @@ public class ButtonAnimation : MonoBehaviour, IPointerDownHandler, IPointerUpHan
     public void OnPointerDown(PointerEventData eventData)
     {
         //在引导中点击按钮不会响应任何操作
-        if(MainScnenDataManager._instace.mainScnenUIManager.isEnterGuide)
+        if(null != MainScnenDataManager._instace && MainScnenDataManager._instace.mainScnenUIManager.isEnterGuide)
         {
             return;
         }

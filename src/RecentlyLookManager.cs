@@ -70,7 +70,7 @@ public class RecentlyLookManager : MonoBehaviour {
         Debug.Log(www.text);
         // A missing dataList leaves the screen as it is, and noRecodeText keeps its prefab state;
         // only an empty array shows it.
-        if (JsonMapper.ToObject(www.text)["pb"]["dataList"] == null)
+        if (!JsonMapper.ToObject(www.text)["pb"].ContainsKey("dataList") || JsonMapper.ToObject(www.text)["pb"]["dataList"] == null)
             return;
         if (JsonMapper.ToObject(www.text)["pb"]["dataList"].IsArray)
         {

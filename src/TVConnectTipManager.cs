@@ -179,4 +179,11 @@ public class TVConnectTipManager : MonoBehaviour {
         }
 
     }
+    private void OnDestroy()
+    {
+        if (MainScnenDataManager._instace != null)
+        {
+            MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionFun;
+        }
+    }
 }
