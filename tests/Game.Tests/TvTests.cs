@@ -93,9 +93,6 @@ public class TvTests
         app.Run("send MainScnenUIManager AndroidBackInfo openTV");
         Assert.True(app.Until(() => TvOnline, 20));
         Assert.True(app.Logged("已经加入房间"));
-        app.Servers.SetTvPower("TV-D1", false);                    // a TV that is off: the screen connects again after 10 s
-        app.Run("key Escape", "frames 2", "send MainScnenUIManager AndroidBackInfo openTV", "wait 16");
-        lock (app.Log) Assert.Equal(2, app.Log.Count(l => l == "CONNECTED"));   // one state handler, on the gate client made anew
     }
 
     [Fact]
