@@ -114,9 +114,10 @@ public class GetQRInfo : MonoBehaviour
         {
             barcodeReader.Decode(GetRealCamreaPixels(), zoneLength, zoneLength);
         }
-        catch (Exception)
+        catch (Exception e)
         {
-
+            Debug.Log(e);
+            isCameraRun = true;
         }
     }
 
@@ -127,17 +128,18 @@ public class GetQRInfo : MonoBehaviour
         if (!result.ToString().Contains("?") || !result.ToString().Contains("&"))
         {
             Debug.Log("二维码信息错误");
+            isCameraRun = true;
             return;
         }
 
         string[] messageStr = result.ToString().Split('?');
 
-        PlayerPrefs.SetString("platformAddress", messageStr[0]);
-
         string[] peramsStrs = messageStr[1].Split('&');
 
         if (peramsStrs.Length >= 4)
         {
+            PlayerPrefs.SetString("platformAddress", messageStr[0]);
+
             string[] useridStr = peramsStrs[0].Split('=');
             PlayerPrefs.SetString("userid", useridStr[1]);
 
@@ -171,6 +173,11 @@ public class GetQRInfo : MonoBehaviour
 
 
         }
+        else
+        {
+            Debug.Log("二维码信息错误");
+            isCameraRun = true;
+        }
     }
 
 
@@ -198,6 +205,11 @@ public class GetQRInfo : MonoBehaviour
                 {
                     yield break;
                 }
+                //等第一帧到了才有相机的实际大小
+                while (webCamTexture.width <= 16)
+                {
+                    yield return null;
+                }
                 length = (imagePlaneRect.sizeDelta.x * (float)webCamTexture.height) / (float)webCamTexture.width;
                 imagePlaneRect.sizeDelta = new Vector2(imagePlaneRect.sizeDelta.x, length);
             }
@@ -208,6 +220,10 @@ public class GetQRInfo : MonoBehaviour
                 if (null == webCamTexture)
                 {
                     yield break;
+                }
+                while (webCamTexture.width <= 16)
+                {
+                    yield return null;
                 }
                 //计算屏幕实际大小
                 length = (imagePlaneRect.sizeDelta.y * (float)webCamTexture.width) / (float)webCamTexture.height;

@@ -68,6 +68,7 @@ public class TvTests
     [InlineData(null, "13900000013")]                       // no code in the picture
     [InlineData("hello, no parameters", "13900000023")]     // a code that is not a TV's
     [InlineData("a&b, no question mark", "13900000033")]
+    [InlineData("http://epg.tv-gateway.example/tv/connect?userid=TV-D3&channel=ott", "13900000043")]   // fewer than four parameters
     public void D3_AnUnreadableQrCodeBindsNothing(string text, string phone)
     {
         LogIn(phone);
@@ -75,9 +76,12 @@ public class TvTests
         app.Run("send MainScnenUIManager AndroidBackInfo openTV", "wait 2",
             "click TVInterface(Clone).SpeechBingRightaway", "click TVConnectingTip_NoBing(Clone).OpenScaneQRInterface", "wait 4");
         Assert.NotNull(app.Panel<GetQRInfo>());
+        var view = app.Panel<GetQRInfo>().GetComponent<RectTransform>().sizeDelta;
+        Assert.Equal(720f / 1280f, view.y / view.x, 3);                // the camera's 16:9, known from its first frame
         Assert.False(app.Logged("connect/connectTV"));
         Assert.Equal(text != null, app.Logged("二维码信息错误"));
         Assert.Equal("", PlayerPrefs.GetString("platformAddress"));   // nothing kept from it
+        lock (app.Log) Assert.Equal(text != null, app.Log.Count(l => l.StartsWith("二维码信息是")) > 1);   // and the scan goes on
     }
 
     [Fact]
@@ -181,7 +185,12 @@ public class TvTests
         Assert.Null(app.Panel<RecentlyLookManagerSingle>());
         app.Run("click " + Second + "Collectionfolder(Clone).ClickDeleteImage", "frames 2");   // "deleMyself#"
         Assert.Equal(new[] { "学跳舞", "" }, All<PictureCollectManager>().Take(2).Select(p => p.pictureName.text));
-        Assert.False(MainScnenDataManager._instace.mainScnenUIManager.canDeletePicture);
+        var ui = MainScnenDataManager._instace.mainScnenUIManager;
+        Assert.False(ui.canDeletePicture);
+        Assert.Equal(1, ui.deletePictureIndexs.Count(c => c == '#'));         // only the marked tile is listed
+        app.Run("click " + Second + "Collectionfolder(Clone).Back", "frames 2");
+        var handlers = (Delegate)typeof(MainScnenUIManager).GetField("CallActionEvent", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ui);
+        Assert.DoesNotContain(handlers.GetInvocationList(), d => d.Target is PictureCollectManager);   // the closed folder's tiles stop listening
     }
 
     [Fact]
