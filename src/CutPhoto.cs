@@ -17,11 +17,13 @@ public class CutPhoto : MonoBehaviour {
 	private bool canlarger;
 	private bool  largerMagnify;
 	private  float TwoPointsDistance;
-	float moveModelSpeed=1400f/Screen.width;
+	float moveModelSpeed;
 	private int cutScreenSize=500;
 
 	void Start () 
 	{
+		// Screen may not be read in a field initializer.
+		moveModelSpeed=1400f/Screen.width;
 		if(MainScnenDataManager._instace.mainScnenUIManager.deviceIsPadOrPhone.Equals("Pad"))
 		{
 			mengPlane.sprite=cutSizeBG[0];

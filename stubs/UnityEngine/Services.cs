@@ -71,8 +71,14 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get { return 1080; } }
-        public static int height { get { return 1920; } }
+        public static int width { get { return Allowed("get_width", 1080); } }
+        public static int height { get { return Allowed("get_height", 1920); } }
+        /// <summary>As Unity: not from a component's constructor or field initializer.</summary>
+        static int Allowed(string name, int value)
+        {
+            if (Objects.Constructing) throw new InvalidOperationException(name + " is not allowed to be called from a MonoBehaviour constructor (or instance field initializer), call it in Awake or Start instead.");
+            return value;
+        }
         public static float dpi { get { return 480f; } }
         public static int sleepTimeout { get; set; }
     }

@@ -34,10 +34,18 @@ namespace UnityEngine.StandIn
             return Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
+        /// <summary>Set while a component's constructor (its field initializers) runs, where Unity
+        /// refuses engine calls such as Screen.width.</summary>
+        [ThreadStatic] internal static bool Constructing;
+
         internal static Component NewComponent(Type type, GameObject go)
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
-            var c = (Component)Activator.CreateInstance(type, true);
+            Component c;
+            Constructing = true;
+            try { c = (Component)Activator.CreateInstance(type, true); }
+            catch (TargetInvocationException e) { throw e.InnerException; }
+            finally { Constructing = false; }
             c.gameObjectValue = go;
             go.components.Add(c);
             return c;
