@@ -201,6 +201,11 @@ public class CutPhoto : MonoBehaviour {
 				TwoPointsDistance=TwoNewPointsDistance;
 				
 			}		
+			else
+			{
+				// Fingers held still scale nothing.
+				canlarger=false;
+			}
 		}
 		
 	}

@@ -62,7 +62,7 @@ public class NewBehaviourScript : MonoBehaviour
         GameObject.Destroy(rt);
         // 最后将这些纹理数据，成一个png图片文件  
         byte[] bytes = screenShot.EncodeToPNG();
-        string filename = Application.dataPath + "/ScreenShot.png";
+        string filename = Application.persistentDataPath + "/ScreenShot.png";
         System.IO.File.WriteAllBytes(filename, bytes);
 
         rawimage.gameObject.SetActive(true);
@@ -95,8 +95,9 @@ public class NewBehaviourScript : MonoBehaviour
         screenShot.Apply();
 
         byte[] bytes = screenShot.EncodeToPNG();
-        string filename = Application.dataPath + "/ScreenShot.png";
-        // The same file is overwritten on every capture.
+        string filename = Application.persistentDataPath + "/ScreenShot.png";
+        // The same file is overwritten on every capture, in the app's writable data folder (the
+        // player's own data folder is read-only on a phone).
         System.IO.File.WriteAllBytes(filename, bytes);
         rawimage.gameObject.SetActive(true);
         rawimage.texture = screenShot;
@@ -154,6 +155,11 @@ public class NewBehaviourScript : MonoBehaviour
 
                 TwoPointsDistance = currentDistance;
             }
+            else
+            {
+                // Fingers held still scale nothing.
+                canlarger = false;
+            }
 
         }
 
@@ -161,8 +167,8 @@ public class NewBehaviourScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs every frame while canlarger stays true, so scaling repeats each frame rather than once
-    /// per gesture.
+    /// Runs every frame while canlarger stays true, that is on each frame in which the two fingers
+    /// move apart or together.
     /// </summary>
     public void ObjectEnlagerNarrow()
     {
