@@ -43,6 +43,10 @@ public class ScrollSelect : ScrollBase {
         newLastPos = eventData.position;
     }
     public override void OnDrag (PointerEventData eventData){
+        // Until the delayed UpdateContent has measured the content (progressList filled), the
+        // bounds are still empty and would flip the pivot: a drag does nothing.
+        if (progressList.Count == 0)
+            return;
 		base.OnDrag(eventData);
         CheckPostion(eventData.position);
         newLastPos = eventData.position;    
@@ -51,8 +55,10 @@ public class ScrollSelect : ScrollBase {
     public override void OnEndDrag(PointerEventData eventData)
     {
         base.OnEndDrag(eventData);
-        // Snaps to the chosen entry; progressList must already be filled, which needs at least
-        // three children and the delayed UpdateContent to have run.
+        // Snaps to the chosen entry; nothing is chosen before progressList is filled (the delayed
+        // UpdateContent, at least three children).
+        if (progressList.Count == 0)
+            return;
         ProgressValue = progressList[currIndex];
         if (onChangedValue != null)
             onChangedValue(content.GetChild(currIndex).GetComponent<ScrollElement>().value);

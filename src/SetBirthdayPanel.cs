@@ -43,6 +43,7 @@ public class SetBirthdayPanel : UIBasePanel
     DateTime birthdate;
 
     GameObject prefab;
+    Coroutine displayCoroutine;
 
     void Awake()
     {
@@ -66,10 +67,10 @@ public class SetBirthdayPanel : UIBasePanel
             OnClickCancelBtn();
         }
 
-        if (monthScroll.IndexVaule.Equals(string.Empty)) return;
-        if (month != int.Parse(monthScroll.IndexVaule))
+        // A new month or year (February of a leap year) can change the number of days.
+        if (!monthScroll.IndexVaule.Equals(string.Empty) && month != int.Parse(monthScroll.IndexVaule)
+            || !yearScroll.IndexVaule.Equals(string.Empty) && year != int.Parse(yearScroll.IndexVaule))
         {
-            month = int.Parse(monthScroll.IndexVaule);
             RebuideDay();
         }
     }
@@ -84,7 +85,7 @@ public class SetBirthdayPanel : UIBasePanel
     {
         base.OpenPanel();
 
-        StartCoroutine(DisplayDialog());
+        displayCoroutine = StartCoroutine(DisplayDialog());
     }
 
     void OnEnable()
@@ -149,6 +150,8 @@ public class SetBirthdayPanel : UIBasePanel
             day = birthdate.Day;
         else
             day = int.Parse(dayScroll.IndexVaule);
+        // A day picked in a longer month becomes the last day of the chosen month.
+        day = Math.Min(day, DateTime.DaysInMonth(year, month));
 
         DateTime currentSelectDate = Convert.ToDateTime(year + "-" + ((month < 10) ? "0" + month : month.ToString()) + "-" + ((day < 10) ? "0" + day : day.ToString()));
         if (currentSelectDate>DateTime.Now)
@@ -343,6 +346,9 @@ public class SetBirthdayPanel : UIBasePanel
 
     IEnumerator CloseDialog()
     {
+        // An opening slide still running would move the dialog back each frame.
+        if (displayCoroutine != null)
+            StopCoroutine(displayCoroutine);
         while (dialog.anchoredPosition != initPos) //还未到达终点
         {
             yield return 0;

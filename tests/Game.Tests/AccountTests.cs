@@ -217,6 +217,25 @@ public class AccountTests
     }
 
     [Fact]
+    public void B7_BirthdayWheelsOpenedInHasteAndALeapDay()
+    {
+        app.Register("13811110107");
+        app.Boot();
+        app.LoginByPhone("13811110107");
+        OpenSettings();
+        // A drag before the wheels are measured picks nothing; a cancel while the dialog slides in closes it.
+        app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/birthdaySettingBtn", "drag SetBirthdayPanel/monthScroll 0 120", "frames 15", "click SetBirthdayPanel/cancelBtn", "frames 10");
+        app.Run("click BabyInfoPanel/birthdaySettingBtn", "click SetBirthdayPanel/cancelBtn", "frames 10");
+        Assert.False(Shown("SetBirthdayPanel"));
+        // 2016-02-29 (day 29 picked in January), then the year 2015: the day wheel and the date keep to February's 28 days.
+        app.Run("click BabyInfoPanel/birthdaySettingBtn", "frames 15", "drag SetBirthdayPanel/yearScroll 0 120", "drag SetBirthdayPanel/dayScroll 0 3240", "drag SetBirthdayPanel/monthScroll 0 120");
+        app.Run("drag SetBirthdayPanel/yearScroll 0 -120", "frames 2");
+        Assert.Equal(28, app.Panel<SetBirthdayPanel>().dayScroll.content.childCount);
+        app.Run("click SetBirthdayPanel/ensureBtn", "frames 10");
+        Assert.Equal("2015-02-28", app.Panel<BabyInfoPanel>().birthdayLabel.text);
+    }
+
+    [Fact]
     public void B8_HeadPictureFromTheCamera()
     {
         app.Register("13811110008");
