@@ -18,6 +18,7 @@ public class SetUseTimePanel : UIBasePanel
     private int useTime = 60;
     private Vector2 initPos = Vector2.zero;
     private Vector2 endPos = Vector2.zero;
+    private Coroutine displayCoroutine;
 
     private void Awake()
     {
@@ -90,19 +91,8 @@ public class SetUseTimePanel : UIBasePanel
     {
         if(isChanged)
         {
-            // Picking a limit saves it, applies it and resets the running time to 0 right away,
-            // before Ensure is pressed.
+            // Picking a limit only marks it; Ensure sends it, and the server's answer saves it.
             useTime = 30;
-            PlayerPrefs.SetInt("setTime", 30);
-            AccountManager.Instance.CurAccountInfo.userInfo.useTime = 30;
-            AppManager.Instance.SetAppRunTime = 30;
-            AppManager.Instance.AppRunTime = 0;
-            
-             // AppRunTime is already 0 here, so this check always passes.
-             if(useTime >= AppManager.Instance.AppRunTime)
-             {
-                AppManager.Instance.AppRunTime = 0;
-             }
         }
     }
     private void OnChangeValue2(bool isChanged)
@@ -110,16 +100,6 @@ public class SetUseTimePanel : UIBasePanel
         if(isChanged)
         {
             useTime = 60;
-            AppManager.Instance.AppRunTime = 0;
-
-            PlayerPrefs.SetInt("setTime", 60);
-            AccountManager.Instance.CurAccountInfo.userInfo.useTime = useTime;
-            AppManager.Instance.SetAppRunTime = useTime;
-
-            if(useTime >= AppManager.Instance.AppRunTime)
-             {
-                AppManager.Instance.AppRunTime = 0;
-             }
         }
     }
     private void OnChangeValue3(bool isChanged)
@@ -127,15 +107,6 @@ public class SetUseTimePanel : UIBasePanel
         if(isChanged)
         {
             useTime = 120;
-            PlayerPrefs.SetInt("setTime", 120);
-            AccountManager.Instance.CurAccountInfo.userInfo.useTime = useTime;
-            AppManager.Instance.SetAppRunTime = useTime;
-
-            AppManager.Instance.AppRunTime = 0;
-            if(useTime >= AppManager.Instance.AppRunTime)
-            {
-                AppManager.Instance.AppRunTime = 0;
-            }
         }
     }
 
@@ -148,8 +119,7 @@ public class SetUseTimePanel : UIBasePanel
     //确定保存
     void OnClickEnsureBtn()
     {
-        // The account value was already set by the toggle handler, so this is usually equal and no
-        // server update is sent.
+        // A limit other than the account's goes to the server.
         if (useTime != AccountManager.Instance.CurAccountInfo.userInfo.useTime)
         {
             UIManager.Instance.OpenUIOnTop("UI/LoadWaitPanel");
@@ -162,9 +132,13 @@ public class SetUseTimePanel : UIBasePanel
     private void Response(string msg)
     {
         UIManager.Instance.CloseTopUI();
-        // "0" means success; on failure the toggles are reset from the account value.
+        // "0" means success (the account now holds the new limit, which is saved and applied with
+        // the running time reset); on failure the toggles are reset from the account value.
         if (msg == "0")
         {
+            PlayerPrefs.SetInt("setTime", useTime);
+            AppManager.Instance.SetAppRunTime = useTime;
+            AppManager.Instance.AppRunTime = 0;
             UIManager.Instance.GetUIPanel<MessageNoticePanel>("UI/MessageNoticePanel").ShowNotice("修改成功",2.0f);
         }
         else
@@ -177,7 +151,7 @@ public class SetUseTimePanel : UIBasePanel
     public override void OpenPanel()
     {
         base.OpenPanel();
-        StartCoroutine(DisplayDialog());
+        displayCoroutine = StartCoroutine(DisplayDialog());
     }
     //显示弹框
     IEnumerator DisplayDialog()
@@ -193,7 +167,9 @@ public class SetUseTimePanel : UIBasePanel
     //隐藏弹框
     IEnumerator CloseDialog()
     {
- 
+        // An opening slide still running would move the dialog back each frame.
+        if (displayCoroutine != null)
+            StopCoroutine(displayCoroutine);
         while (dialog.anchoredPosition != initPos)
         {
             yield return 0;

@@ -268,13 +268,15 @@ public class AccountTests
         Assert.True(app.Panel<SetUseTimePanel>().useTimeToggle2.isOn);
         app.Run("toggle SetUseTimePanel/useTimeToggle1 on");
         Assert.False(app.Panel<SetUseTimePanel>().useTimeToggle2.isOn);            // one group
-        app.Run("click SetUseTimePanel/ensureBtn", "frames 2");
+        // A pick that is cancelled is kept nowhere.
+        app.Run("click SetUseTimePanel/cancelBtn", "frames 2", "click SettingPanel/useTimeBtn");
+        Assert.True(app.Panel<SetUseTimePanel>().useTimeToggle2.isOn);
+        Assert.Equal(60, UnityEngine.PlayerPrefs.GetInt("setTime", 60));
+        app.Run("toggle SetUseTimePanel/useTimeToggle1 on", "click SetUseTimePanel/ensureBtn", "frames 2");
         Assert.Equal(30, UnityEngine.PlayerPrefs.GetInt("setTime", 0));
         Assert.Equal(30f, AppManager.Instance.SetAppRunTime);
         Assert.False(Shown("SetUseTimePanel"));
-        // The next profile update carries it to the server.
-        app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/ensureBtn");
-        Assert.True(app.Until(() => !Shown("BabyInfoPanel"), 5));
+        // Ensure carries it to the server.
         Assert.Contains("\"useTime\":30", app.Post("personCenter/getPersonCenter", $"{{\"id\":\"{AccountManager.Instance.CurAccountInfo.id}\"}}"));
     }
 
