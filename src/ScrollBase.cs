@@ -153,9 +153,10 @@ public class ScrollBase : MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDrag
 			if (movevalue > 0 && contentBounds.min.x < scrollBounds.min.x || movevalue < 0 && contentBounds.max.x > scrollBounds.max.x) {
 				tempPos = content.anchoredPosition;
 				tempPos.x = tempPos.x + movevalue;
-				if(tempPos.x > maxPos.x){
+				// maxPos.x is the lower limit (the content's max edge at the view's max edge).
+				if(tempPos.x < maxPos.x){
 					tempPos.x = maxPos.x;
-				}else if(tempPos.x < minPos.x){
+				}else if(tempPos.x > minPos.x){
 					tempPos.x = minPos.x;
 				}
                 content.anchoredPosition  = tempPos;
@@ -170,8 +171,7 @@ public class ScrollBase : MonoBehaviour, IBeginDragHandler,IDragHandler,IEndDrag
 			if(movevalue > 0 && contentBounds.min.y < scrollBounds.min.y || movevalue < 0 && contentBounds.max.y > scrollBounds.max.y){
                 tempPos = content.anchoredPosition;
 				tempPos.y = tempPos.y + movevalue;
-				// The vertical clamp uses the opposite comparisons to the horizontal one, because
-				// maxPos.y is the lower limit here.
+				// maxPos.y is the lower limit here too.
 				if(tempPos.y < maxPos.y){
 					tempPos.y = maxPos.y;
 				}else if(tempPos.y > minPos.y){

@@ -92,7 +92,7 @@ public class ScrollSelect : ScrollBase {
 					content.GetChild(content.childCount - 1).SetAsFirstSibling();
                    // Rotating a child and resetting the position calls UpdateContent, which
                    // rebuilds the progress list.
-                   SetContentAnchoredPosition(new Vector2(0, 300));
+                   SetContentAnchoredPosition(new Vector2(300, 0));
                 }
             }
 			if (contentBounds.min.x >= scrollBounds.min.x) {
@@ -102,7 +102,7 @@ public class ScrollSelect : ScrollBase {
                     onTriggerEventMinPosition();
                 if (isLoop) {
                     content.GetChild(0).SetAsLastSibling();
-                    SetContentAnchoredPosition(new Vector2(0, -300));
+                    SetContentAnchoredPosition(new Vector2(-300, 0));
                 }
             }
             
@@ -215,8 +215,8 @@ public class ScrollSelect : ScrollBase {
             else
             {
                 // Interior entries run from 1 down to 0; with count 5, entries 1, 2 and 3 get 1,
-                // 0.5 and 0.
-                progressList.Add(1.0f * (count - 2 - i) / (count - 3));
+                // 0.5 and 0. A single one (count 3) sits in the middle, at 0.5.
+                progressList.Add(count == 3 ? 0.5f : 1.0f * (count - 2 - i) / (count - 3));
                 //回调初始值
                 if (ProgressValue == progressList[i])
                 {
