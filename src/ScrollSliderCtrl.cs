@@ -52,14 +52,13 @@ public class ScrollSliderCtrl : ScrollRect
     protected override void Start()
     {
         int count = content.childCount;
-        // With fewer than two children no snap values are built, and Update would index an empty
-        // list.
-        if (count < 2)
+        // With no children no snap values are built; a single child has the one value 0.
+        if (count < 1)
             return;
         for (int i = 0; i < count; i++)
         {
             // For example, with 4 children the values are 0, 1/3, 2/3 and 1.
-            float value = i * 1.0f / (count - 1);
+            float value = count > 1 ? i * 1.0f / (count - 1) : 0;
             elementScrollValuelist.Add(value);
         }
     }
@@ -82,9 +81,8 @@ public class ScrollSliderCtrl : ScrollRect
                 horizontalScrollbar.value = Mathf.Lerp(horizontalScrollbar.value, elementScrollValuelist[currIndex], movespeed);
 
 
-                // Snapping finishes only when the value drops below 0.005, which tests closeness
-                // to 0 rather than to the target.
-                if (horizontalScrollbar.value < 0.005f)
+                // Snapping finishes once the value is within 0.005 of the target.
+                if (Mathf.Abs(horizontalScrollbar.value - elementScrollValuelist[currIndex]) < 0.005f)
                 {
                     horizontalScrollbar.value = elementScrollValuelist[currIndex];
                     isStartRestoration = false;
@@ -95,7 +93,7 @@ public class ScrollSliderCtrl : ScrollRect
                 verticalScrollbar.value = Mathf.Lerp(verticalScrollbar.value, elementScrollValuelist[currIndex], movespeed);
 
 
-                if (verticalScrollbar.value < 0.005f)
+                if (Mathf.Abs(verticalScrollbar.value - elementScrollValuelist[currIndex]) < 0.005f)
                 {
                     verticalScrollbar.value = elementScrollValuelist[currIndex];
                     isStartRestoration = false;
