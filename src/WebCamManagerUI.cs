@@ -91,9 +91,10 @@ public class WebCamManagerUI : MonoBehaviour {
 						webcam.Play();
 					}
 				}else{
-					// Switching sides stops the running texture first so the old device is
-					// released before the new one opens.
+					// Switching sides stops and destroys the running texture first so the old
+					// device is released before the new one opens.
 					webcam.Stop();
+					Destroy(webcam);
                     StartCoroutine(OpenWebCamera(isFrontDevice));
 				}
 			}else{
@@ -103,6 +104,7 @@ public class WebCamManagerUI : MonoBehaviour {
 					}
 				}else{
 					webcam.Stop();
+					Destroy(webcam);
                     StartCoroutine(OpenWebCamera(isFrontDevice));
 				}
 			}
@@ -131,8 +133,12 @@ public class WebCamManagerUI : MonoBehaviour {
                 {
                     yield break;
                 }
-                // Fits the rect height to the frame aspect from the texture's reported size right
-                // after Play.
+                // Until its first frame the texture reports a 16x16 placeholder size.
+                while (webcam.width <= 16)
+                {
+                    yield return null;
+                }
+                // Fits the rect height to the frame aspect from the texture's reported size.
                 float width = rectTransform.sizeDelta.x * webcam.height / webcam.width;
                 rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, width);
             }
@@ -145,6 +151,10 @@ public class WebCamManagerUI : MonoBehaviour {
                 if (webcam == null)
                 {
                     yield break;
+                }
+                while (webcam.width <= 16)
+                {
+                    yield return null;
                 }
                 float height = rectTransform.sizeDelta.y * webcam.width / webcam.height;
                 rectTransform.sizeDelta = new Vector2(height, rectTransform.sizeDelta.y);
@@ -174,7 +184,10 @@ public class WebCamManagerUI : MonoBehaviour {
         RawImage rawImage = this.GetComponent<RawImage>();
         rawImage.texture = null;
         rawImage.color = Color.black;
-        webcam.Stop();
+        if (webcam != null)
+        {
+            webcam.Stop();
+        }
         webcam = null;
     }
     #endregion
