@@ -43,6 +43,10 @@ public class ScrollSelect : ScrollBase {
         newLastPos = eventData.position;
     }
     public override void OnDrag (PointerEventData eventData){
+        // Until the delayed UpdateContent has measured the content (progressList filled), the
+        // bounds are still empty and would flip the pivot: a drag does nothing.
+        if (progressList.Count == 0)
+            return;
 		base.OnDrag(eventData);
         CheckPostion(eventData.position);
         newLastPos = eventData.position;    
@@ -51,8 +55,10 @@ public class ScrollSelect : ScrollBase {
     public override void OnEndDrag(PointerEventData eventData)
     {
         base.OnEndDrag(eventData);
-        // Snaps to the chosen entry; progressList must already be filled, which needs at least
-        // three children and the delayed UpdateContent to have run.
+        // Snaps to the chosen entry; nothing is chosen before progressList is filled (the delayed
+        // UpdateContent, at least three children).
+        if (progressList.Count == 0)
+            return;
         ProgressValue = progressList[currIndex];
         if (onChangedValue != null)
             onChangedValue(content.GetChild(currIndex).GetComponent<ScrollElement>().value);
@@ -86,7 +92,7 @@ public class ScrollSelect : ScrollBase {
 					content.GetChild(content.childCount - 1).SetAsFirstSibling();
                    // Rotating a child and resetting the position calls UpdateContent, which
                    // rebuilds the progress list.
-                   SetContentAnchoredPosition(new Vector2(0, 300));
+                   SetContentAnchoredPosition(new Vector2(300, 0));
                 }
             }
 			if (contentBounds.min.x >= scrollBounds.min.x) {
@@ -96,7 +102,7 @@ public class ScrollSelect : ScrollBase {
                     onTriggerEventMinPosition();
                 if (isLoop) {
                     content.GetChild(0).SetAsLastSibling();
-                    SetContentAnchoredPosition(new Vector2(0, -300));
+                    SetContentAnchoredPosition(new Vector2(-300, 0));
                 }
             }
             
@@ -209,8 +215,8 @@ public class ScrollSelect : ScrollBase {
             else
             {
                 // Interior entries run from 1 down to 0; with count 5, entries 1, 2 and 3 get 1,
-                // 0.5 and 0.
-                progressList.Add(1.0f * (count - 2 - i) / (count - 3));
+                // 0.5 and 0. A single one (count 3) sits in the middle, at 0.5.
+                progressList.Add(count == 3 ? 0.5f : 1.0f * (count - 2 - i) / (count - 3));
                 //回调初始值
                 if (ProgressValue == progressList[i])
                 {
