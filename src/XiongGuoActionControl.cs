@@ -473,15 +473,15 @@ public class XiongGuoActionControl : MonoBehaviour
             if (MainScnenDataManager._instace.mainScnenUIManager.camerPos.position.x > MainScnenDataManager._instace.mainScnenUIManager.xiongGuoPos.position.x)
             {
                 parentTransform.localEulerAngles = new Vector3(0, 90, 0);
-                // Translate is in Space.Self after the yaw is set, so the same positive x step
-                // moves toward the camera on either side; the step is per frame, not scaled by
-                // Time.deltaTime, so walking speed follows the frame rate.
-                parentTransform.Translate(0.2f, 0, 0, Space.Self);
+                // The yaw only turns the bear; the step is along world x, the axis the gap is
+                // measured on, so each side steps toward the camera; the step is per frame, not
+                // scaled by Time.deltaTime, so walking speed follows the frame rate.
+                parentTransform.Translate(0.2f, 0, 0, Space.World);
             }
             else
             {
                 parentTransform.localEulerAngles = new Vector3(0, -90, 0);
-                parentTransform.Translate(-0.2f, 0, 0, Space.Self);
+                parentTransform.Translate(-0.2f, 0, 0, Space.World);
             }
         }
 

@@ -169,6 +169,8 @@ public class MainSceneTests
     public void C8_TapsOnBearClothesAndTV()
     {
         app.Boot();
+        app.Run("swipe right", "frames 100");                              // the camera 16.7 to the left: the bear walks to it
+        Assert.InRange(Ui.xiongGuoPos.position.x - Ui.camerPos.position.x, -0.2f, 0.2f);
         app.Run("tap XiongGuo/XiongGuoActionControl/xiongGuoBody");
         Assert.True(app.Logged("点击到熊果的身体"));
         Assert.Contains(Sound.soundButtonAudioSource.clip, Sound.clickXiongGuoActionSounds);
