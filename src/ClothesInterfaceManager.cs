@@ -68,6 +68,15 @@ public class ClothesInterfaceManager : MonoBehaviour {
 
     }
 
+    void OnDestroy()
+    {
+        // The shared manager may already be gone when this object is torn down with the scene.
+        if (MainScnenDataManager._instace != null)
+        {
+            MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= ActionFun;
+        }
+    }
+
 
 
 }

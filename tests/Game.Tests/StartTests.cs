@@ -94,11 +94,15 @@ public class StartTests
         app.Register("13600000003");
         app.Start();
         app.LoginByPhone("13600000003");
+        app.Run("tap MainScnenUIManager/clothesMeshRenderer", "key Escape");   // the wardrobe, opened and closed
         app.Post("customer/sendSms", "{\"type\":3,\"phone\":\"13600000003\",\"product\":\"x\"}");
         app.Post("customer/loginNew", "{\"phone\":\"13600000003\",\"code\":\"" + app.Servers.LastSmsCode("13600000003") + "\",\"forceLogin\":\"true\",\"mac\":\"other-phone\",\"loginType\":\"phone\"}");
         Assert.True(app.Until(() => Open("OtherLoginTip"), 15));
-        app.Run("click OtherLoginTip.ConfirmButton");
+        var served = new StringWriter(); var was = Console.Out;                // what the servers print
+        Console.SetOut(served);
+        try { app.Run("click OtherLoginTip.ConfirmButton"); } finally { Console.SetOut(was); }
         Assert.True(app.Until(() => !MainScnenDataManager._instace.mainScnenUIManager.isLoginSuccess && AccountManager.Instance.IsNullAccount));
         Assert.True(Open("MainPanel"));
+        Assert.DoesNotContain("pageProp=clothesScnen", served.ToString());      // the closed wardrobe no longer answers "BackMainScene#"
     }
 }
