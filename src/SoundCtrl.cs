@@ -17,6 +17,8 @@ public class SoundCtrl
         audio.clip = Resources.Load<AudioClip>(path);
         //播放动作
         audio.Play();
+        //播放完毕后销毁发声体
+        Object.Destroy(go, audio.clip.length);
     }
 }
 ///音效统一注册表
