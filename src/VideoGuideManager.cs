@@ -17,9 +17,18 @@ public class VideoGuideManager : MonoBehaviour {
 
     private void OnEnable()
     {
-        // Subscribed on every enable with no matching unsubscribe shown, so each re-enable adds
-        // another ActionFun handler to the same event.
+        // Subscribed on every enable; OnDisable removes the handler again, so a re-enabled or
+        // destroyed guide leaves no extra ActionFun on the event.
         MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent += this.ActionFun;
+    }
+
+    private void OnDisable()
+    {
+        // The shared manager may already be gone when this object is torn down with the scene.
+        if (MainScnenDataManager._instace != null)
+        {
+            MainScnenDataManager._instace.mainScnenUIManager.CallActionEvent -= this.ActionFun;
+        }
     }
 
     // Update is called once per frame
