@@ -92,6 +92,11 @@ public class UIManager : ResourcesRecovery
     /// <returns></returns>
     UIBasePanel GetUIPanel(string uiPath)
     {
+        // A panel that destroyed itself (OtherLoginTip) is loaded again.
+        if (uiPool.ContainsKey(uiPath) && uiPool[uiPath] == null)
+        {
+            uiPool.Remove(uiPath);
+        }
         if (!uiPool.ContainsKey(uiPath))
         {
             RegisterUI(uiPath);

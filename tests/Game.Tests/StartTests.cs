@@ -109,9 +109,13 @@ public class StartTests
         app.Start();
         app.LoginByPhone("13600000003");
         app.Run("tap MainScnenUIManager/clothesMeshRenderer", "key Escape");   // the wardrobe, opened and closed
-        app.Post("customer/sendSms", "{\"type\":3,\"phone\":\"13600000003\",\"product\":\"x\"}");
-        app.Post("customer/loginNew", "{\"phone\":\"13600000003\",\"code\":\"" + app.Servers.LastSmsCode("13600000003") + "\",\"forceLogin\":\"true\",\"mac\":\"other-phone\",\"loginType\":\"phone\"}");
-        Assert.True(app.Until(() => Open("OtherLoginTip"), 15));
+        void LoginOnAnotherPhone()
+        {
+            app.Post("customer/sendSms", "{\"type\":3,\"phone\":\"13600000003\",\"product\":\"x\"}");
+            app.Post("customer/loginNew", "{\"phone\":\"13600000003\",\"code\":\"" + app.Servers.LastSmsCode("13600000003") + "\",\"forceLogin\":\"true\",\"mac\":\"other-phone\",\"loginType\":\"phone\"}");
+            Assert.True(app.Until(() => Open("OtherLoginTip"), 15));
+        }
+        LoginOnAnotherPhone();
         var served = new StringWriter(); var was = Console.Out;                // what the servers print
         Console.SetOut(served);
         try
@@ -124,5 +128,7 @@ public class StartTests
         Assert.True(Open("MainPanel") && !Open("LoadWaitPanel"));
         Assert.Single(app.Log.Where(l => l.Contains("退出成功")));        // closing the tip itself logs out no second time
         Assert.DoesNotContain("pageProp=clothesScnen", served.ToString());      // the closed wardrobe no longer answers "BackMainScene#"
+        app.LoginByPhone("13600000003", askForTv: true);
+        LoginOnAnotherPhone();                                                  // the tip, destroyed by its confirm, is made anew
     }
 }
