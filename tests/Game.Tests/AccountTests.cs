@@ -277,9 +277,9 @@ public class AccountTests
         OpenSettings();
         string icon = Info.iconSrc;
         app.Run("click SettingPanel/userInfoBtn", "click BabyInfoPanel/headSettingBtn", "click SetHeadPanel/cameraView.SetActive true", "frames 3");
-        Assert.IsType<UnityEngine.WebCamTexture>(app.Find("SetHeadPanel/cameraView").GetComponent<RawImage>().texture);
+        var camera = Assert.IsType<UnityEngine.WebCamTexture>(app.Find("SetHeadPanel/cameraView").GetComponent<RawImage>().texture);
         UnityEngine.Vector2 view = app.Find("SetHeadPanel/cameraView").GetComponent<UnityEngine.RectTransform>().sizeDelta;
-        Assert.Equal(0.75f, view.y / view.x, 2);                               // the camera's 4:3 frame, not its 16x16 size before the first frame
+        Assert.Equal((float)camera.height / camera.width, view.y / view.x, 2);  // the frame's aspect, not its 16x16 size before the first frame
         app.Run("swipe left", "click SetHeadPanel/cameraView.ConfrimButtton", "frames 3");
         Assert.False(Shown("SetHeadPanel/cameraView"));
         Assert.Equal(500, app.Panel<SetHeadPanel>().photo.texture.width);
