@@ -74,7 +74,7 @@ public class StartTests
         Assert.True(Open("MainPanel"));
         Assert.True(app.Until(() => MainScnenDataManager._instace.launchPanel.deviceID != ""));
         app.Run("frames 5");
-        Assert.Single(app.Log.Where(l => l.Contains("登录成功！")));     // one login: the device id reply sends none
+        Assert.Single(app.Log, l => l.Contains("登录成功！"));     // one login: the device id reply sends none
     }
 
     [Fact]
@@ -126,7 +126,7 @@ public class StartTests
         }
         finally { Console.SetOut(was); }
         Assert.True(Open("MainPanel") && !Open("LoadWaitPanel"));
-        Assert.Single(app.Log.Where(l => l.Contains("退出成功")));        // closing the tip itself logs out no second time
+        Assert.Single(app.Log, l => l.Contains("退出成功"));        // closing the tip itself logs out no second time
         Assert.DoesNotContain("pageProp=clothesScnen", served.ToString());      // the closed wardrobe no longer answers "BackMainScene#"
         app.LoginByPhone("13600000003", askForTv: true);
         LoginOnAnotherPhone();                                                  // the tip, destroyed by its confirm, is made anew
