@@ -15,17 +15,17 @@ public class ToolFunction{
         string hour2 = "18:00";
         // Parsing a time-only string gives today's date at that time, so the checks follow the
         // local clock.
-        System.DateTime dateTime1 = System.Convert.ToDateTime(hour1);
-        System.DateTime dateTime2 = System.Convert.ToDateTime(hour2);
-        System.DateTime dateTime3 = System.DateTime.Now;
+        System.DateTime noon = System.Convert.ToDateTime(hour1);
+        System.DateTime evening = System.Convert.ToDateTime(hour2);
+        System.DateTime now = System.DateTime.Now;
         // Up to and including 12:00 is morning, after that up to 18:00 is afternoon, and later is
         // evening.
-        if (System.DateTime.Compare(dateTime3, dateTime1) <= 0)
+        if (System.DateTime.Compare(now, noon) <= 0)
         {
             Debug.Log("现在是上午");
             return "上午";
         }
-        else if (System.DateTime.Compare(dateTime3, dateTime1) > 0 && System.DateTime.Compare(dateTime3, dateTime2) <= 0)
+        else if (System.DateTime.Compare(now, noon) > 0 && System.DateTime.Compare(now, evening) <= 0)
         {
             Debug.Log("现在是下午");
             return "下午";
@@ -43,11 +43,11 @@ public class ToolFunction{
     public string ViewTotalMusicLenght() {
         
         // Reads a singleton; throws if the manager or its sound item is not set up.
-        int timeTr = MainScnenDataManager._instace.soundItem.GetMusicTotalTime();
+        int totalTime = MainScnenDataManager._instace.soundItem.GetMusicTotalTime();
         // Formats as mm:ss; for example 125 s gives "02:05". Minutes are not capped, so 6000 s
         // gives "100:00".
-        int min = timeTr / 60;
-        int second = timeTr % 60;
+        int min = totalTime / 60;
+        int second = totalTime % 60;
         if (min < 10)
         {
             if (second < 10)
