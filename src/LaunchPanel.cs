@@ -191,9 +191,9 @@ public class LaunchPanel : MonoBehaviour
             if (AccountManager.Instance.CurAccountInfo.loginCount.Equals(2))
             {
                 string index = PlayerPrefs.GetString("clothesIndex", "0");
-                int temp = int.Parse(index);
+                int clothesIndex = int.Parse(index);
                 Debug.Log("说明此账号是第一次登陆！！！！！！！！！！！！！！");
-                AccountManager.Instance.UpdateBody(temp, UpdateClothIndexResult);
+                AccountManager.Instance.UpdateBody(clothesIndex, UpdateClothIndexResult);
             }
             else
             {
