@@ -85,7 +85,6 @@ namespace UnityEngine.StandIn
                     foreach (Component c in current.components.AsEnumerable().Reverse())
                         if ((f = Serialized.Field(c.GetType(), field)) != null) { target = c; break; }
                     if (f == null) throw new InvalidDataException("No field " + field + " on " + current.name);
-                    GameObject owner = current;
                     if (value.StartsWith("#")) refs.Add(() => f.SetValue(target, Reference(value.Substring(1), f.FieldType, roots, rootName != null)));
                     else if (value == "None") arrays[Serialized.Key(target, f)] = -1;
                     else if (f.FieldType.IsArray || IsList(f.FieldType)) arrays[Serialized.Key(target, f)] = int.Parse(value);
