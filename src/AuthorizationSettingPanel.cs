@@ -174,8 +174,8 @@ public class AuthorizationSettingPanel : UIBasePanel
             case AUTHORIZATION_TYPE.CHANGEPASSWORD:   //修改密码
                  Debug.Log("修改密码！！！！！！！！！");
                 AppManager.Instance.phoneNum = mobileInputField.text;
-                CheckVerifyCode phone1 = new CheckVerifyCode(mobileInputField.text, verifyCodeInputField.text, AccountManager.Instance.CurAccountInfo.id);
-                LoginManager.Instance.CheckVerifyCode(phone1, ResponseResult);
+                CheckVerifyCode checkVerifyCode = new CheckVerifyCode(mobileInputField.text, verifyCodeInputField.text, AccountManager.Instance.CurAccountInfo.id);
+                LoginManager.Instance.CheckVerifyCode(checkVerifyCode, ResponseResult);
                 break;
             default:
                 break;
