@@ -39,7 +39,7 @@ public class AuthorizationSettingPanel : UIBasePanel
 
         ensureBtn.onClick.AddListener(OnClickEnsureBtn);
 
-        countTime = 120;
+        countTime = Constants.VerifyCodeValidTime;
     }
 	
 	void Update ()
@@ -60,7 +60,7 @@ public class AuthorizationSettingPanel : UIBasePanel
                 unit.gameObject.SetActive(false);
 
                 // Reset so the next send starts a fresh 120 s countdown.
-                countTime = 120;
+                countTime = Constants.VerifyCodeValidTime;
 	        }  
         }
         if (Input.GetKeyDown(KeyCode.Escape))
@@ -75,7 +75,7 @@ public class AuthorizationSettingPanel : UIBasePanel
     /// </summary>
     void OnDisable()
     {
-        countTime = 120;
+        countTime = Constants.VerifyCodeValidTime;
         mobileInputField.text = string.Empty;
         verifyCodeInputField.text = string.Empty;
         getVerifyCodeBtn.interactable = true;

@@ -25,7 +25,7 @@ public class RegisterAccountPanel : UIBasePanel
         getVerificationCodeBtn.onClick.AddListener(OnClickGetVerificationCodeBtn);
         registerBtn.onClick.AddListener(OnClickRegisterBtn);
         agreementButton.onClick.AddListener(OpenAgreementText);
-        countTime = 120;
+        countTime = Constants.VerifyCodeValidTime;
     }
 
     void Update()
@@ -39,7 +39,7 @@ public class RegisterAccountPanel : UIBasePanel
                 verifyLabel.text = verifyTip;
                 getVerificationCodeBtn.interactable = true;
                 unit.gameObject.SetActive(false);
-                countTime = 120;
+                countTime = Constants.VerifyCodeValidTime;
             }
         }
         if (Input.GetKeyDown(KeyCode.Escape))
@@ -56,7 +56,7 @@ public class RegisterAccountPanel : UIBasePanel
 
     void OnDisable()
     {
-        countTime = 120;
+        countTime = Constants.VerifyCodeValidTime;
         mobileInputField.text = string.Empty;
         passwordInputField.text = string.Empty;
         verifyCodeInputField.text = string.Empty;
