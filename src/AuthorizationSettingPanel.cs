@@ -39,7 +39,7 @@ public class AuthorizationSettingPanel : UIBasePanel
 
         ensureBtn.onClick.AddListener(OnClickEnsureBtn);
 
-        countTime = 120;
+        countTime = Constants.VerifyCodeValidTime;
     }
 	
 	void Update ()
@@ -60,7 +60,7 @@ public class AuthorizationSettingPanel : UIBasePanel
                 unit.gameObject.SetActive(false);
 
                 // Reset so the next send starts a fresh 120 s countdown.
-                countTime = 120;
+                countTime = Constants.VerifyCodeValidTime;
 	        }  
         }
         if (Input.GetKeyDown(KeyCode.Escape))
@@ -75,7 +75,7 @@ public class AuthorizationSettingPanel : UIBasePanel
     /// </summary>
     void OnDisable()
     {
-        countTime = 120;
+        countTime = Constants.VerifyCodeValidTime;
         mobileInputField.text = string.Empty;
         verifyCodeInputField.text = string.Empty;
         getVerifyCodeBtn.interactable = true;
@@ -174,8 +174,8 @@ public class AuthorizationSettingPanel : UIBasePanel
             case AUTHORIZATION_TYPE.CHANGEPASSWORD:   //修改密码
                  Debug.Log("修改密码！！！！！！！！！");
                 AppManager.Instance.phoneNum = mobileInputField.text;
-                CheckVerifyCode phone1 = new CheckVerifyCode(mobileInputField.text, verifyCodeInputField.text, AccountManager.Instance.CurAccountInfo.id);
-                LoginManager.Instance.CheckVerifyCode(phone1, ResponseResult);
+                CheckVerifyCode checkVerifyCode = new CheckVerifyCode(mobileInputField.text, verifyCodeInputField.text, AccountManager.Instance.CurAccountInfo.id);
+                LoginManager.Instance.CheckVerifyCode(checkVerifyCode, ResponseResult);
                 break;
             default:
                 break;
