@@ -172,12 +172,12 @@ public class SetBirthdayPanel : UIBasePanel
     void OnTriggerToYearScrollMaxPosition() //触到顶部
     {
         string indexStr = yearScroll.content.GetChild(0).GetComponent<ScrollElement>().value;
-        int num = int.Parse(indexStr) - 1;
-        if (num < minYear) //限制
+        int prevYear = int.Parse(indexStr) - 1;
+        if (prevYear < minYear) //限制
         {
             return;
         }
-        indexStr = num.ToString();
+        indexStr = prevYear.ToString();
         GameObject go = Instantiate(prefab);
         go.name = indexStr;
         go.GetComponent<ScrollElement>().SetText(indexStr);
@@ -191,12 +191,12 @@ public class SetBirthdayPanel : UIBasePanel
     void OnTriggerToYearScrollMinPosition() //触到底部
     {
         string indexStr = yearScroll.content.GetChild(yearScroll.content.childCount - 1).GetComponent<ScrollElement>().value;
-        int num = int.Parse(indexStr) + 1;
-        if (num > maxYear) //限制
+        int nextYear = int.Parse(indexStr) + 1;
+        if (nextYear > maxYear) //限制
         {
             return;
         }
-        indexStr = num.ToString();
+        indexStr = nextYear.ToString();
         GameObject go = Instantiate(prefab);
         go.name = indexStr;
         go.GetComponent<ScrollElement>().SetText(indexStr);
@@ -238,11 +238,11 @@ public class SetBirthdayPanel : UIBasePanel
         {
             dayScroll.content.DetachChildren(); //取消父子级关系
 
-            bool b = dayNum > dayDict.Count;
-            int len = b ? dayNum : dayDict.Count;
+            bool addDays = dayNum > dayDict.Count;
+            int len = addDays ? dayNum : dayDict.Count;
             for (int i = 1; i <= len; i++)
             {
-                if (b)
+                if (addDays)
                 {
                     if (i > dayDict.Count)
                     {
