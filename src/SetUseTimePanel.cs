@@ -87,24 +87,24 @@ public class SetUseTimePanel : UIBasePanel
         }
     }
 
-    private void OnChangeValue1(bool isChanged)
+    private void OnChangeValue1(bool isOn)
     {
-        if(isChanged)
+        if(isOn)
         {
             // Picking a limit only marks it; Ensure sends it, and the server's answer saves it.
             useTime = 30;
         }
     }
-    private void OnChangeValue2(bool isChanged)
+    private void OnChangeValue2(bool isOn)
     {
-        if(isChanged)
+        if(isOn)
         {
             useTime = 60;
         }
     }
-    private void OnChangeValue3(bool isChanged)
+    private void OnChangeValue3(bool isOn)
     {
-        if(isChanged)
+        if(isOn)
         {
             useTime = 120;
         }
