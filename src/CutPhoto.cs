@@ -223,9 +223,9 @@ public class CutPhoto : MonoBehaviour {
 			//设置物体的大小
 			if (operationObject.transform.localScale.x < 2f)
 			{
-				float  index=operationObject.transform.localScale.x;
-				index*=1.05f;
-				operationObject.transform.localScale = new Vector3(index, index,index);
+				float  scale=operationObject.transform.localScale.x;
+				scale*=1.05f;
+				operationObject.transform.localScale = new Vector3(scale, scale,scale);
 				
 				
 			}
@@ -238,9 +238,9 @@ public class CutPhoto : MonoBehaviour {
 		{
 			if (operationObject.transform.localScale.x > 0.2f)
 			{
-				float  index=operationObject.transform.localScale.x;
-				index/=1.05f;
-				operationObject.transform.localScale = new Vector3(index, index, index);
+				float  scale=operationObject.transform.localScale.x;
+				scale/=1.05f;
+				operationObject.transform.localScale = new Vector3(scale, scale, scale);
 				
 				
 			}
