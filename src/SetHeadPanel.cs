@@ -24,8 +24,8 @@ public class SetHeadPanel : UIBasePanel
 
     void OnEnable()
     {
-        byte[] by = ImageUitl.LoadImageByIO(Application.persistentDataPath + "/headPic.jpg", 200, 200).EncodeToJPG();
-        if (by.Length>0)
+        byte[] headBytes = ImageUitl.LoadImageByIO(Application.persistentDataPath + "/headPic.jpg", 200, 200).EncodeToJPG();
+        if (headBytes.Length>0)
         {
             photo.texture = ImageUitl.LoadImageByIO(Application.persistentDataPath + "/headPic.jpg", 200, 200);
         }
