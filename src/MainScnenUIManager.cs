@@ -1693,13 +1693,13 @@ public class MainScnenUIManager : MonoBehaviour {
     /// </summary>
     /// <param name="_url"></param>
     public void UpLoadUserBingInfo(string _url, UnityAction<WWW> CallBackFun = null) {
-        WWWForm wWWForm = new WWWForm();
+        WWWForm form = new WWWForm();
         //playerPrefs 存员tv的id
-        wWWForm.AddField("tvid", PlayerPrefs.GetString("userid"));
-        wWWForm.AddField("userid", AccountManager.Instance.CurAccountInfo.id);
-        wWWForm.AddField("carrier", PlayerPrefs.GetString("channel"));
-        wWWForm.AddField("api", PlayerPrefs.GetString("platformAddress"));
-        MainScnenDataManager._instace.loadResources.LoadResouse(_url, BingCallBack, wWWForm);
+        form.AddField("tvid", PlayerPrefs.GetString("userid"));
+        form.AddField("userid", AccountManager.Instance.CurAccountInfo.id);
+        form.AddField("carrier", PlayerPrefs.GetString("channel"));
+        form.AddField("api", PlayerPrefs.GetString("platformAddress"));
+        MainScnenDataManager._instace.loadResources.LoadResouse(_url, BingCallBack, form);
     }
 
     /// <summary>
@@ -1707,9 +1707,9 @@ public class MainScnenUIManager : MonoBehaviour {
     /// </summary>
     /// <param name="_url"></param>
     public void QueryUserBing(string _url) {
-        WWWForm wWWForm = new WWWForm();
-        wWWForm.AddField("userId", AccountManager.Instance.CurAccountInfo.id);
-        MainScnenDataManager._instace.loadResources.LoadResouse(_url, QueryBingCallBackFun, wWWForm);
+        WWWForm form = new WWWForm();
+        form.AddField("userId", AccountManager.Instance.CurAccountInfo.id);
+        MainScnenDataManager._instace.loadResources.LoadResouse(_url, QueryBingCallBackFun, form);
     }
 
     public void QueryBingCallBackFun(WWW www) {
