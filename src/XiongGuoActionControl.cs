@@ -550,11 +550,11 @@ public class XiongGuoActionControl : MonoBehaviour
         xiongguoAnimation.CrossFade(xiongguoAnimationClips[39].name, 0.5f);
         StartCoroutine(XiongGuoSpeech_OneTV(39));
     }
-    public IEnumerator XiongGuoSpeech_OneTV(int randomIndex)
+    public IEnumerator XiongGuoSpeech_OneTV(int clipIndex)
     {
         yield return new WaitForSeconds(xiongguoAnimation.clip.length);
         // The TV talk opens with clip 39 and then loops clip 41, which is 39 plus 2.
-        StartCoroutine(XiongGuoSpeech_Loop(randomIndex + 2));
+        StartCoroutine(XiongGuoSpeech_Loop(clipIndex + 2));
     }
 
 
@@ -567,7 +567,7 @@ public class XiongGuoActionControl : MonoBehaviour
         xiongguoAnimation.CrossFade(xiongguoAnimationClips[33].name, 0.5f);
         StartCoroutine(XiongGuoSpeech_OneStory(34));
     }
-    public IEnumerator XiongGuoSpeech_OneStory(int randomIndex)
+    public IEnumerator XiongGuoSpeech_OneStory(int clipIndex)
     {
         yield return new WaitForSeconds(xiongguoAnimation.clip.length);
         // The story talk loops clip 33 itself; the passed value 34 is not used.
