@@ -190,9 +190,9 @@ public class GuidanceManager : MonoBehaviour
     /// <summary>
     /// 执行动画
     /// </summary>
-    /// <param name="_num"></param>
+    /// <param name="_step"></param>
     /// <returns></returns>
-    public IEnumerator DelayStopAnimator(float _num)
+    public IEnumerator DelayStopAnimator(float _step)
     {
         if (pictureIndex.Equals(0))
         {
@@ -209,7 +209,7 @@ public class GuidanceManager : MonoBehaviour
 
         for (int a = 0; a < 100; a++)
         {
-            scrollbar.value = scrollbar.value + _num;
+            scrollbar.value = scrollbar.value + _step;
             yield return new WaitForSeconds(0.01f);
 
             if (scrollbar.value < 0.03f)
