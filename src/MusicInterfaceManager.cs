@@ -243,8 +243,8 @@ public class MusicInterfaceManager : MonoBehaviour
         {
             // The slider runs 0–100, so each unit is a hundredth of the track. E.g. total 200 s
             // and value 37 gives 74 s, shown as "01:14".
-            float cs = musicTotalLength / 100f;
-            int helpPlayTime = (int)(soundSlider.value * cs);
+            float secondsPerUnit = musicTotalLength / 100f;
+            int helpPlayTime = (int)(soundSlider.value * secondsPerUnit);
 
             int playTime_time = helpPlayTime / 60;
             int playTime_miao = helpPlayTime % 60;
