@@ -290,8 +290,7 @@ public class MusicInterfaceManager : MonoBehaviour
     //播放进度播放
     public void PlayProgress()
     {
-        float mus_howToPlay = soundSlider.value;
-        MainScnenDataManager._instace.soundItem.PlayProgress(mus_howToPlay);
+        MainScnenDataManager._instace.soundItem.PlayProgress(soundSlider.value);
     }
 
     //播放下一个音乐
