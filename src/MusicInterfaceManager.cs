@@ -243,8 +243,8 @@ public class MusicInterfaceManager : MonoBehaviour
         {
             // The slider runs 0–100, so each unit is a hundredth of the track. E.g. total 200 s
             // and value 37 gives 74 s, shown as "01:14".
-            float cs = musicTotalLength / 100f;
-            int helpPlayTime = (int)(soundSlider.value * cs);
+            float secondsPerUnit = musicTotalLength / 100f;
+            int helpPlayTime = (int)(soundSlider.value * secondsPerUnit);
 
             int playTime_time = helpPlayTime / 60;
             int playTime_miao = helpPlayTime % 60;
@@ -290,8 +290,7 @@ public class MusicInterfaceManager : MonoBehaviour
     //播放进度播放
     public void PlayProgress()
     {
-        float mus_howToPlay = soundSlider.value;
-        MainScnenDataManager._instace.soundItem.PlayProgress(mus_howToPlay);
+        MainScnenDataManager._instace.soundItem.PlayProgress(soundSlider.value);
     }
 
     //播放下一个音乐
