@@ -784,9 +784,9 @@ public class TVInterfacManager : MonoBehaviour
         Debug.Log(_result);
 
 
-        string aa = _result.ToString();
+        string replyText = _result.ToString();
 
-        string isJoin = JsonMapper.ToObject(aa)["isOnline"].ToString();
+        string isJoin = JsonMapper.ToObject(replyText)["isOnline"].ToString();
         Debug.Log(isJoin);
 
         if (isJoin.Equals("False"))
@@ -859,8 +859,8 @@ public class TVInterfacManager : MonoBehaviour
     {
         Debug.Log(_result);
 
-        string temp = _result.ToString();
-        string isOnline = JsonMapper.ToObject(temp)["isOnline"].ToString();
+        string replyText = _result.ToString();
+        string isOnline = JsonMapper.ToObject(replyText)["isOnline"].ToString();
         Debug.Log(isOnline);
 
         //不在线
@@ -1017,8 +1017,8 @@ public class TVInterfacManager : MonoBehaviour
 
 
         DateTime birthday = Convert.ToDateTime(AccountManager.Instance.CurAccountInfo.userInfo.birthday);
-        DateTime d2 = System.DateTime.Now;
-        int year = d2.Year - birthday.Year;
+        DateTime now = System.DateTime.Now;
+        int year = now.Year - birthday.Year;
         if(year <=1)
         {
             content.Add("year", "1");
@@ -1430,12 +1430,12 @@ public class TVInterfacManager : MonoBehaviour
             Debug.Log("此账号绑定了TV");
 
 
-            string tvName = JsonMapper.ToObject(www.text)["tvid"].ToString();
+            string tvId = JsonMapper.ToObject(www.text)["tvid"].ToString();
 
             string channel = JsonMapper.ToObject(www.text)["channel"].ToString();
 
-            PlayerPrefs.SetString("userid", tvName);
-            AccountManager.Instance.CurAccountInfo.bundindTV = tvName;
+            PlayerPrefs.SetString("userid", tvId);
+            AccountManager.Instance.CurAccountInfo.bundindTV = tvId;
             PlayerPrefs.SetString("channel",channel);
             
 
