@@ -442,7 +442,7 @@ public class TVInterfacManager : MonoBehaviour
         DestroyInterface();
 
 
-        interfaceSecond = Instantiate(Resources.Load(_path, typeof(GameObject)) as GameObject) as GameObject;
+        interfaceSecond = Instantiate(Resources.Load(_path, typeof(GameObject)) as GameObject);
 
     }
 
@@ -1083,8 +1083,6 @@ public class TVInterfacManager : MonoBehaviour
 
 
 
-        JsonData jdCode = new JsonData();
-
         if(JsonMapper.ToObject(www.text)["data"] == null)
         {
              Debug.Log("没有该电视剧！！！！！！！");
@@ -1092,8 +1090,7 @@ public class TVInterfacManager : MonoBehaviour
              return;
         }
 
-        jdCode = JsonMapper.ToObject(www.text)["data"]["code"];
-        string code = jdCode.ToString();
+        string code = JsonMapper.ToObject(www.text)["data"]["code"].ToString();
 
 
 
@@ -1332,7 +1329,7 @@ public class TVInterfacManager : MonoBehaviour
 
 
 
-        interfaceSecond = Instantiate(Resources.Load("UI/main_interfaces/" + _pathName, typeof(GameObject)) as GameObject, interfacePos) as GameObject;
+        interfaceSecond = Instantiate(Resources.Load("UI/main_interfaces/" + _pathName, typeof(GameObject)) as GameObject, interfacePos);
     }
 
 
