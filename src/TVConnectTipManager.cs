@@ -128,11 +128,11 @@ public class TVConnectTipManager : MonoBehaviour {
         // The reply text is not checked; any response clears the binding again.
         AccountManager.Instance.CurAccountInfo.bundindTV = string.Empty;
     }
-    public void ActionFun(string _musicName)
+    public void ActionFun(string _type)
     {
         // Actions arrive as "name#args"; only the part before the first '#' is matched, and
         // unknown names are ignored.
-        string[] _tempStr = _musicName.Split('#');
+        string[] _tempStr = _type.Split('#');
         switch (_tempStr[0])
         {
             case "OpenConnectTip":

@@ -1160,11 +1160,11 @@ public class TVInterfacManager : MonoBehaviour
     /// <summary>
     /// Action触发的内容
     /// </summary>
-    /// <param name="_musicName"></param>
-    public void ActionFun(string _musicName)
+    /// <param name="_type"></param>
+    public void ActionFun(string _type)
     {
 
-        string[] subStringArray = _musicName.Split(new char[]{'#'});
+        string[] subStringArray = _type.Split(new char[]{'#'});
         switch (subStringArray[0])
         {
 
