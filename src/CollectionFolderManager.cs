@@ -172,13 +172,10 @@ public class CollectionFolderManager : MonoBehaviour
         if (PictureIndex >= pictureNum)
             yield break;
         PictureCollectManager pictureCollectManager = pictureList[PictureIndex].GetComponent<PictureCollectManager>();
-        JsonData jsonDataCode = new JsonData();
-        jsonDataCode = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["code"];
-        JsonData jsonDatapictureUrl = new JsonData();
-        jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["thumbHD"];
+        JsonData jsonDataCode = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["code"];
+        JsonData jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["thumbHD"];
         string code = jsonDataCode.ToString();
-        JsonData jsonDatapictureName = new JsonData();
-        jsonDatapictureName = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["name"];
+        JsonData jsonDatapictureName = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["name"];
         string name = jsonDatapictureName.ToString();
         string pictureUrl = jsonDatapictureUrl.ToString();
         pictureCollectManager.code = code;

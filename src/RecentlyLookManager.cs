@@ -158,13 +158,10 @@ public class RecentlyLookManager : MonoBehaviour {
             yield break;
         RecentlyPictureManager recentlyPictureManager = pictureList[PictureIndex].GetComponent<RecentlyPictureManager>();
 
-        JsonData jsonDataCode = new JsonData();
-        jsonDataCode = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["code"];
-        JsonData jsonDatapictureUrl = new JsonData();
-        jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["thumbHD"];
+        JsonData jsonDataCode = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["code"];
+        JsonData jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["thumbHD"];
         string code = jsonDataCode.ToString();
-        JsonData jsonDatapictureName = new JsonData();
-        jsonDatapictureName = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["name"];
+        JsonData jsonDatapictureName = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["name"];
         string name = jsonDatapictureName.ToString();
         string pictureUrl = jsonDatapictureUrl.ToString();
         // Code and name are set before the download, so a tile whose image fails still shows its

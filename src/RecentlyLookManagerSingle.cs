@@ -194,13 +194,10 @@ public class RecentlyLookManagerSingle : MonoBehaviour {
         if (PictureIndex >= pictureNum)
             yield break;
         RecentlyPictureManager recentlyPictureManager = pictureList[PictureIndex].GetComponent<RecentlyPictureManager>();
-        JsonData jsonDataCode = new JsonData();
-        jsonDataCode = JsonMapper.ToObject(resouseText)["seriesList"][PictureIndex]["code"];
-        JsonData jsonDatapictureUrl = new JsonData();
-        jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["seriesList"][PictureIndex]["thumbHD"];
+        JsonData jsonDataCode = JsonMapper.ToObject(resouseText)["seriesList"][PictureIndex]["code"];
+        JsonData jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["seriesList"][PictureIndex]["thumbHD"];
         string code = jsonDataCode.ToString();
-        JsonData jsonDatapictureName = new JsonData();
-        jsonDatapictureName = JsonMapper.ToObject(resouseText)["seriesList"][PictureIndex]["name"];
+        JsonData jsonDatapictureName = JsonMapper.ToObject(resouseText)["seriesList"][PictureIndex]["name"];
         string name = jsonDatapictureName.ToString();
         string pictureUrl = jsonDatapictureUrl.ToString();
         recentlyPictureManager.code = code;
