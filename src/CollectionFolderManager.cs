@@ -180,20 +180,20 @@ public class CollectionFolderManager : MonoBehaviour
         string pictureUrl = jsonDatapictureUrl.ToString();
         pictureCollectManager.code = code;
         pictureCollectManager.pictureName.text = name;
-        WWW www_1 = new WWW("http://media-cdn.example/ott-ggly-epg-v6.0/" + pictureUrl);
-        yield return www_1;
-        if (www_1.error != null)
+        WWW www = new WWW("http://media-cdn.example/ott-ggly-epg-v6.0/" + pictureUrl);
+        yield return www;
+        if (www.error != null)
         {
-            Debug.Log(www_1.error + "加载出错");
+            Debug.Log(www.error + "加载出错");
         }
         else
         {
-            pictureCollectManager.pictureRawImage.texture = (Texture2D)www_1.texture;
+            pictureCollectManager.pictureRawImage.texture = www.texture;
             pictureCollectManager.pictureRawImage.color = new Color32(255, 255, 255, 255);
         }
 
-        www_1.Dispose();
-        www_1 = null;
+        www.Dispose();
+        www = null;
         PictureIndex++;
         if (PictureIndex >= pictureNum)
             yield break;

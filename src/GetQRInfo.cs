@@ -229,7 +229,7 @@ public class GetQRInfo : MonoBehaviour
                 length = (imagePlaneRect.sizeDelta.y * (float)webCamTexture.width) / (float)webCamTexture.height;
                 imagePlaneRect.sizeDelta = new Vector2(length, imagePlaneRect.sizeDelta.y);
             }
-            zoneLength = (int)(600 * webCamTexture.width) / 1280;
+            zoneLength = (600 * webCamTexture.width) / 1280;
             QRcodeTexture2D = new Texture2D(zoneLength, zoneLength);
             zonePos.x = (webCamTexture.width - zoneLength) / 2;
             zonePos.y = (webCamTexture.height - zoneLength) / 2;
