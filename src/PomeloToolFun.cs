@@ -55,10 +55,10 @@ public class PomeloToolFun
     public void ConnectConnectorServer(  string _host = null, string _port = null,Action<JsonObject> CallBack=null)//连接聊天服务器
     {
         _host = _host ?? "172.16.10.119";
-        int _port_ = _port == null ? 3014 : int.Parse(_port);
+        int port = _port == null ? 3014 : int.Parse(_port);
         //连接connector聊天服务器
         PClient = new PomeloClient();
-        PClient.initClient(_host, _port_, () =>
+        PClient.initClient(_host, port, () =>
         {
             JsonObject msg = new JsonObject();
             PClient.connect(msg, data => {

@@ -12,7 +12,7 @@ namespace Pomelo.DotNetClient
 
 		public static byte[] encode(PackageType type)
 		{
-			byte[] buffer = new byte[4];
+			byte[] buffer = new byte[HEADER_LENGTH];
 			buffer[0] = Convert.ToByte(type);
 			buffer[1] = 0;
 			buffer[2] = 0;
