@@ -172,31 +172,28 @@ public class CollectionFolderManager : MonoBehaviour
         if (PictureIndex >= pictureNum)
             yield break;
         PictureCollectManager pictureCollectManager = pictureList[PictureIndex].GetComponent<PictureCollectManager>();
-        JsonData jsonDataCode = new JsonData();
-        jsonDataCode = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["code"];
-        JsonData jsonDatapictureUrl = new JsonData();
-        jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["thumbHD"];
+        JsonData jsonDataCode = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["code"];
+        JsonData jsonDatapictureUrl = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["thumbHD"];
         string code = jsonDataCode.ToString();
-        JsonData jsonDatapictureName = new JsonData();
-        jsonDatapictureName = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["name"];
+        JsonData jsonDatapictureName = JsonMapper.ToObject(resouseText)["pb"]["dataList"][PictureIndex]["name"];
         string name = jsonDatapictureName.ToString();
         string pictureUrl = jsonDatapictureUrl.ToString();
         pictureCollectManager.code = code;
         pictureCollectManager.pictureName.text = name;
-        WWW www_1 = new WWW("http://media-cdn.example/ott-ggly-epg-v6.0/" + pictureUrl);
-        yield return www_1;
-        if (www_1.error != null)
+        WWW www = new WWW("http://media-cdn.example/ott-ggly-epg-v6.0/" + pictureUrl);
+        yield return www;
+        if (www.error != null)
         {
-            Debug.Log(www_1.error + "加载出错");
+            Debug.Log(www.error + "加载出错");
         }
         else
         {
-            pictureCollectManager.pictureRawImage.texture = (Texture2D)www_1.texture;
+            pictureCollectManager.pictureRawImage.texture = www.texture;
             pictureCollectManager.pictureRawImage.color = new Color32(255, 255, 255, 255);
         }
 
-        www_1.Dispose();
-        www_1 = null;
+        www.Dispose();
+        www = null;
         PictureIndex++;
         if (PictureIndex >= pictureNum)
             yield break;

@@ -442,7 +442,7 @@ public class TVInterfacManager : MonoBehaviour
         DestroyInterface();
 
 
-        interfaceSecond = Instantiate(Resources.Load(_path, typeof(GameObject)) as GameObject) as GameObject;
+        interfaceSecond = Instantiate(Resources.Load(_path, typeof(GameObject)) as GameObject);
 
     }
 
@@ -784,9 +784,9 @@ public class TVInterfacManager : MonoBehaviour
         Debug.Log(_result);
 
 
-        string aa = _result.ToString();
+        string replyText = _result.ToString();
 
-        string isJoin = JsonMapper.ToObject(aa)["isOnline"].ToString();
+        string isJoin = JsonMapper.ToObject(replyText)["isOnline"].ToString();
         Debug.Log(isJoin);
 
         if (isJoin.Equals("False"))
@@ -859,8 +859,8 @@ public class TVInterfacManager : MonoBehaviour
     {
         Debug.Log(_result);
 
-        string temp = _result.ToString();
-        string isOnline = JsonMapper.ToObject(temp)["isOnline"].ToString();
+        string replyText = _result.ToString();
+        string isOnline = JsonMapper.ToObject(replyText)["isOnline"].ToString();
         Debug.Log(isOnline);
 
         //不在线
@@ -1017,8 +1017,8 @@ public class TVInterfacManager : MonoBehaviour
 
 
         DateTime birthday = Convert.ToDateTime(AccountManager.Instance.CurAccountInfo.userInfo.birthday);
-        DateTime d2 = System.DateTime.Now;
-        int year = d2.Year - birthday.Year;
+        DateTime now = System.DateTime.Now;
+        int year = now.Year - birthday.Year;
         if(year <=1)
         {
             content.Add("year", "1");
@@ -1083,8 +1083,6 @@ public class TVInterfacManager : MonoBehaviour
 
 
 
-        JsonData jdCode = new JsonData();
-
         if(JsonMapper.ToObject(www.text)["data"] == null)
         {
              Debug.Log("没有该电视剧！！！！！！！");
@@ -1092,8 +1090,7 @@ public class TVInterfacManager : MonoBehaviour
              return;
         }
 
-        jdCode = JsonMapper.ToObject(www.text)["data"]["code"];
-        string code = jdCode.ToString();
+        string code = JsonMapper.ToObject(www.text)["data"]["code"].ToString();
 
 
 
@@ -1163,11 +1160,11 @@ public class TVInterfacManager : MonoBehaviour
     /// <summary>
     /// Action触发的内容
     /// </summary>
-    /// <param name="_musicName"></param>
-    public void ActionFun(string _musicName)
+    /// <param name="_type"></param>
+    public void ActionFun(string _type)
     {
 
-        string[] subStringArray = _musicName.Split(new char[]{'#'});
+        string[] subStringArray = _type.Split(new char[]{'#'});
         switch (subStringArray[0])
         {
 
@@ -1332,7 +1329,7 @@ public class TVInterfacManager : MonoBehaviour
 
 
 
-        interfaceSecond = Instantiate(Resources.Load("UI/main_interfaces/" + _pathName, typeof(GameObject)) as GameObject, interfacePos) as GameObject;
+        interfaceSecond = Instantiate(Resources.Load("UI/main_interfaces/" + _pathName, typeof(GameObject)) as GameObject, interfacePos);
     }
 
 
@@ -1430,12 +1427,12 @@ public class TVInterfacManager : MonoBehaviour
             Debug.Log("此账号绑定了TV");
 
 
-            string tvName = JsonMapper.ToObject(www.text)["tvid"].ToString();
+            string tvId = JsonMapper.ToObject(www.text)["tvid"].ToString();
 
             string channel = JsonMapper.ToObject(www.text)["channel"].ToString();
 
-            PlayerPrefs.SetString("userid", tvName);
-            AccountManager.Instance.CurAccountInfo.bundindTV = tvName;
+            PlayerPrefs.SetString("userid", tvId);
+            AccountManager.Instance.CurAccountInfo.bundindTV = tvId;
             PlayerPrefs.SetString("channel",channel);
             
 
