@@ -53,9 +53,9 @@ public class ClothesInterfaceManager : MonoBehaviour {
     }
 
 
-    public void ActionFun(string _musicName)
+    public void ActionFun(string _type)
     {
-        string[] splitArray = _musicName.Split(new char[1] { '#' });
+        string[] splitArray = _type.Split(new char[1] { '#' });
 
 
         switch (splitArray[0])
